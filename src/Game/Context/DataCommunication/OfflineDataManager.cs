@@ -1,0 +1,1185 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+using Game.Data;
+using Game.UI;
+using Game.Context;
+using Game.Context.Item;
+using Game.Context.Mission;
+using Game.Context.Chat;
+using Game.Context.PVP;
+using Game.Context.Friend;
+using Game.Context.DataCommunication;
+using Game.Extension;
+using Game.Extension.Time;
+using Game.Extension.Utils;
+
+namespace Game.Context.DataCommunication
+{
+    /// <summary>
+    /// Simulated game server used while the game is offline. Each request is answered after a short
+    /// pause with built-up data. All state lives only in memory, so it starts over whenever this
+    /// object is created again.
+    /// </summary>
+    public sealed class OfflineDataManager : GlobalMonoSingleton<OfflineDataManager>
+    {
+        private Dictionary<int, Action<Hashtable, Action<int, string, string>>> responseHandlers;
+        private bool initialised;
+        private int enhanceCount;
+        private int composeCount;
+        private int dungeonClearCount;
+        private int endlessCount;
+        private int bossCount;
+        private int summonCount;
+        private int pvpCount;
+        private int pvpWinCount;
+        private PlayerData[] friends;
+        private TimeEvent secondsRefresh;
+        private int loginFriendIndex;
+        private int giveFriendPoint;
+        private int deleteGameFriendCount;
+        private Hashtable gmHandlers;
+        /// <summary>
+        /// Invitations take requestFriendCount players starting at this index in offlinePlayerList.
+        /// Suggestions start at suggestFriendIndex.
+        /// </summary>
+        private int requestFriendIndex = 1;
+        private int requestFriendCount = 7;
+        private int suggestFriendIndex = 8;
+        private Dictionary<string, OfflinePlayerData> offlinePlayers = new Dictionary<string, OfflinePlayerData>();
+        private List<OfflinePlayerData> offlinePlayerList = new List<OfflinePlayerData>();
+        private List<string> gameFriendsInvitations = new List<string>();
+        private List<string> gameFriendsSuggestions = new List<string>();
+        /// <summary>
+        /// Fixed rank of the local player in the endless ranking.
+        /// </summary>
+        private uint myRank = 100;
+        private OfflinePlayerData myData = new OfflinePlayerData();
+
+        public void Init()
+        {
+            // Init is idempotent: a second call returns at once. This keeps the handler table and
+            // the robot chat timer from being registered twice.
+            if (initialised)
+                return;
+            responseHandlers = new Dictionary<int, Action<Hashtable, Action<int, string, string>>>();
+            RegisterMsgHandler((int)eMSG.MSG_ENTERSCENE_REQ, HandleMsgEnterBattle);
+            RegisterMsgHandler((int)eMSG.MSG_ENDSCENE_REQ, HandleMsgEndScene);
+            RegisterMsgHandler((int)eMSG.MSG_GAMELOGIN_REQ, HandleMsgGameLogin);
+
+            RegisterMsgHandler((int)eMSG.MSG_ENHANCE_REQ, HandleMsgEnhance);
+            RegisterMsgHandler((int)eMSG.MSG_COMPOSE_REQ, HandleMsgCompose);
+            RegisterMsgHandler((int)eMSG.MSG_EQUIPIENTORY_REQ, HandleMsgEquipInventory);
+            RegisterMsgHandler((int)eMSG.MSG_DEALITEM_REQ, HandleMsgDealItem);
+            RegisterMsgHandler((int)eMSG.MSG_HERO_CHANGETEAMMENU_REQ, HandleMsgChangeTeamMember);
+            RegisterMsgHandler((int)eMSG.MSG_TEAMEXPAND_REQ, HandleMsgExpandLimit);
+            RegisterMsgHandler((int)eMSG.MSG_HERO_CHANGETEAMNAME_REQ, HandleMsgChangeTeamName);
+
+            RegisterMsgHandler((int)eMSG.MSG_LEAVESCENE_REQ, HandleMsgLeaveScene);
+            RegisterMsgHandler((int)eMSG.MSG_GETMISSIONREWARDS_REQ, HandleMsgGetMissionRewards);
+
+
+            RegisterMsgHandler((int)eMSG.MSG_ADDFRIEND_REQ, HandleMsgAddGameFriend);
+            RegisterMsgHandler((int)eMSG.MSG_DELREQUEST_REQ, HandleMsgDeleteGameFriendRequest);
+            RegisterMsgHandler((int)eMSG.MSG_GIVEFRIENDSHIP_REQ, HandleMsgGiveFriendshipPoint);
+            RegisterMsgHandler((int)eMSG.MSG_DELFRIEND_REQ, HandleMsgDeleteGameFriend);
+            RegisterMsgHandler((int)eMSG.MSG_REQUESTFRIEND_REQ, HandleMsgRequestGameFriend);
+            RegisterMsgHandler((int)eMSG.MSG_GETPLAYERINFO_REQ, HandleMsgAskPlayerInfo);
+            RegisterMsgHandler((int)eMSG.MSG_GETINFO_REQ, HandleMsgGetInfo);
+            RegisterMsgHandler((int)eMSG.MSG_CARDLEVELUP_REQ, HandleMsgCardLevelUp);
+            RegisterMsgHandler((int)eMSG.MSG_RANDOMONESHOTITEM_REQ, HandleMsgRandomOneShotItem);
+            RegisterMsgHandler((int)eMSG.MSG_GETMAILREWARD_REQ, HandleMsgGetMailReward);
+            RegisterMsgHandler((int)eMSG.MSG_BUYITEM_REQ, HandMsgBuyItem);
+            RegisterMsgHandler((int)eMSG.MSG_GMCMD_REQ, HandleMsgGMCMD);
+
+            RegisterMsgHandler((int)eMSG.MSG_GETHEROINFO_REQ, HandleMsgGetHeroInfo);
+            RegisterMsgHandler((int)eMSG.MSG_GETEQUIPMENTINFO_REQ, HandleMsgGetEquipmentInfo);
+
+            InitGMHandlers();
+            InitChat();
+            InitFriend();
+            InitOfflineGlobalConstants();
+
+            initialised = true;
+        }
+
+        public void HandleRequest(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            int msgId = HashParameters.Get(request, "msg", 0);
+            // Valid ids are 1 to MSG_MAX - 1. A request with no "msg" key reads as 0 and fails
+            // this check.
+            GeneralUtils.Assert(0 < msgId && msgId < (int)eMSG.MSG_MAX);
+            StartCoroutine(SimulateNetwork(msgId, request, responseHandler));
+        }
+
+        private void InitOfflineGlobalConstants()
+        {
+            // Overrides the global refresh intervals with short values so timed features cycle
+            // quickly offline. Mail uses 30; the others use 60.
+            Constant._Key_RefreshTime = 60;
+            Constant._Survivior_RefreshTime = 60;
+            Constant._WorldBoss_RefreshTime = 60;
+            Constant._PVPNew_RefreshTime = 60;
+            Constant._PVPMaster_RefreshTime = 60;
+            Constant._Mail_RefreshTime = 30;
+        }
+
+        private bool GenerateCompleteMissionData(List<Mission.Mission> completeMission, Hashtable messageData)
+        {
+            // Returns false and leaves the message untouched when there are no missions.
+            if (null == completeMission || 0 >= completeMission.Count) return false;
+            ArrayList taskList = HashParameters.Get(messageData, "TaskList", (ArrayList)null);
+            if (null == taskList) taskList = new ArrayList();
+            for (int i = 0; i < completeMission.Count; ++i)
+            {
+                Hashtable missionValue = new Hashtable();
+                Mission.Mission mission = completeMission[i];
+                missionValue.Add("TaskID", mission._Data.ID);
+                missionValue.Add("State", (byte)MISSION_STATE.MS_COMPLETE);
+                taskList.Add(missionValue);
+            }
+            messageData.Add("TaskList", taskList);
+            return true;
+        }
+
+        private void GenerateRewardReceivedMissionData(ArrayList rewardReceivedMission, Hashtable messageData)
+        {
+            // A missing or empty list adds nothing to the message.
+            if (null == rewardReceivedMission || 0 >= rewardReceivedMission.Count) return;
+            ArrayList taskList = new ArrayList();
+            for (int i = 0; i < rewardReceivedMission.Count; ++i)
+            {
+                Hashtable missionValue = new Hashtable();
+                int missionId = HashParameters.Get(rewardReceivedMission, i, 0);
+                missionValue.Add("TaskID", missionId);
+                missionValue.Add("State", (byte)MISSION_STATE.MS_REWARRED);
+                taskList.Add(missionValue);
+            }
+            messageData.Add("TaskList", taskList);
+        }
+        #region Handle messages
+
+        private void RegisterMsgHandler(int msgId, Action<Hashtable, Action<int, string, string>> handler)
+        {
+            Action<Hashtable, Action<int, string, string>> action = null;
+            responseHandlers.TryGetValue(msgId, out action);
+            // Each message id may be registered only once. Dictionary.Add would throw on a
+            // duplicate anyway, but this assertion reports it first.
+            GeneralUtils.Assert(null == action);
+            responseHandlers.Add(msgId, handler);
+        }
+
+        private Hashtable CreateResponseMessage(int msgId)
+        {
+            Hashtable responseMessage = new Hashtable();
+            responseMessage.Add("msg", msgId);
+            responseMessage.Add("data", new Hashtable());
+            return responseMessage;
+        }
+
+        /// <summary>
+        /// Holds the reply back for about 0.2 seconds of real time, so the client sees normal
+        /// network timing. The communication counter is raised and lowered by one around the wait.
+        /// The two calls must stay paired, or the client keeps showing a request as in flight.
+        /// </summary>
+        private IEnumerator SimulateNetwork(int msgId, Hashtable request, Action<int, string, string> responseHandler)
+        {
+            InterfaceManager.GetInterface<CommunicationInterface>().AddCommunication(1);
+            float elapsedTime = 0;
+            while (elapsedTime < 0.2f)
+            {
+                elapsedTime += RealTime.deltaTime;
+                yield return null;
+            }
+            InterfaceManager.GetInterface<CommunicationInterface>().AddCommunication(-1);
+
+            Action<Hashtable, Action<int, string, string>> handler = null;
+            responseHandlers.TryGetValue(msgId, out handler);
+            if (null != handler)
+                GeneralUtils.Invoke(handler, request, responseHandler, false);
+            else
+                GeneralUtils.Invoke(responseHandler, msgId, "{empty:}", string.Empty, true);
+        }
+
+        private void HandleMsgEnhance(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            uint heroAUniqueID = HashParameters.Get(messageData, "heroAUniqueID", (uint)0);
+            uint heroBUniqueID = HashParameters.Get(messageData, "heroBUniqueID", (uint)0);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ENHANCE_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            UserData userData = FriendManager._Get.userData;
+            Context.Item.HeroDataBase heroInfo = userData._MyHeros.GetCharacter(heroAUniqueID);
+            uint heroCurLevel = heroInfo._StrengthenLevel;
+            // Success is reported only below the enhance cap. CurSLevl is still sent as the
+            // current level + 1 either way.
+            bool bLevelUp = (heroCurLevel < Constant._Max_EnhanceLevel);
+            responseData.Add("bSucceed", bLevelUp);
+            responseData.Add("HeroUID", heroAUniqueID);
+            responseData.Add("MaterialHeroUID", heroBUniqueID);
+            responseData.Add("CurSLevl", heroCurLevel + 1);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENHANCE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgCompose(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            uint heroAUniqueID = HashParameters.Get(messageData, "heroAUniqueID", (uint)0);
+            uint heroBUniqueID = HashParameters.Get(messageData, "heroBUniqueID", (uint)0);
+            int actorCount = DataManager._Get.GetActorCount(-1);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_COMPOSE_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            // Unity's integer Random.Range excludes its maximum. With actorCount = 10, the result
+            // is 1 to 9.
+            uint heroCthoda = (uint)UnityEngine.Random.Range((int)1, actorCount);
+
+            responseData.Add("HeroAUniqueID", heroAUniqueID);
+            responseData.Add("HeroBUniqueID", heroBUniqueID);
+            // The merged hero keeps hero A's unique ID; only its hero ID changes.
+            responseData.Add("NewHeroUID", heroAUniqueID);
+            responseData.Add("NewHeroID", heroCthoda);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_COMPOSE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgCardLevelUp(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            uint heroUniqueID = HashParameters.Get(messageData, "heroUniqueID", (uint)0);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_CARDLEVELUP_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            UserData userData = FriendManager._Get.userData;
+            Context.Item.HeroDataBase heroInfo = userData._MyHeros.GetCharacter(heroUniqueID);
+
+            responseData.Add("HeroUniqueID", heroUniqueID);
+
+            // At LEVELMAX no CurExp is sent. Below it, CurExp is the maximum exp of the current
+            // level, since newLevel - 1 is the hero's present level.
+            if ((uint)LEVEL_CARD.LEVELMAX != heroInfo._Level)
+            {
+                uint newLevel = heroInfo._Level + 1;
+                uint expMax = (uint)DataManager._Get.GetMaxExpByLevel(heroInfo._ActorData.RoleExpID, (int)newLevel - 1);
+                responseData.Add("CurExp", expMax);
+            }
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_CARDLEVELUP_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void FillPVPTarget(Hashtable messageData)
+        {
+        }
+
+        private void FillFastRankInfo(Hashtable data, Hashtable messageData)
+        {
+            ArrayList infos = new ArrayList();
+            for (int i = 0; i < 3; ++i)
+            {
+                // The pool must not be empty. The index runs from 0 to Count - 1 because the
+                // maximum is excluded.
+                OfflinePlayerData tempData = offlinePlayerList[UnityEngine.Random.Range(0, offlinePlayerList.Count)];
+                Hashtable table = new Hashtable();
+                table.Add("Account", tempData.account);
+                // Record times run from 50 to 119, and hero counts from 1 to 3; the upper bounds
+                // are excluded.
+                table.Add("Time", UnityEngine.Random.Range((int)50, 120));
+                ArrayList heroListItem = new ArrayList();
+                int cur = UnityEngine.Random.Range((int)1, 4);
+                for (int j = 0; j < cur; ++j)
+                    heroListItem.Add(1);
+                table.Add("HeroList", heroListItem);
+                infos.Add(table);
+            }
+            messageData.Add("RecordList", infos);
+        }
+
+        private void HandleMsgRandomOneShotItem(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_RANDOMONESHOTITEM_RES);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_RANDOMONESHOTITEM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgEnterBattle(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            uint stageId = HashParameters.Get(messageData, "stage", (uint)1);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ENTERSCENE_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            responseData.Add("SceneID", stageId);
+            // get current raidskey
+            uint raidsKeyCurrent = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_RAIDSKEY);
+            // The unsigned decrement wraps to uint.MaxValue when the key count is already 0.
+            raidsKeyCurrent--;
+            responseData.Add("CurRaidsKey", raidsKeyCurrent);
+
+            uint roleId = HashParameters.Get(messageData, "roleID", (uint)0);
+            OfflinePlayerData playerData = null;
+            // Looks up the opponent by role ID. Hero info is attached only when the ID matches a
+            // generated player; otherwise the reply carries just the scene and key count.
+            foreach(KeyValuePair<string, OfflinePlayerData> item in offlinePlayers)
+            {
+                if (item.Value.roleID == roleId)
+                {
+                    playerData = item.Value;
+                    break;
+                }
+            }
+            if (playerData != null)
+                FillHeroInfo(responseData, playerData.equippedHeros, playerData.heroList);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENTERSCENE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgEndScene(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            int gainSilver = HashParameters.Get(messageData, "gainSilver", (int)0);
+            int gainExp = HashParameters.Get(messageData, "gainExp", (int)0);
+
+            // get current money
+            uint moneyCurrent = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_SLIVER);
+            // gainSilver is cast to uint. A negative gain therefore wraps around instead of
+            // subtracting.
+            moneyCurrent += (uint)gainSilver;
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ENDSCENE_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            responseData.Add("CurSilver", moneyCurrent);
+            responseData.Add("UseTime", LevelManager._Controller.GetTotalTime());
+            UserData userData = FriendManager._Get.userData;
+            ArrayList userTeamData = new ArrayList();
+            for (int i = 0; i < userData._MyTeams._BattleTeam.Count; ++i)
+            {
+                uint heroId = userData._MyTeams._BattleTeam.GetTeamMember(i);
+                // A team member ID of 0 marks an empty slot, so it is skipped.
+                if (0 < heroId)
+                {
+                    Context.Item.HeroDataBase heroInfo = userData._MyHeros.GetCharacter(heroId);
+                    Hashtable teamItem = new Hashtable();
+                    teamItem.Add("HeroUID", heroId);
+                    // The reply carries the new total exp, not the gain. For example, 40 existing
+                    // plus 25 gained gives 65.
+                    teamItem.Add("CurExp", heroInfo._Exp + gainExp);
+                    userTeamData.Add(teamItem);
+                }
+            }
+            responseData.Add("HeroExp", userTeamData);
+
+            LEVEL_END_REASON clear = (LEVEL_END_REASON)HashParameters.Get(messageData, "reason", (byte)(0));
+            // Loot is added when the end reason is anything other than SUCCESS. The loot is three
+            // hero-exp rewards of 100 each.
+            if (LEVEL_END_REASON.SUCCESS != clear)
+            {
+                ++dungeonClearCount;
+                ArrayList rewards = new ArrayList();
+                for (int i = 0; i < 3; ++i)
+                {
+                    Hashtable reward = new Hashtable();
+                    reward.Add("LootType", (byte)COMMONITEM_TYPE.CT_HEROEXP);
+                    reward.Add("NumOrID", 100);
+                    rewards.Add(reward);
+                }
+                responseData.Add("LootList", rewards);
+            }
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENDSCENE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgLeaveScene(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_LEAVESCENE_RES);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_LEAVESCENE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgEnterEndless(Hashtable request, Action<int, string, string> responseHandler)
+        {
+        }
+
+        private void HandleMsgEndEndless(Hashtable request, Action<int, string, string> responseHandler)
+        {
+        }
+
+        private void HandleMsgEnterBoss(Hashtable request, Action<int, string, string> responseHandler)
+        {
+        }
+
+        private void HandleMsgEnterPVP(Hashtable request, Action<int, string, string> responseHandler)
+        {
+        }
+
+        private void HandleMsgEndPVP(Hashtable request, Action<int, string, string> responseHandler)
+        {
+        }
+
+        #endregion
+
+        #region Chat
+
+        private void InitChat()
+        {
+            secondsRefresh = new TimeEvent(2f, RefreshRobotChat, null, 0);
+            TimeEventController.RegisterTimeEvent(secondsRefresh, false);
+        }
+
+        /// <summary>
+        /// A fresh one-shot event is registered on every tick, so robot chat repeats every 2
+        /// seconds for the life of this object.
+        /// </summary>
+        private void RefreshRobotChat(object parameter)
+        {
+            UpdateChatMessages();
+
+            secondsRefresh = new TimeEvent(2f, RefreshRobotChat, null, 0);
+            TimeEventController.RegisterTimeEvent(secondsRefresh, false);
+        }
+
+        private void UpdateChatMessages()
+        {
+            friends = FriendManager._Get.GetFriendList();
+            // With no friends there is nobody to speak, so no chat is produced.
+            if (0 >= friends.Length) return;
+            UpdateSystemMessage();
+            UpdateChatMessage();
+            UpdateChannelChangeMessage();
+        }
+
+        private void UpdateSystemMessage()
+        {
+            PlayerData playerData = friends[UnityEngine.Random.Range(0, friends.Length)];
+            ActorData actor = DataManager._Get.GetActorData(playerData._LatestActorID);
+            // The range includes SMT_WORLDBOSS and excludes SMT_ADVENTURE.
+            SYSTEM_MESSAGE_TYPE messageType =
+                (SYSTEM_MESSAGE_TYPE)UnityEngine.Random.Range((int)SYSTEM_MESSAGE_TYPE.SMT_WORLDBOSS, (int)SYSTEM_MESSAGE_TYPE.SMT_ADVENTURE);
+        }
+
+        private void UpdateChatMessage()
+        {
+            PlayerData playerData = friends[UnityEngine.Random.Range(0, friends.Length)];
+            string charMax = Localization.Localize("UI_ROBOT_CHAT_MAX");
+            // "UI_ROBOT_CHAT_MAX" must localize to a plain integer, or Convert throws. Lines
+            // UI_ROBOT_CHAT0 to UI_ROBOT_CHAT(max - 1) must exist.
+            Int32 max = Convert.ToInt32(charMax);
+            int index = UnityEngine.Random.Range(0, max);
+            string message = Localization.Localize(string.Format("UI_ROBOT_CHAT{0}", index));
+            // The "UI_CHAT_NORMAL" format takes the role ID, the account and the message, in that
+            // order.
+            TSingleton<ChatManager>._Get.AddChatMessage(string.Format(Localization.Localize("UI_CHAT_NORMAL"), playerData.roleID, playerData.account, message));
+        }
+
+        private void UpdateChannelChangeMessage()
+        {
+        }
+        #endregion
+
+        #region Buy items
+
+        private void HandMsgBuyItem(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_BUYITEM_RES);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_BUYITEM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        #endregion
+
+        #region Other logic
+
+        private void InitFriend()
+        {
+            List<string> names = new List<string>();
+            // Creates 200 fake accounts, "projectSG0" to "projectSG199". Their role IDs run from 2
+            // to 201, which leaves role ID 1 for the local player sent at login.
+            for (int i = 0; i < 200; ++i)
+                names.Add("projectSG" + i);
+
+            string[] profileImages = new string[]
+                {
+                    AppManager._Get.GetAssetRootUrl() + "LocalUserProfileTexture/shejiaotouxiang01.png",
+                    AppManager._Get.GetAssetRootUrl() + "LocalUserProfileTexture/shejiaotouxiang02.png",
+                    AppManager._Get.GetAssetRootUrl() + "LocalUserProfileTexture/shejiaotouxiang03.png",
+                    AppManager._Get.GetAssetRootUrl() + "LocalUserProfileTexture/shejiaotouxiang04.png",
+                    AppManager._Get.GetAssetRootUrl() + "LocalUserProfileTexture/shejiaotouxiang05.png",
+                    AppManager._Get.GetAssetRootUrl() + "LocalUserProfileTexture/shejiaotouxiang06.png",
+                    AppManager._Get.GetAssetRootUrl() + "LocalUserProfileTexture/shejiaotouxiang07.png"
+                };
+
+            List<uint> actorIDs = new List<uint>();
+            IEnumerator enumerator = DataManager._Get.GetActorEnumerator();
+            while (null != enumerator && enumerator.MoveNext())
+            {
+                if (null == enumerator.Current) continue;
+                ActorData actorData = (ActorData)enumerator.Current;
+                if (0 == actorData.visible || !actorData.isActivity)
+                    continue;
+                actorIDs.Add(actorData.RolePID);
+            }
+
+            int count = actorIDs.Count;
+            // List order matters. Index 0 becomes the login friend (loginFriendIndex starts at 0).
+            // Indices 1 to 7 become invitations, and indices 8 and up become suggestions.
+            for (int i = 0; i < names.Count; ++i)
+            {
+                string account = names[i];
+                OfflinePlayerData data = new OfflinePlayerData();
+                data.roleID = (uint)(2 + i);
+                data.nick = account;
+                data.account = account;
+                data.profileImage = profileImages[UnityEngine.Random.Range(0, profileImages.Length)];
+                // Equipped slots hold unique IDs 1 to N. These match the unique IDs given to the
+                // heroes created just below, so every slot points at an existing hero.
+                for (uint equipped = 0; equipped < Constant._Max_TeamHerosCount; ++equipped)
+                    data.equippedHeros[equipped] = equipped + 1;
+                for (int hero = 0; hero < Constant._Max_TeamHerosCount; ++hero)
+                {
+                    // At least one visible, active actor must exist. With an empty list,
+                    // Random.Range(0, 0) returns 0 and the index throws.
+                    uint heroPid = actorIDs[UnityEngine.Random.Range(0, count)];
+                    Context.Item.HeroDataBase heroItem = new Context.Item.HeroDataBase();
+                    heroItem._Owner = FriendManager._Get.userData;
+                    heroItem._UniqueID = (uint)(hero + 1);
+                    heroItem._ID = heroPid;
+                    data.heroList.Add(heroItem);
+                }
+                offlinePlayers.Add(data.account, data);
+                offlinePlayerList.Add(data);
+            }
+
+            // Invitations take indices 1 to 7 (requestFriendIndex up to requestFriendIndex +
+            // requestFriendCount - 1). Accounts that are already friends are skipped.
+            for (int i = requestFriendIndex; i < requestFriendIndex + requestFriendCount; ++i)
+            {
+                if (null != FriendManager._Get.FindFriend(offlinePlayerList[i].account))
+                    continue;
+                gameFriendsInvitations.Add(offlinePlayerList[i].account);
+            }
+            // Suggestions start at index 8, right after the invitation range, so the two lists
+            // never share an account.
+            for (int i = suggestFriendIndex; i < offlinePlayerList.Count; ++i)
+            {
+                if (null != FriendManager._Get.FindFriend(offlinePlayerList[i].account))
+                    continue;
+                gameFriendsSuggestions.Add(offlinePlayerList[i].account);
+            }
+        }
+
+        private void FillLoginFriends(Hashtable messageData)
+        {
+            // Only the one player at loginFriendIndex is sent as a friend at login.
+            OfflinePlayerData tempData = offlinePlayerList[loginFriendIndex];
+            FillFriend(messageData, tempData);
+        }
+
+        private void FillInviteList(Hashtable messageData)
+        {
+            ArrayList inviteList = new ArrayList();
+            for (int i = 0; i < gameFriendsInvitations.Count; ++i)
+            {
+                OfflinePlayerData tempData = null;
+                offlinePlayers.TryGetValue(gameFriendsInvitations[i], out tempData);
+                FillOverviewData(inviteList, tempData);
+            }
+            messageData.Add("FriendInviteList", inviteList);
+        }
+
+        private void FillSuggestList(Hashtable data, Hashtable messageData)
+        {
+            ArrayList suggestList = new ArrayList();
+
+            for (int i = 0; i < gameFriendsSuggestions.Count; ++i)
+            {
+                OfflinePlayerData tempData = null;
+                offlinePlayers.TryGetValue(gameFriendsSuggestions[i], out tempData);
+                FillOverviewData(suggestList, tempData);
+            }
+            messageData.Add("FriendSuggestList", suggestList);
+        }
+
+        private void FillHeroInfo(Hashtable fillTarget, uint[] equippedHeros, List<Context.Item.HeroDataBase> heros)
+        {
+            ArrayList equippment = new ArrayList();
+            for (uint i = 0; i < equippedHeros.Length; ++i)
+                equippment.Add(equippedHeros[i]);
+            fillTarget.Add("PlayHeroUniqueID", equippment);
+            ArrayList list = new ArrayList();
+            for (int i = 0; i < heros.Count; ++i)
+            {
+                Context.Item.HeroDataBase tempData = heros[i];
+                Hashtable heroInfo = new Hashtable();
+                heroInfo.Add("UniqueID", tempData._UniqueID);
+                heroInfo.Add("HeroID", tempData._ID);
+                heroInfo.Add("CurExp", 5);
+                heroInfo.Add("CurSLevl", 0);
+                list.Add(heroInfo);
+            }
+            fillTarget.Add("HeroInfo", list);
+        }
+
+        private void FillFriend(Hashtable messageData, OfflinePlayerData offline)
+        {
+            // Appends to an existing "FriendList" if one is present, so repeated calls build a
+            // single list.
+            ArrayList friends = HashParameters.Get(messageData, "FriendList", (ArrayList)null);
+            if (null == friends)
+            {
+                friends = new ArrayList();
+                messageData.Add("FriendList", friends);
+            }
+            FillOverviewData(friends, offline);
+        }
+
+        private void FillOverviewData(ArrayList array, OfflinePlayerData offline)
+        {
+            Hashtable friendInfo = new Hashtable();
+            friendInfo.Add("RoleID", offline.roleID);
+            friendInfo.Add("PlatformAccount", offline.account);
+            friendInfo.Add("Account", offline.nick);
+            friendInfo.Add("profile_image_url", offline.profileImage);
+            // Every offline player must have at least one hero, because slot 0 is read here.
+            friendInfo.Add("NearestHero", offline.heroList[0]._ActorData.RolePID);
+            // Produces 0 to 259199 seconds, which is just under three days (3 × 24 × 3600 =
+            // 259200).
+            friendInfo.Add("LastLoginTime", UnityEngine.Random.Range(0, 259200));
+            array.Add(friendInfo);
+        }
+
+        private void HandleMsgAskPlayerInfo(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            GET_PLAYERINFO getType = (GET_PLAYERINFO)HashParameters.Get(messageData, "param", (int)0);
+
+            // Only the SHOW and HOME types get an answer. Any other param value sends no response.
+            switch (getType)
+            {
+                case GET_PLAYERINFO.PLAYERINFO_SHOW:
+                    HandleMsgSearchFriend(request, responseHandler);
+                    break;
+                case GET_PLAYERINFO.PLAYERINFO_HOME:
+                    HandleMsgViewPlayerHome(request, responseHandler);
+                    break;
+            }
+        }
+
+        private void HandleMsgViewPlayerHome(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            string account = HashParameters.Get(messageData, "desplayer", string.Empty);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETPLAYERINFO_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            OfflinePlayerData playerData;
+            // An unknown account returns a reply without hero info instead of failing.
+            offlinePlayers.TryGetValue(account, out playerData);
+            if (null != playerData)
+                FillHeroInfo(responseData, playerData.equippedHeros, playerData.heroList);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETPLAYERINFO_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgSearchFriend(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            string account = HashParameters.Get(messageData, "desplayer", string.Empty);
+            OfflinePlayerData offline = null;
+            offlinePlayers.TryGetValue(account, out offline);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETPLAYERINFO_RES);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETPLAYERINFO_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgRequestGameFriend(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            string account = HashParameters.Get(messageData, "desplayer", string.Empty);
+            // Removing an account that is not suggested does nothing.
+            gameFriendsSuggestions.Remove(account);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_REQUESTFRIEND_RES);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_REQUESTFRIEND_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgAddGameFriend(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ADDFRIEND_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            string account = HashParameters.Get(messageData, "desplayer", string.Empty);
+            OfflinePlayerData offline = null;
+            offlinePlayers.TryGetValue(account, out offline);
+            // The requested account must be one of the generated players; FillFriend would fail on
+            // null.
+            GeneralUtils.Assert(null != offline);
+            FillFriend(responseData, offline);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ADDFRIEND_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgDeleteGameFriendRequest(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            string account = HashParameters.Get(messageData, "desplayer", string.Empty);
+            // Removing an account that is not invited does nothing.
+            gameFriendsInvitations.Remove(account);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_DELREQUEST_RES);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_DELREQUEST_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgGiveFriendshipPoint(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GIVEFRIENDSHIP_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            // Reports the last give time as 120 (2 × 60).
+            responseData.Add("LastGiveTime", 2 * 60);
+            this.giveFriendPoint += 10;
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GIVEFRIENDSHIP_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgDeleteGameFriend(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_DELFRIEND_RES);
+            // The error is returned once the count reaches the limit. The counter still rises
+            // after every request, including the failing ones.
+            if (Constant._Max_GameFriendsDelete <= deleteGameFriendCount)
+            {
+                responseMessage.Add("errorno", (int)GAMEFRIEND_ERROR.GE_COPY_FRIEND);
+            }
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_DELFRIEND_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+
+            deleteGameFriendCount++;
+        }
+
+        #endregion
+
+        #region For GM
+
+        /// <summary>
+        /// Positions of the tokens in a space-separated GM command string.
+        /// </summary>
+        enum COMMAND_COLUMN : int {
+            COLUMN_ATGM = 0,
+            COLUMN_TARGET,
+            COLUMN_ACTION
+        }
+
+        private void InitGMHandlers()
+        {
+            gmHandlers = new Hashtable();
+            // Keys take the form "target#action", built from columns 1 and 2 of the command.
+            gmHandlers.Add("m#m", new Action<string, Hashtable, Action<int, string, string>>(HandleGMMoneyMake));
+        }
+
+        private void HandleMsgGMCMD(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            string command = HashParameters.Get(messageData, "command", string.Empty);
+            if (string.IsNullOrEmpty(command))
+                return;
+            // Commands are split on single spaces. Column 0 is never examined; columns 1 and 2
+            // form the lookup key. For example, "@gm m m 2 500" gives the key "m#m". A command
+            // with fewer than three tokens cannot be indexed here.
+            string[] commands=System.Text.RegularExpressions.Regex.Split(command, " ");
+            string commandAsKey=string.Format("{0}#{1}", commands[(int)COMMAND_COLUMN.COLUMN_TARGET],commands[(int)COMMAND_COLUMN.COLUMN_ACTION]);
+
+            Action<string, Hashtable, Action<int, string, string>> gmHandler = null;
+            // An empty command, or one with an unregistered key, sends no response at all.
+            if (gmHandlers.ContainsKey(commandAsKey))
+            {
+                gmHandler=(Action<string, Hashtable, Action<int, string, string>>)gmHandlers[commandAsKey];
+                Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GMCMD_RES);
+                GeneralUtils.Invoke(gmHandler, command, responseMessage, responseHandler, false);
+            }
+        }
+
+        private void HandleGMMoneyMake(string GMString, Hashtable responseMessage, Action<int, string, string> responseHandler)
+        {
+            string[] commands = System.Text.RegularExpressions.Regex.Split(GMString, " ");
+            MONEY_TYPE type = (MONEY_TYPE)Convert.ToInt32(commands[3]);
+            uint count=Convert.ToUInt32(commands[4]);
+            FriendManager._Get.userData.SetMoney(type, count);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GMCMD_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        #endregion
+
+        #region HandleMsgGameLogin
+
+        private void HandleMsgGameLogin(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GAMELOGIN_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            responseData.Add("RoleID", 1);
+            responseData.Add("MaxSceneID", (ushort)1686);
+            responseData.Add("MaxEquipMent", 30);
+            responseData.Add("MaxFriend", 50);
+            responseData.Add("MaxHero", 30);
+            responseData.Add("CurServerTime", 0);
+            responseData.Add("CurGuidIndex", (byte)0);
+
+            // Event Counter
+            ArrayList eventDatasRecord = new ArrayList();
+            // Builds five event counters indexed by EVENT_TYPE value. Types not matched below fall
+            // back to the endless limits. Each counter reports one use already spent (countMax -
+            // 1).
+            for (int i = 0; i < 5; ++i)
+            {
+                Hashtable eventRecord = new Hashtable();
+                int countMax = Constant._Max_Endless;
+                int limitTime = Constant._Survivior_RefreshTime;
+                if ((int)EVENT_TYPE.MASTERPVP == i)
+                {
+                    countMax = Constant._Max_PVPNew;
+                    limitTime = Constant._PVPNew_RefreshTime;
+                }
+                else if ((int)EVENT_TYPE.MASTERSERVER == i)
+                {
+                    countMax = Constant._Max_PVPMaster;
+                    limitTime = Constant._PVPMaster_RefreshTime;
+                }
+                else if ((int)EVENT_TYPE.WORLDBOSS == i)
+                {
+                    countMax = Constant._Max_Boss;
+                    limitTime = Constant._WorldBoss_RefreshTime;
+                }
+                eventRecord.Add("dwEventNum", countMax - 1);
+                // Every record gets the PVP master refresh time as its event time, whatever its
+                // type.
+                eventRecord.Add("dwEventTime", Constant._PVPMaster_RefreshTime);
+                eventDatasRecord.Add(eventRecord);
+            }
+            responseData.Add("SpecilEvents", eventDatasRecord);
+
+            // testdata
+            Hashtable heroInfo = new Hashtable();
+            ArrayList heroIDs = new ArrayList();
+            ArrayList uniqueIDs = new ArrayList();
+            // Two preset heroes receive unique IDs 1 and 2, in this order. The same hero IDs fill
+            // the single team's slots below.
+            uint[] presetHeroID = {
+                162,176
+            };
+            for (int i = 0; i < presetHeroID.Length; i++)
+            {
+                uniqueIDs.Add(i + 1);
+                heroIDs.Add(presetHeroID[i]);
+            }
+            heroInfo.Add("UniqueID", uniqueIDs);
+            heroInfo.Add("HeroID", heroIDs);
+            responseData.Add("HeroInfo", heroInfo);
+
+            //testdata
+            ArrayList teams = new ArrayList();
+            Hashtable team = new Hashtable();
+            ArrayList heroSlots = new ArrayList();
+            team.Add("HeroSlots", heroSlots);
+            teams.Add(team);
+            for (int i = 0; i < presetHeroID.Length; i++)
+            {
+                heroSlots.Add(presetHeroID[i]);
+            }
+            responseData.Add("HeroTeams", teams);
+            responseData.Add("TeamNum", 1);
+
+            //Fastest
+            Hashtable records = new Hashtable();
+            ArrayList timeOfLost = new ArrayList();
+            IEnumerator enumerator = DataManager._Get.GetLevelEnumerator();
+            // The first MoveNext happens before the loop, so the do-while reads Current at least
+            // once. The level table must therefore hold at least one entry. Each level gets a
+            // random fastest time from 30 to 149.
+            enumerator.MoveNext();
+            do
+            {
+                LevelData data = (LevelData)enumerator.Current;
+                timeOfLost.Add(UnityEngine.Random.Range(30, 150));
+            }
+            while (enumerator.MoveNext());
+            records.Add("Fastest", timeOfLost);
+            responseData.Add("RoleRecord", records);
+
+            responseData.Add("Account", "MyAccount");
+
+            Hashtable chat = new Hashtable();
+            chat.Add("ip", "192.168.7.180");
+            chat.Add("port", 10000);
+            responseData.Add("chat", chat);
+
+            ArrayList money = new ArrayList();
+            // Sends 13 money entries, each set to 3.
+            for (int i = 0; i < 13; ++i)
+                money.Add(3);
+            responseData.Add("Money", money);
+            FillLoginFriends(responseData);
+            FillInviteList(responseData);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GAMELOGIN_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+        #endregion
+
+        #region HandleMsgGetInfo
+
+        private void HandleMsgGetInfo(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETINFO_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            int type = HashParameters.Get(messageData, "infoType", (int)0);
+            GET_INFO_TYPE getTypeValue = (GET_INFO_TYPE)type;
+            switch (getTypeValue)
+            {
+                case GET_INFO_TYPE.RECOMMEND_FRIEND:
+                    FillSuggestList(messageData, responseData);
+                    break;
+                case GET_INFO_TYPE.RANK_ENDLESS:
+                    FillEndlessRank(messageData, responseData);
+                    break;
+                case GET_INFO_TYPE.RANK_MYPOS:
+                    FillMyRankPos(messageData, responseData);
+                    break;
+                case GET_INFO_TYPE.SCENE_FASTRANK:
+                    FillFastRankInfo(messageData, responseData);
+                    break;
+                default:
+                    break;
+            }
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETINFO_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+        #endregion
+
+        #region handle MSG_GETHEROINFO_REQ
+        private void HandleMsgGetHeroInfo(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETHEROINFO_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            ArrayList heroList = new ArrayList();
+            bool bSetedMount = false;
+            // Every visible actor is sent as a hero whose unique ID equals its RolePID. Only the
+            // first one gets an equipment list holding unique ID 1, the first ID handed out by the
+            // equipment handler.
+            IEnumerator enumerator = DataManager._Get.GetActorEnumerator();
+            while (null != enumerator && enumerator.MoveNext())
+            {
+                if (null == enumerator.Current) continue;
+                ActorData actorData = (ActorData)enumerator.Current;
+                if (0 == actorData.visible)
+                    continue;
+                Hashtable heroInfo = new Hashtable();
+                heroInfo.Add("UniqueID", actorData.RolePID);
+                heroInfo.Add("HeroID", actorData.RolePID);
+                heroInfo.Add("CurExp", 5);
+                heroInfo.Add("CurSLevl", 0);
+                if (!bSetedMount)
+                {
+                    ArrayList equipmentList = new ArrayList();
+                    equipmentList.Add(1);
+                    heroInfo.Add("EquipMent", equipmentList);
+                    bSetedMount = true;
+                }
+                heroList.Add(heroInfo);
+            }
+            responseData.Add("HeroInfo", heroList);
+            responseData.Add("Over", true);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETHEROINFO_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+        #endregion
+
+        #region handle MSG_GETEQUIPMENTINFO_REQ
+        private void HandleMsgGetEquipmentInfo(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETEQUIPMENTINFO_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            ArrayList equipList = new ArrayList();
+            IEnumerator enumerator = DataManager._Get.GetEquipEnumerator();
+            // Equipment unique IDs are numbered from 1 in enumeration order. Null entries are
+            // skipped and do not use up a number.
+            uint idCount = 1;
+            while (null != enumerator && enumerator.MoveNext())
+            {
+                if (null == enumerator.Current) continue;
+                Hashtable equipInfo = new Hashtable();
+                EquipData data = (EquipData)enumerator.Current;
+                equipInfo.Add("UniqueID", idCount++);
+                equipInfo.Add("EquipMentID", data.id);
+                equipList.Add(equipInfo);
+            }
+            responseData.Add("Over", true);
+            responseData.Add("EquipMentInfo", equipList);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETEQUIPMENTINFO_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+        #endregion
+        #region Handle items binding
+
+        private void HandleMsgEquipInventory(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_EQUIPIENTORY_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_EQUIPIENTORY_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgDealItem(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_DEALITEM_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            responseData.Add("ItermUID", HashParameters.Get(messageData, "itemUID", (uint)0));
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_DEALITEM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void HandleMsgGetMailReward(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETMAILREWARD_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            responseData.Add("errorno", (int)MAIL_ERROR.ME_RECEIVE_ARCHIVERECORD);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETMAILREWARD_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+
+        private void FillEndlessRank(Hashtable data, Hashtable messageData)
+        {
+            ArrayList rankList = new ArrayList();
+
+            int position = HashParameters.Get(data, "param", 1);
+            int _Max_EndlessRankCount = 50;
+            // Returns 50 entries starting at the requested position. With the default of 1,
+            // positions 1 to 50 are covered. The slot equal to myRank (100) shows the local
+            // player's account; the others are random fake players and may repeat.
+            for (int i = position; i < position + _Max_EndlessRankCount; ++i)
+            {
+                Hashtable info = new Hashtable();
+                OfflinePlayerData tempData = null;
+                if (i == myRank)
+                {
+                    myData.account = FriendManager._Get.userData.account;
+                    tempData = myData;
+                }
+                else
+                {
+                    tempData = offlinePlayerList[UnityEngine.Random.Range(0, offlinePlayerList.Count)];
+                }
+                info.Add("Account", tempData.account);
+                info.Add("Point", 0);
+                info.Add("Postion", 0);
+                rankList.Add(info);
+            }
+
+            messageData.Add("PlayerList", rankList);
+        }
+
+        private void FillMyRankPos(Hashtable data, Hashtable messageData)
+        {
+            ArrayList posList = new ArrayList();
+            ArrayList percentList = new ArrayList();
+            messageData.Add("MyPostion", posList);
+            messageData.Add("MyPecentPos", percentList);
+
+            // The single-whole category shows myRank. Every other category gets a random position
+            // from 999 to 9999.
+            for (int i = 0; i < (int)ENDLESS_RENAME.ER_MAX; ++i)
+            {
+                if ((int)ENDLESS_RENAME.ER_SINGLEWHOLE == i)
+                {
+                    posList.Add(myRank);
+                }
+                else
+                {
+                    posList.Add(UnityEngine.Random.Range(999, 10000));
+                }
+                // Min and max are equal, so this is always 100.
+                percentList.Add(UnityEngine.Random.Range(100, 100));
+            }
+        }
+
+
+        private void HandleMsgGetMissionRewards(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETMISSIONREWARDS_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+
+            // A missing or empty task list adds no "TaskList" key; the reply then carries only the
+            // message id.
+            GenerateRewardReceivedMissionData(HashParameters.Get(messageData, "taskIDList", (ArrayList)null), responseData);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETMISSIONREWARDS_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+        #endregion
+
+        #region HandleMsgChangeTeamMember
+
+        private void HandleMsgChangeTeamMember(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_HERO_CHANGETEAMMENU_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            responseData.Add("HeroUniqueID", HashParameters.Get(messageData, "heroUniqueID", (uint)0));
+            responseData.Add("HeroSlotA", HashParameters.Get(messageData, "heroSlotA", (byte)0));
+            responseData.Add("HeroSlotB", HashParameters.Get(messageData, "heroSlotB", (byte)0));
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_HERO_CHANGETEAMMENU_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+        #endregion
+        #region HandleMsgChangeTeamName
+
+        private void HandleMsgChangeTeamName(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_HERO_CHANGETEAMNAME_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_HERO_CHANGETEAMNAME_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+        #endregion
+        #region HandleMsgExpandLimit
+
+        private void HandleMsgExpandLimit(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_TEAMEXPAND_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_TEAMEXPAND_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+        #endregion
+        private class OfflinePlayerData
+        {
+            public string nick;
+            public string profileImage;
+            public string account;
+            public uint roleID;
+            public uint rating;
+            /// <summary>
+            /// The array is sized to one team, and a null ID means no hero is equipped yet.
+            /// InitFriend fills each slot with unique IDs 1 to N.
+            /// </summary>
+            public uint[] equippedHeros = new uint[Constant._Max_TeamHerosCount];
+            public List<Context.Item.HeroDataBase> heroList = new List<Context.Item.HeroDataBase>();
+        }
+    }
+}
