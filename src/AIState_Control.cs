@@ -35,7 +35,7 @@ public class AIState_Control : AIState
     private void Stand()
     {
         actor.EnableNavMeshUpdate(false);
-        actor.StopNavMesh(stand: false);
+        actor.StopNavMesh(withMoveOffset: false);
         actor._AnimComponent.Play("Idle");
     }
 

@@ -17,7 +17,7 @@ public class AIState_Dead : AIState
         // Make sure not moving
         actor._Collider.enabled = false;
         actor.EnableNavMeshUpdate(false);
-        actor.StopNavMesh(stand: false);
+        actor.StopNavMesh(withMoveOffset: false);
         actor.EnableNavMeshComponent(false);
 
         // Stop and play dead animation.
@@ -48,9 +48,9 @@ public class AIState_Dead : AIState
         if (CoreContext._Get._GameMode != GAME_MODE.PVP)
         {
 	        // Condition of destroy normal or boss actor(while control end destory the game object.)
-	        bool condition1 = CoreContext._Get._GameMode == GAME_MODE.NORMAL &&
+	        bool condition1 = CoreContext._Get._GameMode == GAME_MODE.DUNGEON &&
 	                    		 !actor.IsBoss() && !actor.IsControlledActor();
-	        bool condition2 = CoreContext._Get._GameMode != GAME_MODE.NORMAL && !actor.IsControlledActor();
+	        bool condition2 = CoreContext._Get._GameMode != GAME_MODE.DUNGEON && !actor.IsControlledActor();
 
 	        // Condition flasher(fade and remove) end.
 	        bool condition = condition1 || condition2;

@@ -10,7 +10,7 @@ public class AIState_Idle : AIState
 	protected override void Enter()
 	{
         actor.EnableNavMeshUpdate(false);
-        actor.StopNavMesh(stand: false);
+        actor.StopNavMesh(withMoveOffset: false);
 
         AnimationState idle = actor._AnimComponent.GetAnimationState("Idle");
         if (null != idle) idle.wrapMode = WrapMode.Loop; 

@@ -120,7 +120,7 @@ public sealed class AIState_Patrol : AIState
 
     private void Stand()
     {
-        actor.StopNavMesh(stand: false);
+        actor.StopNavMesh(withMoveOffset: false);
         actor.EnableNavMeshUpdate(false);
         actor._AnimComponent.Play("Idle");
     }

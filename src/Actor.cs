@@ -161,7 +161,7 @@ public class Actor : Avatar
 
     public bool IsAutoNextTransmit()
     {
-        return IsControlledActor() && GAME_MODE.PVE == TSingleton<CoreContext>._Get._GameMode && TSingleton<CoreContext>._Get._AutoPlay && null == _Target;
+        return IsControlledActor() && GAME_MODE.DUNGEON == TSingleton<CoreContext>._Get._GameMode && TSingleton<CoreContext>._Get._AutoPlay && null == _Target;
     }
 
     public bool IsControlledActor()
@@ -494,7 +494,7 @@ public class Actor : Avatar
         // In PVE, outside the basic-fight tutorial, only actors in the lowest group number are
         // eligible. The scan includes dead and inactive actors and indexes entries without a null
         // check.
-        if (GAME_MODE.PVE == TSingleton<CoreContext>._Get._GameMode && !TSingleton<CoreContext>._Get.IsTutorialPlaying(TUTORIAL_ID.BASE_FIGHT) && allActors.Length > 0)
+        if (GAME_MODE.DUNGEON == TSingleton<CoreContext>._Get._GameMode && !TSingleton<CoreContext>._Get.IsTutorialPlaying(TUTORIAL_ID.BASE_FIGHT) && allActors.Length > 0)
         {
             for (int i = 0; i < allActors.Length; ++i)
                 if (allActors[i]._Group < minGroup)
@@ -506,7 +506,7 @@ public class Actor : Avatar
         {
             if (null != allActors[i] && !allActors[i].IsDead() && allActors[i]._CachedGameObject.activeSelf)
             {
-                if (GAME_MODE.PVE == TSingleton<CoreContext>._Get._GameMode && !TSingleton<CoreContext>._Get.IsTutorialPlaying(TUTORIAL_ID.BASE_FIGHT) && allActors[i]._Group > minGroup)
+                if (GAME_MODE.DUNGEON == TSingleton<CoreContext>._Get._GameMode && !TSingleton<CoreContext>._Get.IsTutorialPlaying(TUTORIAL_ID.BASE_FIGHT) && allActors[i]._Group > minGroup)
                     continue;
 
                 Vector3 v3 = allActors[i].GetPosition() - GetPosition();

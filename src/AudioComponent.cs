@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Game.Extension;
 using Game.Extension.Utils;
 using Game.Extension.Asset;
-using Game.Extension.Network;
 using Game.Data;
 
 /// <summary>

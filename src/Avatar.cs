@@ -4,9 +4,6 @@
   using Game.Extension;
   using Game.Extension.Utils;
   using System.Collections.Generic;
-  using Game.GamePlayStats;
-  using Game.UI;
-  using Game.Utils;
 
   /// <summary>
   /// Character whose attachment points are looked up by node name once and cached in dummyNodes.

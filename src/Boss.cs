@@ -3,10 +3,7 @@
   using Game.Context;
   using Game.Context.Item;
   using Game.Extension;
-  using Game.GamePlayStats;
-  using Game.Utils;
   using Game.Extension.Utils;
-  using Game.KeyEvent;
 
   /// <summary>
   /// World boss: HP comes from Formula rather than actor data, and its skills, damage score and

@@ -30,7 +30,7 @@ public class BountyHunterItem : MonoExtension
 	{
 		UserData userData = FriendManager._Get.userData;
 
-		if(bountyType == BOUNTY_HUNTERS.BLACKMARKET) {
+		if(bountyType == BOUNTY_HUNTERS.BLACKMARKETEER) {
 			NGUITools.SetActiveSelf(disabledObject, false);
 			NGUITools.SetActiveSelf(acceptedObject, false);
 			// The coroutine is started by name, so it can only be stopped by the same name string.

@@ -135,7 +135,7 @@ public sealed class BuffComponent : ActorComponent
 			if (active)
 			{
 				// Calls DoEscape at once and then every second until the buff ends.
-				_Actor.Invoke("DoEscape", 0.0f, 1.0f);
+				_Actor.InvokeRepeating("DoEscape", 0.0f, 1.0f);
 			}
 			else
 			{

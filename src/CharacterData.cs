@@ -1,5 +1,4 @@
 using Game.Context.Item;
-using Map.Entrance;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -28,52 +27,52 @@ public class CharacterData : Game.Extension.Base
     /// </summary>
     public PVP_BONUS_TYPE[] _PVPBonus = new PVP_BONUS_TYPE[Game.Context.Constant._Max_TeamHerosCount];
 
-    public Game.Context.Item.Equipments _MyEquipments
+    public Equipments _MyEquipments
     {
         get
         {
             if (null == myEquipments)
             {
-                myEquipments = new Game.Context.Item.Equipments();
+                myEquipments = new Equipments();
                 myEquipments._Owner = this;
             }
             return myEquipments;
         }
     }
 
-    public Game.Context.Item.Teams _MyTeams
+    public Teams _MyTeams
     {
         get
         {
             if (null == myTeams)
             {
-                myTeams = new Game.Context.Item.Teams();
+                myTeams = new Teams();
                 myTeams._Owner = this;
             }
             return myTeams;
         }
     }
 
-    public Game.Context.Item.Heros _MyHeros
+    public Heros _MyHeros
     {
         get
         {
             if (null == myHeros)
             {
-                myHeros = new Game.Context.Item.Heros();
+                myHeros = new Heros();
                 myHeros._Owner = this;
             }
             return myHeros;
         }
     }
 
-    public Game.Context.Item.Fragments _MyFragments
+    public Fragments _MyFragments
     {
         get
         {
             if (null == myFragments)
             {
-                myFragments = new Game.Context.Item.Fragments();
+                myFragments = new Fragments();
                 myFragments._Owner = this;
             }
             return myFragments;

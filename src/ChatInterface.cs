@@ -6,7 +6,6 @@ using Game.Context.Chat;
 using Game.Data;
 using Game.Extension;
 using Game.Extension.Utils;
-using Game.Procedure;
 
 /// <summary>
 /// 频道选择对话框

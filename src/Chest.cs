@@ -1,7 +1,6 @@
   using UnityEngine;
   using Game.Extension;
   using Game.Extension.Utils;
-  using Game.Utils;
   using Game.Context;
   using Game.Data;
   using Game.Extension.Asset;
@@ -70,7 +69,7 @@
           OBJECT_COMMAND cmd = param.Get<OBJECT_COMMAND>("CMD");
           switch (cmd)
           {
-              case OBJECT_COMMAND.CHEST_GET_HIT:
+              case OBJECT_COMMAND.CMD_GET_HIT:
                   var result = param.Get<SkillResult>("Result");
                   var hitData = result.hitData;
                   var attacker = param.Get<Actor>("Attacker");
@@ -124,7 +123,7 @@
               Invoke("ChestDead", _anim[_data.keyEventId].length);
 
               var clip = UnityUtils.Load<AudioClip>("Audio/SFX/SFX_UI_DropBoxOpen", false);
-              GlobalMonoSingleton<AudioManager>._Get.PlaySfx(AudioManager.AUDIOSRC_INDEX.COMMON, clip);
+              GlobalMonoSingleton<AudioManager>._Get.PlaySfx(0, clip);
           }
      }
 

@@ -12,7 +12,6 @@ using Game.Context;
 using Game.Context.Friend;
 using Game.Data;
 using Game.Extension.Time;
-using Game.Context.DataCache;
 using Game.Extension;
 using Game.Extension.Utils;
 

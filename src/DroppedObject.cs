@@ -1,7 +1,6 @@
 using UnityEngine;
 using Game.Context;
 using Game.Data;
-using Game.Utils;
 using System.Collections;
 
 /// <summary>

@@ -656,7 +656,7 @@ public class EmbattleInterface : InterfacePage, IGuideObject
 		}
 		
 		// A missing ExpandType falls back to END, which fails the HERO assertion.
-		var limitType = (Game.Context.DataCommunication.LIMIT_EXPAND_TYPE)HashParameters.Get<byte>(data, "ExpandType", (byte)Game.Context.DataCommunication.LIMIT_EXPAND_TYPE.END);
+		var limitType = (Game.Context.DataCommunication.LIMIT_EXPAND_TYPE)HashParameters.Get<byte>(data, "ExpandType", (byte)Game.Context.DataCommunication.LIMIT_EXPAND_TYPE.MAX);
 		
 		Game.Extension.Utils.GeneralUtils.Assert(limitType == Game.Context.DataCommunication.LIMIT_EXPAND_TYPE.HERO);
 		
@@ -731,7 +731,7 @@ public class EmbattleInterface : InterfacePage, IGuideObject
 
 		int curLimit = HashParameters.Get<int>(data, "CurLimit", 0);
 
-		var expandType = (Game.Context.DataCommunication.LIMIT_EXPAND_TYPE)HashParameters.Get<byte>(data, "ExpandType", (byte)Game.Context.DataCommunication.LIMIT_EXPAND_TYPE.END);
+		var expandType = (Game.Context.DataCommunication.LIMIT_EXPAND_TYPE)HashParameters.Get<byte>(data, "ExpandType", (byte)Game.Context.DataCommunication.LIMIT_EXPAND_TYPE.MAX);
 
 		Game.Extension.Utils.GeneralUtils.Assert(expandType == Game.Context.DataCommunication.LIMIT_EXPAND_TYPE.TEAM);
 

@@ -131,7 +131,7 @@ public class EndlessController : LevelController {
 		GlobalMonoSingleton<CameraManager>._Get.currentGameCamera.AreaPos	= mainRoot.transform.position;
 
 		CreatePlayers(startPoint.transform.position, startPoint.transform.rotation);
-        Utils.GeneralUtils.Invoke(ref preloadComplete, true, true);
+        GeneralUtils.Invoke(ref preloadComplete, true, true);
 	}
 	#endregion
 	
@@ -201,7 +201,7 @@ public class EndlessController : LevelController {
 		SetTargetFx(null);
 		SetTargetEnemy(null);
 
-		var failAudio						= Utils.UnityUtils.Load<AudioClip>("Audio/SFX/SFX_Lose");
+		var failAudio						= UnityUtils.Load<AudioClip>("Audio/SFX/SFX_Lose");
 		GlobalMonoSingleton<AudioManager>._Get.StopBGM();
 		NGUITools.PlaySound(failAudio);
 		GlobalMonoSingleton<CameraManager>._Get.currentGameCamera.ZoomIn();

@@ -6,7 +6,6 @@ using Game.Context.Item;
 using Game.Context;
 using Game.Context.Friend;
 using Game.Context.DataCommunication;
-using Game.Interface;
 using Game.Extension;
 using Game.Extension.Utils;
 
@@ -379,7 +378,7 @@ public class EquipmentWindow : InterfaceWindow, IGuideObject
 
         // A missing ExpandType defaults to TOTAL_AMOUNT, so the assert below fails unless the
         // server sends EQUIPMENT.
-        LIMIT_EXPAND_TYPE expandType = (LIMIT_EXPAND_TYPE)HashParameters.Get(data, "ExpandType", (byte)LIMIT_EXPAND_TYPE.TOTAL_AMOUNT);
+        LIMIT_EXPAND_TYPE expandType = (LIMIT_EXPAND_TYPE)HashParameters.Get(data, "ExpandType", (byte)LIMIT_EXPAND_TYPE.MAX);
         GeneralUtils.Assert(LIMIT_EXPAND_TYPE.EQUIPMENT == expandType);
 
         UserData user = GlobalMonoSingleton<FriendManager>._Get.userData;
@@ -406,14 +405,14 @@ public class EquipmentWindow : InterfaceWindow, IGuideObject
         /// Trigger tutorial
         var coreContext = TSingleton<CoreContext>._Get;
         // Equipping during the EQUIP tutorial completes it and moves the guide straight to the
-        // FORMATION step.
+        // next tutorial (COMPOSITE) from its first step.
         if(TUTORIAL_ID.EQUIP == coreContext._TutorialId)
         {
             coreContext.SendTutorialCompleted();
 
             var guide = InterfaceManager.GetInterface<GuideInterface>();
             guide.MoveToFront();
-            guide.ShowGuide(TUTORIAL_ID.FORMATION);
+            guide.ShowGuideFromIndex(this);
         }
     }
 
@@ -445,7 +444,7 @@ public class EquipmentWindow : InterfaceWindow, IGuideObject
 
     /// <summary>
     /// The tutorial targets the item whose _ID is 7. If it is missing or its button isn't found,
-    /// the EQUIP tutorial is completed and the guide skips to FORMATION so it doesn't stall.
+    /// the EQUIP tutorial is completed and the guide skips to the next tutorial so it doesn't stall.
     /// </summary>
     public void DoGuideStepStart(TutorialStep step)
     {
@@ -493,7 +492,7 @@ public class EquipmentWindow : InterfaceWindow, IGuideObject
                     TSingleton<CoreContext>._Get.SendTutorialCompleted();
                     var guide = InterfaceManager.GetInterface<GuideInterface>();
                     guide.MoveToFront();
-                    guide.ShowGuide(TUTORIAL_ID.FORMATION);
+                    guide.ShowGuideFromIndex(this);
                 }
                 break;
             }
@@ -541,7 +540,7 @@ public class EquipmentWindow : InterfaceWindow, IGuideObject
             case TUTORIAL_ACTION2.CLICK_EQUIP_ITEM:
             {
                 // Simulates the click the pointer asked for. No -1 check is made here;
-                // DoGuideStepStart already skipped to FORMATION when the item was missing.
+                // DoGuideStepStart already skipped to the next tutorial when the item was missing.
                 int index = myEquipments.FindIndex((equipData) => (7u == equipData._ID));
                 itemGrid.ScrollTo(index, true);
 

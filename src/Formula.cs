@@ -1,6 +1,4 @@
 using System;
-using Network;
-using Proto;
 using UnityEngine;
 
 using Game.Extension;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Game.Extension.Utils;
 using Game.Data;
 using Game.Extension;
-using deVoid.Utils;
 using Game.Context;
 
 /// <summary>

@@ -7,15 +7,8 @@ using Game.Extension;
 using Game.Extension.Utils;
 using Game.Context.Friend;
 using Game.Data;
-using Game.Extension.Event;
 using Game.Extension.Time;
-using Game.Data.Configs;
-using Game.Context.Daily;
-using Game.Extension.Loader;
-using Game.Maps;
 using Game.Context.DataCommunication;
-using Game.Extension.Processor;
-using Game.Context.Campaign;
 
 
 /// <summary>

@@ -5,7 +5,6 @@ using Game.Data;
 using Game.Extension;
 using Game.Extension.Utils;
 using Game.Extension.Asset;
-using Game.Extension.Network;
 
 /// <summary>
 /// Creates, positions and tracks visual effects and projectiles for one actor, cached by asset and

@@ -5,11 +5,8 @@ using Game.Context;
 using Game.Extension;
 using Game.Context.Friend;
 using Game.Data;
-using Game.Data.Configs;
-using Game.Extension.Loader;
 using Game.Context.DataCommunication;
 using Game.Extension.Time;
-using Game.Maps;
 using Game.Extension.Utils;
 using Game.Context.Item;
 

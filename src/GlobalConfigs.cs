@@ -16,7 +16,7 @@ public static class GlobalConfigs
     #region Properties
     public static AdaptStrategy _AdaptStrategy
     {
-        get { return (AdaptStrategy)UnityUtils.GetInt("adaptStrategy", (int)AdaptStrategy.AS_WIDTH); }
+        get { return (AdaptStrategy)UnityUtils.GetInt("adaptStrategy", (int)AdaptStrategy.FillScreen); }
         set { UnityUtils.SaveInt("adaptStrategy", (int)value); }
     }
 

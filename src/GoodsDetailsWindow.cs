@@ -4,7 +4,6 @@ using Game.Context;
 using Game.Context.DataCommunication;
 using Game.Context.Friend;
 using Game.Data;
-using Game.Data.Maze;
 using Game.Extension;
 
 // 内购详情窗口

@@ -28,7 +28,7 @@ public class HashParameters : Hashtable
     /// <param name="key">Key.</param>
     /// <param name="defaultValue">Default value.</param>
     /// <typeparam name="T">The 1st type parameter.</typeparam>
-    public static T Get<T> (Hashtable table, String key, T defaultValue) {
+    public static T Get<T> (Hashtable table, String key, T defaultValue = default(T)) {
         if (table == null || !table.ContainsKey(key)) {
 			return defaultValue;
 		}
@@ -37,7 +37,7 @@ public class HashParameters : Hashtable
 		return (T)Convert.ChangeType(table[key], typeof(T));
 	}
 
-	public static T Get<T> (ArrayList array, int index, T defaultValue) {
+	public static T Get<T> (ArrayList array, int index, T defaultValue = default(T)) {
 		// A negative index is not caught here and reaches the ArrayList indexer.
 		if (array == null ||index >= array.Count) {
 			return defaultValue;

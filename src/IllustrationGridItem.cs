@@ -4,9 +4,7 @@ using Game.Extension.Utils;
 using Game.Extension;
 using Game.Context.Friend;
 using Game.Data;
-using Game.Extension.Loader;
 using Game.Context.Item;
-using Game.Data.Configs;
 
 /// <summary>
 /// 图鉴中的项

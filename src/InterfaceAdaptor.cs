@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum AdaptStrategy
-{
-	DynamicRatio,
-	KeepPixelAccuracy
-}
-
 [ExecuteInEditMode]
 public class InterfaceAutoAdapter : MonoExtension
 {
@@ -51,7 +45,7 @@ public class InterfaceAutoAdapter : MonoExtension
 		
 		uiStretch.enabled = true;
 		
-		// Under DynamicRatio anchor processing is put off to the next OnUpdate.
+		// Under FillScreen anchor processing is put off to the next OnUpdate.
 		adaptDirty = true;
 		
 		// KeepPixelAccuracy的分辨率可以力求和原始資源保持同樣的比例

@@ -245,7 +245,7 @@ public sealed class InterfaceManager : GlobalMonoSingleton<InterfaceManager>
 	/// </summary>
 	/// <param name="eventName">Event name.</param>
 	/// <param name="parameters">Parameters.</param>
-	public static void DispatchEvent(string eventName, HashParameters parameters)
+	public static void DispatchEvent(string eventName, HashParameters parameters = null)
 	{
 		DispatchEvent(eventName, parameters, true);
 	}

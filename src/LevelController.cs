@@ -4,15 +4,9 @@ using UnityEngine;
 using Game.Context.Item;
 using Game.Extension;
 using Game.Extension.Asset;
-using Game.Extension.Network;
 using Game.Extension.Utils;
 using Game.Context;
-using Game.Context.Equipment;
-using Game.Context.Skill;
 using Game.Context.Friend;
-using Game.Context.Level;
-using Game.Network.Message;
-using Formula = Game.Extension.Utils.GeneralUtils.Formula;
 using Game.Data;
 
 /// <summary>

@@ -131,7 +131,7 @@ public class LevelInterface : BaseLevelInterface
 		
 		switch(mode)
 		{
-		case Game.Context.GAME_MODE.MAIN:
+		case Game.Context.GAME_MODE.DUNGEON:
 			NGUITools.SetActive(scoreLabel.transform.parent.gameObject, false);
 			int levelIndex = (int) InterfaceManager.RequestVariable<LobbyDungeonInterface>("levelIndex", 1);
 			int theme = (int) InterfaceManager.RequestVariable<LobbyDungeonInterface>("selectedTheme", 1);
@@ -332,14 +332,14 @@ public class LevelInterface : BaseLevelInterface
 			LevelManager._Controller.ForceEnd();
 			break;
 		default:
-			Game.Extension.TSingleton<Game.Context.DataCommunication.DataCommunicationManager>._Get.SendLeaveBattle(HashParameters.Build("onSuccess", (System.Collections.Hashtable message) =>
+			Game.Extension.TSingleton<Game.Context.DataCommunication.DataCommunicationManager>._Get.SendLeaveBattle(HashParameters.Build("onSuccess", (System.Action<System.Collections.Hashtable>)((System.Collections.Hashtable message) =>
 			                                                                                                                              {
 				PauseGame(false);
 				FadeOutFromScene(() =>
 				{
 					OnReturnToLobbyFromOtherScenes();
 				});
-			}));
+			})));
 			break;
 		}
 	}
@@ -439,7 +439,7 @@ public class LevelInterface : BaseLevelInterface
 	private void RefreshLevelInfo(HashParameters parameters)
 	{
 		var mode = Game.Extension.TSingleton<Game.Context.CoreContext>._Get._GameMode;
-		if(mode == Game.Context.GAME_MODE.MAIN)
+		if(mode == Game.Context.GAME_MODE.DUNGEON)
 		{
 			var areaIndex = parameters.Get<int>("areaIndex", 1);
 			int levelIndex = (int) InterfaceManager.RequestVariable<LobbyDungeonInterface>("levelIndex", 1);

@@ -7,13 +7,8 @@ using Game.Extension.Asset;
 using Game.Extension.Utils;
 using Game.Data;
 using Game.Context.Item;
-using Game.Context.Equipment;
-using Formula = Game.Extension.Utils.GeneralUtils.Formula; 
-using Game.Context.Skill;
 using Game.Context;
-using Game.Network.Message;
 using Game.Context.Friend;
-using Game.Context.Level;
 
 public sealed class LevelManager : GlobalMonoSingleton<LevelManager>
 {

@@ -156,7 +156,7 @@ public class LevelResultRewardItem : MonoExtension
     Game.Context.Item.FRAGMENT_TYPE fragmentType = (Game.Context.Item.FRAGMENT_TYPE)(id >> 15);
     switch (fragmentType)
     {
-    case Game.Context.Item.FRAGMENT_TYPE.Equip:
+    case Game.Context.Item.FRAGMENT_TYPE.EQUIPMENT:
       EquipData equipData = Game.Extension.TSingleton<DataManager>._Get.GetEquipData(id);
       Interface.ChangeSprite(coinSprite, equipData.atlasName, equipData.spriteName);
       GameLayerInterface.SetLabelText(coinDescLabel, string.Format(Localization.Localize("UI_PVE_RESULT_EQUIPFRAG"), equipData.name));

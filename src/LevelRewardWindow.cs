@@ -166,7 +166,7 @@ public class LevelRewardWindow : InterfaceWindow
 		{
 			levelRewardBoxes[boxIndex].Open(true);
 			AudioClip clip = UnityUtils.Load<AudioClip>("Audio/SFX/SFX_UI_DropBoxOpen", false);
-			GlobalMonoSingleton<AudioManager>._Get.PlaySfx(AudioManager.SOURCE_TYPE.RESOURCE, clip);
+			GlobalMonoSingleton<AudioManager>._Get.PlaySfx(0, clip);
 		}
 		else
 		{

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Game.Modules.Draw;
-using Game.Page.PopText;
 using Game.Context;
 using Game.Extension;
 using Game.Extension.Asset;

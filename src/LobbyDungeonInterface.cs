@@ -242,7 +242,7 @@ public class LobbyDungeonInterface : InterfacePage, IGuideObject
                         {
                             item.Lock(false);
                             AudioClip clip = UnityUtils.Load<AudioClip>("Audio/SFX/FX_LevelUnlock", false);
-                            GlobalMonoSingleton<AudioManager>._Get.PlaySfx(AudioManager.SFX.SFX_COUNT, clip);
+                            GlobalMonoSingleton<AudioManager>._Get.PlaySfx(0, clip);
                             BreakGlassEffect(item._CachedTransform, 1024, 256, CheckGuide);
                         });
                     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Game.Extension.Utils;
-using Game.Expression;
 
 /// <summary>
 /// Window with no behaviour of its own.

@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 
 using Game.Extension;
+using Game.Extension.Utils;
 using System.IO;
 
 /// <summary>

@@ -2,6 +2,7 @@ using UnityEngine;
 using Game.Context;
 using Game.Data;
 using Game.Extension;
+using Game.Extension.Utils;
 
 
 /// <summary>
@@ -73,7 +74,7 @@ public class MessageInterface : InterfacePage, IGuideObject
         messageBox.Show(title, content, type, this.HandleEvent);
     }
 
-    public void ShowMessageBox(string content, MESSAGE_BOX_TYPE type, System.Func<bool, bool> callback)
+    public void ShowMessageBox(string content, MESSAGE_BOX_TYPE type, System.Func<bool, bool> callback = null)
     {
         this.ShowMessageBox(string.Empty, content, type, callback);
     }

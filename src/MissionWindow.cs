@@ -106,7 +106,7 @@ public class MissionWindow : InterfaceWindow, IGuideObject
     // grid is rebuilt right after every refill.
     TSingleton<MissionManager>._Get.GetMissionsByCategory(category, this.currentMissions);
     if (this.currentMissions.Count > 0)
-      this.itemGrid.Create((UIWidget) this.scrollView, this.currentMissions.Count);
+      this.itemGrid.Create(this.scrollView, this.currentMissions.Count);
     else
       this.itemGrid.Recycle();
   }

@@ -146,7 +146,7 @@ public class MonoExtension : MonoBehaviour
     /// The action runs in the first frame at least delayFrame frames after the call. A delayFrame
     /// of 0 or less makes it run on the next resume.
     /// </summary>
-    public void DelayAction(Action action, int delayFrame)
+    public void DelayAction(Action action, int delayFrame = 1)
     {
         StartCoroutine(DelayActionRoutine(action, delayFrame));
     }

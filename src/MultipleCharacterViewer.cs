@@ -76,7 +76,7 @@ public class MultipleCharacterViewer : UITexture
     /// <summary>
     /// The same id replays the animation instead of reloading. Id 0 only releases the slot.
     /// </summary>
-    public void LoadCharacter(uint character, uint slot, bool hideShadow)
+    public void LoadCharacter(uint character, uint slot, bool hideShadow = true)
     {
         if (character != viewData[slot].currentId)
         {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Game.Bundle;
 using Game.Net.HTTP;
 using Game.Context.Tutorial;
 using Game.Context.DataCommunication;

@@ -27,7 +27,7 @@ public class NoticeInterface : InterfacePage
     this.itemGrid._ExtraItemCount = 10;
     this.itemGrid.cellHeight = Constant._Min_NoticeFontSize;
     // The grid is created with 40 items, and the content stays hidden until notices are filled in.
-    this.itemGrid.Create((UIWidget) this.scrollView, 40, false);
+    this.itemGrid.Create(this.scrollView, 40, false);
     this.linkSource = new NoticeLinkSource();
     // The label and sprite pools are shared by every row, so all rows reuse the same pooled
     // objects.

@@ -19,8 +19,8 @@ public class NoticeLinkSource : HyperLinkSource
 
   private void OnLinkToShop(SHOP_ITEM_CATEGORY category)
   {
-    // Categories outside the range from SALE_SHOW up to, but not including, MAX are ignored.
-    if (category < SHOP_ITEM_CATEGORY.SALE_SHOW || category >= SHOP_ITEM_CATEGORY.MAX)
+    // Categories outside the range from REWARD up to, but not including, MAX are ignored.
+    if (category < SHOP_ITEM_CATEGORY.REWARD || category >= SHOP_ITEM_CATEGORY.MAX)
       return;
     InterfaceManager.ToggleInterface<ShopInterface>(true);
     InterfaceManager.DispatchEvent("Activate.Shop", HashParameters.Build((object) "category", (object) category));

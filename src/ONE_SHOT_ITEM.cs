@@ -15,4 +15,6 @@ public enum ONE_SHOT_ITEM
 	RAND_ATT2	= 0X0080,	//普通2的伤害随机增加
 	RAND_DEF2	= 0X0100,	//普通2的伤害随机降低
 	FRIENDHELP  = 0X0200,	//好友支援
+	RAND_F1     = 0X0400,	//箱子必出的随机道具
+	RAND_HP2    = 0X0800,	//普通2的生命随机增加
 }

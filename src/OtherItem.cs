@@ -50,6 +50,11 @@ public class BattleOneShotItem
 		(uint)ONE_SHOT_ITEM.RAND_HP2, (uint)ONE_SHOT_ITEM.RAND_F1 };		// 无限关卡所有箱子必出
 
 	/// <summary>
+	/// The chest-dropped items that last only for the battle they were found in.
+	/// </summary>
+	public static uint _Advanced_All = (uint)(ONE_SHOT_ITEM.RAND_ATT2 | ONE_SHOT_ITEM.RAND_DEF2 | ONE_SHOT_ITEM.RAND_HP2 | ONE_SHOT_ITEM.RAND_F1);
+
+	/// <summary>
 	/// The argument is not read. The buffs come from the core context and stack, up to 70%.
 	/// </summary>
 	static public int GetOneShotAttackPercent(uint oneShotItems)

@@ -1,19 +1,14 @@
 using System;
 using System.Collections.Generic;
-using Game.Extension.Network;
 using System.Collections;
 using Game.Extension.Utils;
 using Game.Extension.Asset;
 using Game.Extension;
-using Game.Context.Equipment;
 using Game.Context.Item;
 using Game.Context;
-using Game.Context.Skill;
 using Game.Context.Friend;
-using Game.Context.Level;
-using Game.Network.Message;
+using Game.Data;
 using UnityEngine;
-using Formula = Game.Extension.Utils.GeneralUtils.Formula; 
 
 /// <summary>
 /// PVP match: three heroes per side on six fixed spawn points, with a 5 minute limit.

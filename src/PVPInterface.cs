@@ -2,13 +2,8 @@ using UnityEngine;
 using Game.Context;
 using Game.Extension;
 using Game.Context.Friend;
-using Game.Context.Interface;
 using Game.Context.Item;
-using Game.Context.Message;
-using Game.Extension.Network;
-using Game.Extension.Settings;
 using Game.Extension.Utils;
-using Game.Modules.Rank;
 using System.Collections;
 using System;
 using Game.Data;
@@ -236,7 +231,7 @@ public class PVPInterface : BaseLevelInterface
 		PVP_MODE pvpMode = (PVP_MODE)(int)InterfaceManager.RequestVariable<PrebattleInterface>("pvpMode");
 		UserData user = GlobalMonoSingleton<FriendManager>._Get.userData;
 		// New-player matches score in PVPNEW money and all other modes in PVP.
-		int curScore = (int)user.GetMoney((pvpMode == PVP_MODE.NEWPLAYER ? MONEY_TYPE.PVPNEW : MONEY_TYPE.PVP));
+		int curScore = (int)user.GetMoney((pvpMode == PVP_MODE.NEWPLAYER ? MONEY_TYPE.MT_NEW : MONEY_TYPE.MT_MASTERS));
         // If the reply lacks the field, the current score is used, so the gain shown is 0.
         int gainScore = HashParameters.Get<int>(data, (pvpMode == PVP_MODE.NEWPLAYER ? "CurMoney_New" : "CurMoney_Master"), curScore);
         bool isWin = endReason == LEVEL_END_REASON.LEVEL_CLEAR;
@@ -265,6 +260,6 @@ public class PVPInterface : BaseLevelInterface
 			"gainScore", (int)(gainScore - curScore),
 			"mode", pvpMode));
 			
-        GlobalMonoSingleton<FriendManager>._Get.userData.SetMoney(pvpMode == PVP_MODE.NEWPLAYER ? MONEY_TYPE.PVPNEW : MONEY_TYPE.PVP, (uint)gainScore);
+        GlobalMonoSingleton<FriendManager>._Get.userData.SetMoney(pvpMode == PVP_MODE.NEWPLAYER ? MONEY_TYPE.MT_NEW : MONEY_TYPE.MT_MASTERS, (uint)gainScore);
 	}
 }

@@ -4,7 +4,6 @@ using Game.Extension.Utils;
 using Game.Context;
 using Game.Context.Item;
 using Game.Data;
-using Game.Network;
 
 /// <summary>
 /// 擂台,挑战,排位赛选择界面

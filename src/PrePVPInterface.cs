@@ -1,10 +1,8 @@
 using Game.Context;
 using Game.Context.DataCommunication;
 using Game.Context.Friend;
-using Game.Context.Guide;
 using Game.Data;
 using Game.Extension;
-using Game.Extension.Log;
 using Game.Extension.Utils;
 
 using System;
@@ -260,15 +258,15 @@ public class PrePVPInterface : InterfacePage, IGuideObject
     PVP_MODE pvpMode = (PVP_MODE)(int)InterfaceManager.RequestVariable<PrebattleInterface>("pvpMode");
 
     // Any mode other than NEW is treated as master.
-    this.currentRankType = (pvpMode == PVP_MODE.NEW) ? RANK_TYPE.PVP_NEW : RANK_TYPE.PVP_MASTER;
+    this.currentRankType = (pvpMode == PVP_MODE.NEWPLAYER) ? RANK_TYPE.PVP_NEW : RANK_TYPE.PVP_MASTER;
 
     UserData userData = FriendManager._Get.userData;
-    this.myRankData = (pvpMode == PVP_MODE.NEW) ? FriendManager._Get.GetMyRankData(RANK_TYPE.PVP_NEW) : FriendManager._Get.GetMyRankData(RANK_TYPE.PVP_MASTER);
-    uint moneyType = (pvpMode == PVP_MODE.NEW) ? userData.GetMoney(MONEY_TYPE.MT_NEW) : userData.GetMoney(MONEY_TYPE.MT_MASTERS);
-    SpecialEvent pvpEvent = userData.GetSpecialEvent((pvpMode == PVP_MODE.NEW) ? SPECIAL_EVENT.PVPNEW : SPECIAL_EVENT.PVPMASTERS);
+    this.myRankData = (pvpMode == PVP_MODE.NEWPLAYER) ? FriendManager._Get.GetMyRankData(RANK_TYPE.PVP_NEW) : FriendManager._Get.GetMyRankData(RANK_TYPE.PVP_MASTER);
+    uint moneyType = (pvpMode == PVP_MODE.NEWPLAYER) ? userData.GetMoney(MONEY_TYPE.MT_NEW) : userData.GetMoney(MONEY_TYPE.MT_MASTERS);
+    SpecialEvent pvpEvent = userData.GetSpecialEvent((pvpMode == PVP_MODE.NEWPLAYER) ? SPECIAL_EVENT.PVPNEW : SPECIAL_EVENT.PVPMASTERS);
 
-    byte pvpWinCount  = (pvpMode == PVP_MODE.NEW) ? userData._Records._PNWNum : userData._Records._PMWNum;
-    byte pvpWinCombo  = (pvpMode == PVP_MODE.NEW) ? userData._Records._PNCWNum : userData._Records._PMCWNum;
+    byte pvpWinCount  = (pvpMode == PVP_MODE.NEWPLAYER) ? userData._Records._PNWNum : userData._Records._PMWNum;
+    byte pvpWinCombo  = (pvpMode == PVP_MODE.NEWPLAYER) ? userData._Records._PNCWNum : userData._Records._PMCWNum;
 
     GameLayerInterface.SetLabelText(this.pvpCurRankLabel, string.Format("{0}({1}%)", this.myRankData.rank, this.myRankData.rankPercent / 10.0f));
     GameLayerInterface.SetLabelText(this.pvpCurScoreLabel, string.Format("{0:#,###0}", moneyType));
@@ -277,7 +275,7 @@ public class PrePVPInterface : InterfacePage, IGuideObject
     // The join counts are indexed by the RANK_TYPE value here, while endless and boss use fixed
     // slots 0 and 1.
     GameLayerInterface.SetLabelText(this.pvpTotalCountLabel, userData._Records._JionRNum[(int)this.currentRankType].ToString());
-    GameLayerInterface.SetLabelText(this.pvpRemainingCountLabel, string.Format("{0}/{1}", pvpEvent._EventCount, (pvpMode == PVP_MODE.NEW) ? Game.Context.Constant._Max_PVPNew : Game.Context.Constant._Max_PVPMaster));
+    GameLayerInterface.SetLabelText(this.pvpRemainingCountLabel, string.Format("{0}/{1}", pvpEvent._EventCount, (pvpMode == PVP_MODE.NEWPLAYER) ? Game.Context.Constant._Max_PVPNew : Game.Context.Constant._Max_PVPMaster));
     GameLayerInterface.SetLabelText(this.pvpCoolLabel, "-");
 
     // The string overload of StartCoroutine allows one argument, which carries the mode here.
@@ -519,7 +517,7 @@ public class PrePVPInterface : InterfacePage, IGuideObject
 
   private IEnumerator UpdatePVPRoutine(PVP_MODE pvpMode)
   {
-    SpecialEvent pvpEvent = FriendManager._Get.userData.GetSpecialEvent(pvpMode == PVP_MODE.NEW ? SPECIAL_EVENT.PVPNEW : SPECIAL_EVENT.PVPMASTERS);
+    SpecialEvent pvpEvent = FriendManager._Get.userData.GetSpecialEvent(pvpMode == PVP_MODE.NEWPLAYER ? SPECIAL_EVENT.PVPNEW : SPECIAL_EVENT.PVPMASTERS);
     while (true) {
 
       if (pvpEvent._Event != null) {

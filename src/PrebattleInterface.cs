@@ -277,7 +277,7 @@ public partial class PrebattleInterface : InterfacePage, IGuideObject
 				PVP_MODE pvpMode = (PVP_MODE)InterfaceManager.RequestVariable<PrebattleInterface>("pvpMode");
 				// The normal versus mode draws from the newbie event, and every other versus mode
 				// draws from the master event.
-				itemID = userData.GetRandomOneShotItem((SPECIAL_EVENT)(pvpMode == PVP_MODE.NORMAL ? SPECIAL_EVENT.PVPNEWBIE : SPECIAL_EVENT.PVPMASTER));
+				itemID = userData.GetRandomOneShotItem((SPECIAL_EVENT)(pvpMode == PVP_MODE.NEWPLAYER ? SPECIAL_EVENT.PVPNEW : SPECIAL_EVENT.PVPMASTERS));
 				break;
 		}
 
@@ -425,12 +425,12 @@ public partial class PrebattleInterface : InterfacePage, IGuideObject
 	private void OnEnterPVP()
 	{
 		PVP_MODE pvpMode = (PVP_MODE)InterfaceManager.RequestVariable<PrebattleInterface>("pvpMode");
-		int remainPVP = FriendManager._Get.userData.GetSpecialEvent(pvpMode == PVP_MODE.NORMAL ? SPECIAL_EVENT.PVPNEWBIE : SPECIAL_EVENT.PVPMASTER)._EventCount;
+		int remainPVP = FriendManager._Get.userData.GetSpecialEvent(pvpMode == PVP_MODE.NEWPLAYER ? SPECIAL_EVENT.PVPNEW : SPECIAL_EVENT.PVPMASTERS)._EventCount;
 
 		if (remainPVP < 1)
 		{
 			InterfaceManager.GetInterface<MessageInterface>().ShowMessageBox(
-				pvpMode == PVP_MODE.NORMAL ? Localization.Localize("MSG_ERROR_TIMES_PVPNEW") : Localization.Localize("MSG_ERROR_TIMES_PVPMASTER"), MESSAGE_BOX_TYPE.OK);
+				pvpMode == PVP_MODE.NEWPLAYER ? Localization.Localize("MSG_ERROR_TIMES_PVPNEW") : Localization.Localize("MSG_ERROR_TIMES_PVPMASTER"), MESSAGE_BOX_TYPE.OK);
 			return;
 		}
 
@@ -489,7 +489,7 @@ public partial class PrebattleInterface : InterfacePage, IGuideObject
 		// sees the server's choice, not the local slot state. With the messenger item the summoned
 		// friend's team is fetched first, and the dungeon is only entered in that reply's
 		// callback.
-		if ((TSingleton<CoreContext>._Get._OneShotItems & (uint)ONE_SHOT_ITEM.MESSENGER_PLUS) > 0)
+		if ((TSingleton<CoreContext>._Get._OneShotItems & (uint)ONE_SHOT_ITEM.FRIENDHELP) > 0)
 		{
 			PlayerData summonFriend = TSingleton<CoreContext>._Get._SummonFriendData;
 			GeneralUtils.Assert(null != summonFriend);
@@ -565,8 +565,8 @@ public partial class PrebattleInterface : InterfacePage, IGuideObject
 		UserData userData = FriendManager._Get.userData;
 		GAME_MODE mode = (GAME_MODE)InterfaceManager.RequestVariable<PrebattleInterface>("mode");
 		PVP_MODE pvpMode = (PVP_MODE)InterfaceManager.RequestVariable<PrebattleInterface>("pvpMode");
-		RANK_TYPE rankType = pvpMode == PVP_MODE.NORMAL ? RANK_TYPE.NEW : RANK_TYPE.MASTER;
-		SPECIAL_EVENT eventType = pvpMode == PVP_MODE.NORMAL ? SPECIAL_EVENT.PVPNEWBIE : SPECIAL_EVENT.PVPMASTER;
+		RANK_TYPE rankType = pvpMode == PVP_MODE.NEWPLAYER ? RANK_TYPE.PVP_NEW : RANK_TYPE.PVP_MASTER;
+		SPECIAL_EVENT eventType = pvpMode == PVP_MODE.NEWPLAYER ? SPECIAL_EVENT.PVPNEW : SPECIAL_EVENT.PVPMASTERS;
 
 		SpecialEvent se = FriendManager._Get.userData.GetSpecialEvent(eventType);
 		se._EventCount--;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Context.Battle;
 
 /// <summary>
 /// Page with no behaviour of its own; it relies entirely on InterfacePage.

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Game.Extension;
 using Game.Extension.Utils;
-using Game.Extension.Network;
 using Game.Extension.Asset;
 
 /// <summary>

@@ -5,7 +5,6 @@ using Game.Context;
 using Game.Context.Friend;
 using Game.Context.DataCommunication;
 using Game.Data;
-using Game.Data.Maze;
 
 /// <summary>
 /// 使用随机道具
@@ -93,7 +92,7 @@ public class RandomOneShotItem : MonoExtension
                             // PVP splits into two events by pvpMode, so challenge fights and
                             // normal PVP keep separate random buffs.
                             PVP_MODE pvpMode = (PVP_MODE)InterfaceManager.RequestVariable<PrebattleInterface>("pvpMode");
-                            eventType = pvpMode == PVP_MODE.CHALLENGE ? SPECIAL_EVENT.PVP_CHALLENGE : SPECIAL_EVENT.PVP;
+                            eventType = pvpMode == PVP_MODE.MASTER ? SPECIAL_EVENT.PVPMASTERS : SPECIAL_EVENT.PVPNEW;
                             break;
                     }
 
@@ -138,7 +137,7 @@ public class RandomOneShotItem : MonoExtension
                 break;
             case GAME_MODE.PVP:
                 PVP_MODE pvpMode = (PVP_MODE)InterfaceManager.RequestVariable<PrebattleInterface>("pvpMode");
-                eventType = pvpMode == PVP_MODE.CHALLENGE ? SPECIAL_EVENT.PVP_CHALLENGE : SPECIAL_EVENT.PVP;
+                eventType = pvpMode == PVP_MODE.MASTER ? SPECIAL_EVENT.PVPMASTERS : SPECIAL_EVENT.PVPNEW;
                 break;
         }
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using Game.Context;
 using Game.Data;
-using Game.API;
 using Game.Extension;
 using Game.Extension.Utils;
 

@@ -41,7 +41,7 @@ public class RewardEquipmentWindow : InterfaceWindow
 
         // Collects at most MAX_RANDOM_COUNT entries for the shuffle and stops at the first null
         // entry.
-        for (IEnumerator enumerator = GlobalMonoSingleton<DataManager>._Get.GetEquipEnumerator();
+        for (IEnumerator enumerator = TSingleton<DataManager>._Get.GetEquipEnumerator();
              null != enumerator && enumerator.MoveNext(); )
         {
             if (randomEquipments.Count >= MAX_RANDOM_COUNT)
@@ -77,7 +77,7 @@ public class RewardEquipmentWindow : InterfaceWindow
 
                 System.Collections.ArrayList equipmentIDlist = HashParameters.Get<System.Collections.ArrayList>(randomEquipInfo, "EquipMentID");
                 uint actualEquipmentID = HashParameters.Get<uint>(equipmentIDlist, 0, 0);
-                this.actualEquipment = GlobalMonoSingleton<Game.Data.DataManager>._Get
+                this.actualEquipment = TSingleton<Game.Data.DataManager>._Get
                     .GetEquipData(actualEquipmentID);
             }
             else
@@ -87,7 +87,7 @@ public class RewardEquipmentWindow : InterfaceWindow
                     .userData._MyEquipments.ReadOneEquipmentInfo(randomEquipment);
 
                 // A null read leaves the default EquipData, which OnRandomComplete still displays.
-                this.actualEquipment = null != equipment ? GlobalMonoSingleton<Game.Data.DataManager>._Get
+                this.actualEquipment = null != equipment ? TSingleton<Game.Data.DataManager>._Get
                     .GetEquipData(equipment._ID) : default(EquipData);
             }
         }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Game.Data;
 using Game.Context;
 using Game.Extension.Utils;
-using Game.API;
 using Game.Context.Friend;
 using Game.Extension.Time;
 using Game.Extension;
@@ -72,10 +71,10 @@ public class RewardHeroWindow : InterfaceWindow, IGuideObject
         this.actualActors = new List<uint>();
 
         // Pool for the ten-card shuffle: up to five heroes of each quality from 2 to 5.
-        this.randomActorsForTen.AddRange(GlobalMonoSingleton<DataManager>._Get.GetActorDataFromQuality(2, 5));
-        this.randomActorsForTen.AddRange(GlobalMonoSingleton<DataManager>._Get.GetActorDataFromQuality(3, 5));
-        this.randomActorsForTen.AddRange(GlobalMonoSingleton<DataManager>._Get.GetActorDataFromQuality(4, 5));
-        this.randomActorsForTen.AddRange(GlobalMonoSingleton<DataManager>._Get.GetActorDataFromQuality(5, 5));
+        this.randomActorsForTen.AddRange(TSingleton<DataManager>._Get.GetActorDataFromQuality(2, 5));
+        this.randomActorsForTen.AddRange(TSingleton<DataManager>._Get.GetActorDataFromQuality(3, 5));
+        this.randomActorsForTen.AddRange(TSingleton<DataManager>._Get.GetActorDataFromQuality(4, 5));
+        this.randomActorsForTen.AddRange(TSingleton<DataManager>._Get.GetActorDataFromQuality(5, 5));
 
         this.itemGrid._GridItemPrefab = "GUI/Widget/CharacterGridItem";
         this.itemGrid._OnFillGridItem = OnFillGridItem;
@@ -144,7 +143,7 @@ public class RewardHeroWindow : InterfaceWindow, IGuideObject
 
                     for (int i = this.randomStart; i <= this.randomEnd; i++)
                     {
-                        this.randomActors.AddRange(GlobalMonoSingleton<DataManager>._Get
+                        this.randomActors.AddRange(TSingleton<DataManager>._Get
                             .GetActorDataFromQuality(i, average));
                     }
 
@@ -193,7 +192,7 @@ public class RewardHeroWindow : InterfaceWindow, IGuideObject
                 {
                     this.rewardCards[i].rewardCardType = REWARD_CARD_TYPE.HERO;
                     this.rewardCards[i].actorSource = this.randomActorsForTen;
-                    this.rewardCards[i].actualActor = GlobalMonoSingleton<DataManager>._Get.GetActorData(this.actualActors[i]);
+                    this.rewardCards[i].actualActor = TSingleton<DataManager>._Get.GetActorData(this.actualActors[i]);
 
                     // Cards begin 0.6 s apart, so the tenth starts 5.4 s after the first.
                     this.rewardCards[i].ShowCard(0.6f * i);
@@ -287,7 +286,7 @@ public class RewardHeroWindow : InterfaceWindow, IGuideObject
         NGUITools.SetActiveSelf(this.heroResultObject, true);
 
         this.resultViewer.LoadCharacter(this.actualActorID, true);
-        ActorData actor = GlobalMonoSingleton<DataManager>._Get.GetActorData(this.actualActorID);
+        ActorData actor = TSingleton<DataManager>._Get.GetActorData(this.actualActorID);
         GameLayerInterface.SetLabelText(this.nameLabel, actor.RoleName);
         this.gradesGrouper.SetEnabledCount(actor.RoleQuality);
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Game.API;
 using Game.Data;
 using Game.Extension.Utils;
 using Game.Context;

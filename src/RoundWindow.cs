@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Game.Options;
+using Game.Extension.Utils;
 using Game.Extension;
 
 /// <summary>
@@ -65,8 +65,8 @@ public class RoundWindow : InterfaceWindow
         {
             // Both exits share a 0.2s duration and 0.5s delay so they end together. Only the
             // label's tween carries the finish callback.
-            roundSprite.cachedGameObject.AddEffect<TweenMoveShowEffect>(true, null, moveOutParameters1);
-            roundNumberLabel.cachedGameObject.AddEffect<TweenMoveShowEffect>(true, effectFinished, moveOutParameters2);
+            Interface.AddEffect<TweenMoveShowEffect>(roundSprite.cachedGameObject, true, null, moveOutParameters1);
+            Interface.AddEffect<TweenMoveShowEffect>(roundNumberLabel.cachedGameObject, true, effectFinished, moveOutParameters2);
         };
 
         System.Action<object> openParameters = delegate(object obj)
@@ -87,7 +87,7 @@ public class RoundWindow : InterfaceWindow
 
         // The sprite's slide-in starts the exit stage. The label's slide-in has no callback and
         // runs alongside it over the same 0.3s.
-        roundSprite.cachedGameObject.AddEffect<TweenMoveShowEffect>(true, windowAnimationIn, openParameters);
-        roundNumberLabel.cachedGameObject.AddEffect<TweenMoveShowEffect>(true, null, openParameters2);
+        Interface.AddEffect<TweenMoveShowEffect>(roundSprite.cachedGameObject, true, windowAnimationIn, openParameters);
+        Interface.AddEffect<TweenMoveShowEffect>(roundNumberLabel.cachedGameObject, true, null, openParameters2);
 	}
 }

@@ -7,7 +7,6 @@ using Game.Context.DataCommunication;
 using Game.Context.Friend;
 using Game.Context.Item;
 using Game.Data;
-using Game.Data.Maze;
 using Game.Extension;
 using Game.Extension.Utils;
 

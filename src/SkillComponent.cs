@@ -255,7 +255,7 @@ public sealed class SkillComponent : ActorComponent
 				Missile missile = _Actor._FxComponent.CreateMissile(param);
 				if(null != missile)
 				{
-					Missile.MISSILE_TYPE type = data.Skill_Type == SKILL_TYPE.MISSILE_CROSS ? Missile.MISSILE_TYPE.CUBIC : Missile.MISSILE_TYPE.STRAIGHT;
+					Missile.MISSILE_TYPE type = data.Skill_Type == SKILL_TYPE.MISSILE_CROSS ? Missile.MISSILE_TYPE.CROSS : Missile.MISSILE_TYPE.NO_CROSS;
 					FxData fxData = DataManager._Get.GetFxData(param);
 					missile.Init(_Actor, currentId, type, fxData.moveSpeed, _Actor._Target);
 					missile.Play();

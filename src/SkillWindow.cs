@@ -1,11 +1,8 @@
 using UnityEngine;
 using Game.Extension.Utils;
 using Game.Data;
-using Game.Context.Battle;
 using Game.Context.Item;
-using Game.Context.RenderSystem;
 using Game.Context.Friend;
-using Game.Context.Battle.Entities;
 
 /// <summary>
 /// Shows a 3D model of the hero selected in the embattle screen.

@@ -4,7 +4,6 @@ using Game.Data;
 using Game.Context;
 using Game.Extension;
 using Game.Context.Friend;
-using Game.UI;
 using UnityEngine;
 using Game.Extension.Utils;
 

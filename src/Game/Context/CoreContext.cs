@@ -5,15 +5,12 @@ using UnityEngine;
 using Game.Data;
 using Game.Framework;
 using Game.Extension;
-using PBS;
-using Game.Context.Task;
 using Game.Context.Friend;
 using Game.Context.DataCommunication;
 using Game.Context.Mission;
 using Game.Context.Mail;
 using Game.Context.Chat;
 using Game.Context.Activity;
-using PitayaSharpNet;
 
 namespace Game.Context
 {
@@ -352,9 +349,9 @@ namespace Game.Context
 
         public bool IsAutoButtonEnabled()
         {
-            // The auto button unlocks from the AUTOENABLED step onward, or once the tutorial is
+            // The auto button unlocks from the NEXT_DUNGEON step onward, or once the tutorial is
             // over.
-            return this.IsTutorialFinished() || (byte)this._TutorialId >= (byte)TUTORIAL_ID.AUTOENABLED;
+            return this.IsTutorialFinished() || (byte)this._TutorialId >= (byte)TUTORIAL_ID.NEXT_DUNGEON;
         }
 
         /// Whether the tutorial with match the current one
@@ -365,14 +362,14 @@ namespace Game.Context
 
         public bool IsTutorialFinished()
         {
-            // NONE counts as finished, because SetTutorial stores any step at or past DONE as
+            // NONE counts as finished, because SetTutorial stores any step at or past MAX as
             // NONE.
-            return (byte)this._TutorialId >= (byte)TUTORIAL_ID.DONE || this._TutorialId == TUTORIAL_ID.NONE;
+            return (byte)this._TutorialId >= (byte)TUTORIAL_ID.MAX || this._TutorialId == TUTORIAL_ID.NONE;
         }
 
         public void SetTutorial(TUTORIAL_ID id)
         {
-            if ((byte)id >= (byte)TUTORIAL_ID.DONE)
+            if ((byte)id >= (byte)TUTORIAL_ID.MAX)
             {
                 this._TutorialId = TUTORIAL_ID.NONE;
                 return;
@@ -383,7 +380,7 @@ namespace Game.Context
         public void SendTutorialCompleted(TUTORIAL_ID tutorialId)
         {
             // Advances the local step before the server replies; completing the last step lands on
-            // DONE, which is stored as NONE.
+            // MAX, which is stored as NONE.
             SetTutorial(tutorialId + 1);
             TSingleton<DataCommunicationManager>._Get.SendTutorialCompleted(HashParameters.Build("TutorialId", (byte)tutorialId, "onSuccess",
                 new Action<Hashtable>(TSingleton<DataCommunicationManager>._Get.ReceiveTutorial)));

@@ -149,6 +149,7 @@ namespace Game.Data
                 dataSet_ChargeConsume = LoadData<DataSet_ChargeConsume>("DataSet_ChargeConsume");
                 dataSet_Weekly = LoadData<DataSet_Weekly>("DataSet_Weekly");
                 dataSet_Activity = LoadData<DataSet_Activity>("DataSet_Act");
+                dataSet_BlessAchievement = LoadData<DataSet_BlessAchievement>("DataSet_BlessAchievement");
 
                 dataSet_BountyMission = LoadData<DataSet_GoldTaskReward>("DataSet_GoldTaskReward");
                 dataSet_BlackMarket = LoadData<DataSet_BlackMarketGoods>("DataSet_BlackMarketGoods");
@@ -189,7 +190,7 @@ namespace Game.Data
             // The data source decides where the JSON comes from. The resource mode reads it from
             // the asset system under "Data". Any other mode reads
             // "<streamingAssetsPath>/Data/<name>.json" from disk.
-            if (GlobalMonoSingleton<AppManager>._Get.GetDataSource() == DATA_SOURCE.RESOURCE)
+            if (GlobalMonoSingleton<AppManager>._Get.GetDataSource() == DATA_SOURCE.ASSETBUNDLE)
             {
                 TextAsset text = AssetManager.Load("Data", name, typeof(TextAsset)) as TextAsset;
                 if (null == text)

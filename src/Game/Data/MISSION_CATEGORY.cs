@@ -5,6 +5,7 @@ namespace Game.Data
 	/// </summary>
 	public enum MISSION_CATEGORY
 	{
+		INVALID			= -1,	// 无效
 		DUNGEON			= 0,	// 地下城
         MAIN            = 1,    // 主线
         DAILY           = 2,    // 日常

@@ -2,7 +2,6 @@ using Game.Extension;
 
 using Game.Data;
 using System.Diagnostics;
-using Game.Data.Logical;
 using Game.Context.Friend;
 
 namespace Game.Context.Archive

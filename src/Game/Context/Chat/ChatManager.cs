@@ -7,13 +7,13 @@ namespace Game.Context.Chat {
         public int _CurrentChannel { get { return currentChannel; } }
         private const string chatTcpName = "_ChatTcpInstance";
         private TcpInstance chatInstance;
-        public Game.Context.Chat.ChatMessageQueue _ChatMessageQueue;
+        public ChatMessageQueue _ChatMessageQueue;
         public System.Action<string> _OnChatFailed;
         public uint _NoSpeakTime;
         private int currentChannel;
         public ChatManager() {}
         protected override bool OnInit() {
-            _ChatMessageQueue = new Game.Context.Chat.ChatMessageQueue();
+            _ChatMessageQueue = new ChatMessageQueue();
             _ChatMessageQueue.InitQueue(Constant._Max_ChatMessageSaved);
             // The chat connection is registered by name with NetManager and must be deleted there
             // in OnDelete.

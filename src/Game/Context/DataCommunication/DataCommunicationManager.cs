@@ -451,8 +451,8 @@ namespace Game.Context.DataCommunication
 
             LEVEL_END_REASON pvpEndReason = parameters.Get<LEVEL_END_REASON>("pvpEndReason");
             bool bWing = true;
-            // Only LER_LOSE counts as a loss. Every other end reason is sent as a win.
-            if ((int)pvpEndReason == (int)LEVEL_END_REASON.LER_LOSE)
+            // Only LEVEL_FAILED counts as a loss. Every other end reason is sent as a win.
+            if ((int)pvpEndReason == (int)LEVEL_END_REASON.LEVEL_FAILED)
                 bWing = false;
 
             request.Add("bWing", bWing);

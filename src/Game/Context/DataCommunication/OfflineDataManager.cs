@@ -3,12 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Game.Data;
-using Game.UI;
 using Game.Context;
 using Game.Context.Item;
 using Game.Context.Mission;
 using Game.Context.Chat;
-using Game.Context.PVP;
 using Game.Context.Friend;
 using Game.Context.DataCommunication;
 using Game.Extension;
@@ -56,6 +54,7 @@ namespace Game.Context.DataCommunication
         /// </summary>
         private uint myRank = 100;
         private OfflinePlayerData myData = new OfflinePlayerData();
+        private Dictionary<int, MISSION_STATE> missionStates = new Dictionary<int, MISSION_STATE>();
 
         public void Init()
         {
@@ -129,17 +128,8 @@ namespace Game.Context.DataCommunication
         {
             // Returns false and leaves the message untouched when there are no missions.
             if (null == completeMission || 0 >= completeMission.Count) return false;
-            ArrayList taskList = HashParameters.Get(messageData, "TaskList", (ArrayList)null);
-            if (null == taskList) taskList = new ArrayList();
             for (int i = 0; i < completeMission.Count; ++i)
-            {
-                Hashtable missionValue = new Hashtable();
-                Mission.Mission mission = completeMission[i];
-                missionValue.Add("TaskID", mission._Data.ID);
-                missionValue.Add("State", (byte)MISSION_STATE.MS_COMPLETE);
-                taskList.Add(missionValue);
-            }
-            messageData.Add("TaskList", taskList);
+                AddMissionState(messageData, completeMission[i]._Data.ID, MISSION_STATE.MS_COMPLETE);
             return true;
         }
 
@@ -147,16 +137,41 @@ namespace Game.Context.DataCommunication
         {
             // A missing or empty list adds nothing to the message.
             if (null == rewardReceivedMission || 0 >= rewardReceivedMission.Count) return;
-            ArrayList taskList = new ArrayList();
             for (int i = 0; i < rewardReceivedMission.Count; ++i)
+                AddMissionState(messageData, HashParameters.Get(rewardReceivedMission, i, 0), MISSION_STATE.MS_REWARRED);
+        }
+
+        /// <summary>
+        /// The task list goes out as columns {"TaskID": [..], "State": [..]}, the form MissionManager
+        /// reads. Every state sent is also kept, so the task-list info request reports it again.
+        /// </summary>
+        private Hashtable GetTaskList(Hashtable messageData)
+        {
+            Hashtable taskList = HashParameters.Get(messageData, TCPOutPacket.PARAM_GENERAL_TASK_LIST, (Hashtable)null);
+            if (null == taskList)
             {
-                Hashtable missionValue = new Hashtable();
-                int missionId = HashParameters.Get(rewardReceivedMission, i, 0);
-                missionValue.Add("TaskID", missionId);
-                missionValue.Add("State", (byte)MISSION_STATE.MS_REWARRED);
-                taskList.Add(missionValue);
+                taskList = new Hashtable();
+                taskList.Add("TaskID", new ArrayList());
+                taskList.Add("State", new ArrayList());
+                messageData.Add(TCPOutPacket.PARAM_GENERAL_TASK_LIST, taskList);
             }
-            messageData.Add("TaskList", taskList);
+            return taskList;
+        }
+
+        private void AddMissionState(Hashtable messageData, int missionId, MISSION_STATE state)
+        {
+            missionStates[missionId] = state;
+            Hashtable taskList = GetTaskList(messageData);
+            ((ArrayList)taskList["TaskID"]).Add(missionId);
+            ((ArrayList)taskList["State"]).Add((byte)state);
+        }
+
+        private void FillTaskList(Hashtable messageData)
+        {
+            GetTaskList(messageData);
+            List<int> missionIds = new List<int>(missionStates.Keys);
+            for (int i = 0; i < missionIds.Count; ++i)
+                AddMissionState(messageData, missionIds[i], missionStates[missionIds[i]]);
         }
         #region Handle messages
 
@@ -199,7 +214,7 @@ namespace Game.Context.DataCommunication
             if (null != handler)
                 GeneralUtils.Invoke(handler, request, responseHandler, false);
             else
-                GeneralUtils.Invoke(responseHandler, msgId, "{empty:}", string.Empty, true);
+                GeneralUtils.Invoke(responseHandler, msgId, MiniJSON.jsonEncode(CreateResponseMessage(msgId)), string.Empty, true);
         }
 
         private void HandleMsgEnhance(Hashtable request, Action<int, string, string> responseHandler)
@@ -252,22 +267,22 @@ namespace Game.Context.DataCommunication
         {
             Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
             GeneralUtils.Assert(null != messageData);
-            uint heroUniqueID = HashParameters.Get(messageData, "heroUniqueID", (uint)0);
+            uint heroUniqueID = HashParameters.Get(messageData, "heroUID", (uint)0);
 
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_CARDLEVELUP_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
             UserData userData = FriendManager._Get.userData;
             Context.Item.HeroDataBase heroInfo = userData._MyHeros.GetCharacter(heroUniqueID);
 
-            responseData.Add("HeroUniqueID", heroUniqueID);
+            responseData.Add("HeroUID", heroUniqueID);
 
-            // At LEVELMAX no CurExp is sent. Below it, CurExp is the maximum exp of the current
+            // At LEVELMAX no HeroCurExp is sent. Below it, it is the maximum exp of the current
             // level, since newLevel - 1 is the hero's present level.
             if ((uint)LEVEL_CARD.LEVELMAX != heroInfo._Level)
             {
                 uint newLevel = heroInfo._Level + 1;
                 uint expMax = (uint)DataManager._Get.GetMaxExpByLevel(heroInfo._ActorData.RoleExpID, (int)newLevel - 1);
-                responseData.Add("CurExp", expMax);
+                responseData.Add("HeroCurExp", expMax);
             }
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_CARDLEVELUP_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
@@ -286,7 +301,7 @@ namespace Game.Context.DataCommunication
                 // maximum is excluded.
                 OfflinePlayerData tempData = offlinePlayerList[UnityEngine.Random.Range(0, offlinePlayerList.Count)];
                 Hashtable table = new Hashtable();
-                table.Add("Account", tempData.account);
+                table.Add("Name", tempData.nick);
                 // Record times run from 50 to 119, and hero counts from 1 to 3; the upper bounds
                 // are excluded.
                 table.Add("Time", UnityEngine.Random.Range((int)50, 120));
@@ -378,7 +393,7 @@ namespace Game.Context.DataCommunication
             LEVEL_END_REASON clear = (LEVEL_END_REASON)HashParameters.Get(messageData, "reason", (byte)(0));
             // Loot is added when the end reason is anything other than SUCCESS. The loot is three
             // hero-exp rewards of 100 each.
-            if (LEVEL_END_REASON.SUCCESS != clear)
+            if (LEVEL_END_REASON.LEVEL_CLEAR != clear)
             {
                 ++dungeonClearCount;
                 ArrayList rewards = new ArrayList();
@@ -386,7 +401,7 @@ namespace Game.Context.DataCommunication
                 {
                     Hashtable reward = new Hashtable();
                     reward.Add("LootType", (byte)COMMONITEM_TYPE.CT_HEROEXP);
-                    reward.Add("NumOrID", 100);
+                    reward.Add("Param1", 100);
                     rewards.Add(reward);
                 }
                 responseData.Add("LootList", rewards);
@@ -460,7 +475,7 @@ namespace Game.Context.DataCommunication
             ActorData actor = DataManager._Get.GetActorData(playerData._LatestActorID);
             // The range includes SMT_WORLDBOSS and excludes SMT_ADVENTURE.
             SYSTEM_MESSAGE_TYPE messageType =
-                (SYSTEM_MESSAGE_TYPE)UnityEngine.Random.Range((int)SYSTEM_MESSAGE_TYPE.SMT_WORLDBOSS, (int)SYSTEM_MESSAGE_TYPE.SMT_ADVENTURE);
+                (SYSTEM_MESSAGE_TYPE)UnityEngine.Random.Range((int)SYSTEM_MESSAGE_TYPE.SYNTHESIS, (int)SYSTEM_MESSAGE_TYPE.MAX);
         }
 
         private void UpdateChatMessage()
@@ -581,7 +596,7 @@ namespace Game.Context.DataCommunication
 
         private void FillInviteList(Hashtable messageData)
         {
-            ArrayList inviteList = new ArrayList();
+            Hashtable inviteList = new Hashtable();
             for (int i = 0; i < gameFriendsInvitations.Count; ++i)
             {
                 OfflinePlayerData tempData = null;
@@ -593,7 +608,7 @@ namespace Game.Context.DataCommunication
 
         private void FillSuggestList(Hashtable data, Hashtable messageData)
         {
-            ArrayList suggestList = new ArrayList();
+            Hashtable suggestList = new Hashtable();
 
             for (int i = 0; i < gameFriendsSuggestions.Count; ++i)
             {
@@ -610,46 +625,59 @@ namespace Game.Context.DataCommunication
             for (uint i = 0; i < equippedHeros.Length; ++i)
                 equippment.Add(equippedHeros[i]);
             fillTarget.Add("PlayHeroUniqueID", equippment);
-            ArrayList list = new ArrayList();
+            // Heroes go out as columns, one array per key, the form ReadOwnedHerosInfo reads.
+            Hashtable heroInfo = new Hashtable();
             for (int i = 0; i < heros.Count; ++i)
             {
                 Context.Item.HeroDataBase tempData = heros[i];
-                Hashtable heroInfo = new Hashtable();
-                heroInfo.Add("UniqueID", tempData._UniqueID);
-                heroInfo.Add("HeroID", tempData._ID);
-                heroInfo.Add("CurExp", 5);
-                heroInfo.Add("CurSLevl", 0);
-                list.Add(heroInfo);
+                AddColumnValue(heroInfo, "UniqueID", tempData._UniqueID);
+                AddColumnValue(heroInfo, "HeroID", tempData._ID);
+                AddColumnValue(heroInfo, "CurExp", 5);
+                AddColumnValue(heroInfo, "CurSLevl", 0);
             }
-            fillTarget.Add("HeroInfo", list);
+            fillTarget.Add("HeroInfo", heroInfo);
         }
 
         private void FillFriend(Hashtable messageData, OfflinePlayerData offline)
         {
             // Appends to an existing "FriendList" if one is present, so repeated calls build a
             // single list.
-            ArrayList friends = HashParameters.Get(messageData, "FriendList", (ArrayList)null);
+            Hashtable friends = HashParameters.Get(messageData, "FriendList", (Hashtable)null);
             if (null == friends)
             {
-                friends = new ArrayList();
+                friends = new Hashtable();
                 messageData.Add("FriendList", friends);
             }
             FillOverviewData(friends, offline);
         }
 
-        private void FillOverviewData(ArrayList array, OfflinePlayerData offline)
+        /// <summary>
+        /// Player lists go out as columns, one array per key ({"Account": [..], "Name": [..]}),
+        /// the form UserData reads; each call appends one player.
+        /// </summary>
+        private void FillOverviewData(Hashtable list, OfflinePlayerData offline)
         {
-            Hashtable friendInfo = new Hashtable();
-            friendInfo.Add("RoleID", offline.roleID);
-            friendInfo.Add("PlatformAccount", offline.account);
-            friendInfo.Add("Account", offline.nick);
-            friendInfo.Add("profile_image_url", offline.profileImage);
+            AddColumnValue(list, "RoleID", offline.roleID);
+            AddColumnValue(list, "PlatformAccount", offline.account);
+            AddColumnValue(list, "Account", offline.account);
+            AddColumnValue(list, "Name", offline.nick);
+            AddColumnValue(list, "profile_image_url", offline.profileImage);
             // Every offline player must have at least one hero, because slot 0 is read here.
-            friendInfo.Add("NearestHero", offline.heroList[0]._ActorData.RolePID);
+            AddColumnValue(list, "NearestHero", offline.heroList[0]._ActorData.RolePID);
             // Produces 0 to 259199 seconds, which is just under three days (3 × 24 × 3600 =
             // 259200).
-            friendInfo.Add("LastLoginTime", UnityEngine.Random.Range(0, 259200));
-            array.Add(friendInfo);
+            AddColumnValue(list, "LastLogin", UnityEngine.Random.Range(0, 259200));
+        }
+
+        private void AddColumnValue(Hashtable list, string key, object value)
+        {
+            ArrayList column = HashParameters.Get(list, key, (ArrayList)null);
+            if (null == column)
+            {
+                column = new ArrayList();
+                list.Add(key, column);
+            }
+            column.Add(value);
         }
 
         private void HandleMsgAskPlayerInfo(Hashtable request, Action<int, string, string> responseHandler)
@@ -658,13 +686,15 @@ namespace Game.Context.DataCommunication
             GeneralUtils.Assert(null != messageData);
             GET_PLAYERINFO getType = (GET_PLAYERINFO)HashParameters.Get(messageData, "param", (int)0);
 
-            // Only the SHOW and HOME types get an answer. Any other param value sends no response.
+            // Only the SHOW, HOME and PLAYHERO types get an answer. Any other param value sends no
+            // response.
             switch (getType)
             {
                 case GET_PLAYERINFO.PLAYERINFO_SHOW:
                     HandleMsgSearchFriend(request, responseHandler);
                     break;
                 case GET_PLAYERINFO.PLAYERINFO_HOME:
+                case GET_PLAYERINFO.PLAYERINFO_PLAYHERO:
                     HandleMsgViewPlayerHome(request, responseHandler);
                     break;
             }
@@ -876,7 +906,7 @@ namespace Game.Context.DataCommunication
             Hashtable heroInfo = new Hashtable();
             ArrayList heroIDs = new ArrayList();
             ArrayList uniqueIDs = new ArrayList();
-            // Two preset heroes receive unique IDs 1 and 2, in this order. The same hero IDs fill
+            // Two preset heroes receive unique IDs 1 and 2, in this order. The same unique IDs fill
             // the single team's slots below.
             uint[] presetHeroID = {
                 162,176
@@ -898,7 +928,7 @@ namespace Game.Context.DataCommunication
             teams.Add(team);
             for (int i = 0; i < presetHeroID.Length; i++)
             {
-                heroSlots.Add(presetHeroID[i]);
+                heroSlots.Add(uniqueIDs[i]);
             }
             responseData.Add("HeroTeams", teams);
             responseData.Add("TeamNum", 1);
@@ -921,6 +951,7 @@ namespace Game.Context.DataCommunication
             responseData.Add("RoleRecord", records);
 
             responseData.Add("Account", "MyAccount");
+            responseData.Add("Name", "MyAccount");
 
             Hashtable chat = new Hashtable();
             chat.Add("ip", "192.168.7.180");
@@ -951,6 +982,15 @@ namespace Game.Context.DataCommunication
             GET_INFO_TYPE getTypeValue = (GET_INFO_TYPE)type;
             switch (getTypeValue)
             {
+                case GET_INFO_TYPE.TASK_LIST:
+                    FillTaskList(responseData);
+                    break;
+                case GET_INFO_TYPE.FRIEND_LIST:
+                    FillLoginFriends(responseData);
+                    break;
+                case GET_INFO_TYPE.FRIENDINVITE_LIST:
+                    FillInviteList(responseData);
+                    break;
                 case GET_INFO_TYPE.RECOMMEND_FRIEND:
                     FillSuggestList(messageData, responseData);
                     break;
@@ -975,11 +1015,9 @@ namespace Game.Context.DataCommunication
         {
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETHEROINFO_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
-            ArrayList heroList = new ArrayList();
-            bool bSetedMount = false;
-            // Every visible actor is sent as a hero whose unique ID equals its RolePID. Only the
-            // first one gets an equipment list holding unique ID 1, the first ID handed out by the
-            // equipment handler.
+            Hashtable heroList = new Hashtable();
+            // Every visible actor is sent as a hero whose unique ID equals its RolePID, in columns
+            // as ReadOwnedHerosInfo reads them.
             IEnumerator enumerator = DataManager._Get.GetActorEnumerator();
             while (null != enumerator && enumerator.MoveNext())
             {
@@ -987,19 +1025,10 @@ namespace Game.Context.DataCommunication
                 ActorData actorData = (ActorData)enumerator.Current;
                 if (0 == actorData.visible)
                     continue;
-                Hashtable heroInfo = new Hashtable();
-                heroInfo.Add("UniqueID", actorData.RolePID);
-                heroInfo.Add("HeroID", actorData.RolePID);
-                heroInfo.Add("CurExp", 5);
-                heroInfo.Add("CurSLevl", 0);
-                if (!bSetedMount)
-                {
-                    ArrayList equipmentList = new ArrayList();
-                    equipmentList.Add(1);
-                    heroInfo.Add("EquipMent", equipmentList);
-                    bSetedMount = true;
-                }
-                heroList.Add(heroInfo);
+                AddColumnValue(heroList, "UniqueID", actorData.RolePID);
+                AddColumnValue(heroList, "HeroID", actorData.RolePID);
+                AddColumnValue(heroList, "CurExp", 5);
+                AddColumnValue(heroList, "CurSLevl", 0);
             }
             responseData.Add("HeroInfo", heroList);
             responseData.Add("Over", true);
@@ -1012,7 +1041,7 @@ namespace Game.Context.DataCommunication
         {
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETEQUIPMENTINFO_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
-            ArrayList equipList = new ArrayList();
+            Hashtable equipList = new Hashtable();
             IEnumerator enumerator = DataManager._Get.GetEquipEnumerator();
             // Equipment unique IDs are numbered from 1 in enumeration order. Null entries are
             // skipped and do not use up a number.
@@ -1020,11 +1049,9 @@ namespace Game.Context.DataCommunication
             while (null != enumerator && enumerator.MoveNext())
             {
                 if (null == enumerator.Current) continue;
-                Hashtable equipInfo = new Hashtable();
                 EquipData data = (EquipData)enumerator.Current;
-                equipInfo.Add("UniqueID", idCount++);
-                equipInfo.Add("EquipMentID", data.id);
-                equipList.Add(equipInfo);
+                AddColumnValue(equipList, "UniqueID", idCount++);
+                AddColumnValue(equipList, "EquipMentID", data.id);
             }
             responseData.Add("Over", true);
             responseData.Add("EquipMentInfo", equipList);
@@ -1055,8 +1082,7 @@ namespace Game.Context.DataCommunication
         private void HandleMsgGetMailReward(Hashtable request, Action<int, string, string> responseHandler)
         {
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETMAILREWARD_RES);
-            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
-            responseData.Add("errorno", (int)MAIL_ERROR.ME_RECEIVE_ARCHIVERECORD);
+            responseMessage.Add("errorno", (int)MAIL_ERROR.ME_RECEIVE_ARCHIVERECORD);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETMAILREWARD_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
@@ -1085,6 +1111,7 @@ namespace Game.Context.DataCommunication
                     tempData = offlinePlayerList[UnityEngine.Random.Range(0, offlinePlayerList.Count)];
                 }
                 info.Add("Account", tempData.account);
+                info.Add("Name", tempData.nick);
                 info.Add("Point", 0);
                 info.Add("Postion", 0);
                 rankList.Add(info);
@@ -1128,6 +1155,7 @@ namespace Game.Context.DataCommunication
             // A missing or empty task list adds no "TaskList" key; the reply then carries only the
             // message id.
             GenerateRewardReceivedMissionData(HashParameters.Get(messageData, "taskIDList", (ArrayList)null), responseData);
+            responseData.Add("TaskIDList", HashParameters.Get(messageData, "taskIDList", new ArrayList()));
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETMISSIONREWARDS_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
         #endregion

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Game.Data;
 using Game.Extension;
 using Game.Extension.Utils;
-using Game.Extension.LogTracker;
 using Game.Context.Item;
 using Game.Context.DataCommunication;
 using Game.Context.Friend;
@@ -47,20 +46,20 @@ namespace Game.Context.Friend
         // i belongs to [0, 49], rank i belongs to page index 1 if 
         // i belongs to [50, 99], goes like this.
         SortedDictionary<int, PagedRankDataList>[] worldRankDatas
-            = new SortedDictionary<int, PagedRankDataList>[(int)RANK_TYPE.COUNT];
+            = new SortedDictionary<int, PagedRankDataList>[(int)RANK_TYPE.MAX];
         SortedDictionary<int, PagedRankDataList>[] friendRankDatas
-            = new SortedDictionary<int, PagedRankDataList>[(int)RANK_TYPE.COUNT];
+            = new SortedDictionary<int, PagedRankDataList>[(int)RANK_TYPE.MAX];
         
         // Preassumes it is enough mem of the bit array.
-        BitArray[] worldRankPageBits = new BitArray[(int)RANK_TYPE.COUNT];
-        BitArray[] friendRankPageBits = new BitArray[(int)RANK_TYPE.COUNT];
+        BitArray[] worldRankPageBits = new BitArray[(int)RANK_TYPE.MAX];
+        BitArray[] friendRankPageBits = new BitArray[(int)RANK_TYPE.MAX];
         /// <summary>
         /// Each rank type and category can flag up to 8192 pages; a larger page index goes past the
         /// end of the BitArray.
         /// </summary>
         static int DEFAULT_PAGES_COUNT = 8192;
 
-        MyRankData[] myRankData = new MyRankData[(int)RANK_TYPE.COUNT];
+        MyRankData[] myRankData = new MyRankData[(int)RANK_TYPE.MAX];
         bool checkMyRankDirty = false;
 
         #endregion
@@ -121,7 +120,7 @@ namespace Game.Context.Friend
             }
         }
 
-        public void RequestGameFriends(System.Action onFinished, int interval)
+        public void RequestGameFriends(System.Action onFinished, int interval = 0)
         {
             // uint.MaxValue marks that no request has succeeded yet. During the friend tutorial
             // the interval is ignored and the request is always sent.
@@ -130,7 +129,7 @@ namespace Game.Context.Friend
                 || TSingleton<CoreContext>._Get._TutorialId==TUTORIAL_ID.FRIEND)
             {
                 TSingleton<DataCommunicationManager>._Get.SendGetInfo(HashParameters.Build(
-                    "infoType", (int)GET_INFO_TYPE.FRIEND_INFO,
+                    "infoType", (int)GET_INFO_TYPE.FRIEND_LIST,
                     "onSuccess",
                     (System.Action<Hashtable>)(
                         (message) =>
@@ -153,14 +152,14 @@ namespace Game.Context.Friend
             }
         }
 
-        public void RequestGameFriendsSuggestion(System.Action onFinished, int interval)
+        public void RequestGameFriendsSuggestion(System.Action onFinished, int interval = 0)
         {
             if (lastRequestGameSuggestionTime == uint.MaxValue
                 || (userData._ClientTime - lastRequestGameSuggestionTime >= interval)
                 || TSingleton<CoreContext>._Get._TutorialId == TUTORIAL_ID.FRIEND)
             {
                 TSingleton<DataCommunicationManager>._Get.SendGetInfo(HashParameters.Build(
-                    "infoType", (int)GET_INFO_TYPE.FRIEND_SUGGEST,
+                    "infoType", (int)GET_INFO_TYPE.RECOMMEND_FRIEND,
                     "onSuccess",
                     (System.Action<Hashtable>)(
                         (message) =>
@@ -181,14 +180,14 @@ namespace Game.Context.Friend
             }
         }
 
-        public void RequestGameFriendsInvitation(System.Action onFinished, int interval)
+        public void RequestGameFriendsInvitation(System.Action onFinished, int interval = 0)
         {
             if (lastRequestGameInvitationTime == uint.MaxValue
                 || (userData._ClientTime - lastRequestGameInvitationTime >= interval)
                 || TSingleton<CoreContext>._Get._TutorialId==TUTORIAL_ID.FRIEND)
             {
                 TSingleton<DataCommunicationManager>._Get.SendGetInfo(HashParameters.Build(
-                    "infoType", (int)GET_INFO_TYPE.FRIEND_GETREQUEST,
+                    "infoType", (int)GET_INFO_TYPE.FRIENDINVITE_LIST,
                     "onSuccess",
                     (System.Action<Hashtable>)(
                         (message) =>
@@ -412,7 +411,7 @@ namespace Game.Context.Friend
         /// <returns></returns>
         public int GetRankDataCount(RANK_TYPE rankType, RANK_CATEGORY rankCategory)
         {
-            GeneralUtils.Assert((int)rankType >= 0 && (int)rankType < (int)RANK_TYPE.COUNT);
+            GeneralUtils.Assert((int)rankType >= 0 && (int)rankType < (int)RANK_TYPE.MAX);
             PagedRankDataList lastPagedRankDataList = null;
             var pageList = (rankCategory == RANK_CATEGORY.WORLD
                 ? worldRankDatas[(int)rankType]
@@ -436,7 +435,7 @@ namespace Game.Context.Friend
             if (checkMyRankDirty)
             {
                 TSingleton<DataCommunicationManager>._Get.SendGetInfo(HashParameters.Build(
-                    "infoType", (int)GET_INFO_TYPE.MYPOSTION, 
+                    "infoType", (int)GET_INFO_TYPE.RANK_MYPOS, 
                     "onSuccess",
                     (System.Action<Hashtable>)(
                         (message) =>
@@ -456,7 +455,7 @@ namespace Game.Context.Friend
                                 GeneralUtils.Assert(null != arrRankPercents);
                                 // Each entry at index i matches RANK_TYPE value i; the percent
                                 // list is read at the same indices and gives 0 for missing ones.
-                                GeneralUtils.Assert(arrRanks.Count==(int)RANK_TYPE.COUNT);
+                                GeneralUtils.Assert(arrRanks.Count==(int)RANK_TYPE.MAX);
 
                                 for (int i = 0; i < arrRanks.Count; ++i)
                                 {
@@ -544,23 +543,23 @@ namespace Game.Context.Friend
                 {
                     case RANK_TYPE.ENDLESS:
                         infoType = (rankCategory == RANK_CATEGORY.WORLD
-                            ? GET_INFO_TYPE.ENDLESS_SHOWALL
-                            : GET_INFO_TYPE.ENDLESS_FRIENDGROUP);
+                            ? GET_INFO_TYPE.RANK_ENDLESS
+                            : GET_INFO_TYPE.RANK_ENDLESS_FRIEND);
                         break;
                     case RANK_TYPE.PVP_NEW:
                         infoType = (rankCategory == RANK_CATEGORY.WORLD
-                            ? GET_INFO_TYPE.PVP_SHOWALL
-                            : GET_INFO_TYPE.PVP_FRIENDGROUP);
+                            ? GET_INFO_TYPE.RANK_PVPNEW
+                            : GET_INFO_TYPE.RANK_PVPNEW_FRIEND);
                         break;
                     case RANK_TYPE.PVP_MASTER:
                         infoType = (rankCategory == RANK_CATEGORY.WORLD
-                            ? GET_INFO_TYPE.PVPMASTER_SHOWALL
-                            : GET_INFO_TYPE.PVPMASTER_FRIENDGROUP);
+                            ? GET_INFO_TYPE.RANK_PVPMASTER
+                            : GET_INFO_TYPE.RANK_PVPMASTER_FRIEND);
                         break;
                     case RANK_TYPE.BOSS:
                         infoType = (rankCategory == RANK_CATEGORY.WORLD
-                            ? GET_INFO_TYPE.BOSS_SHOWALL
-                            : GET_INFO_TYPE.BOSS_FRIENDGROUP);
+                            ? GET_INFO_TYPE.RANK_WORLDBOSS
+                            : GET_INFO_TYPE.RANK_WORLDBOSS_FRIEND);
                         break;
                     default:
                         break;
@@ -596,7 +595,7 @@ namespace Game.Context.Friend
 
         private void InitRankList()
         {
-            for (int i = 0; i < (int)RANK_TYPE.COUNT; ++i)
+            for (int i = 0; i < (int)RANK_TYPE.MAX; ++i)
             {
                 worldRankDatas[i] = new SortedDictionary<int, PagedRankDataList>();
                 friendRankDatas[i] = new SortedDictionary<int, PagedRankDataList>();
@@ -610,7 +609,7 @@ namespace Game.Context.Friend
 
         private List<BaseRankData> GetRankList(int pageIndex, RANK_TYPE rankType, RANK_CATEGORY rankCategory)
         {
-            GeneralUtils.Assert((int)rankType >= 0 && (int)rankType < (int)RANK_TYPE.COUNT);
+            GeneralUtils.Assert((int)rankType >= 0 && (int)rankType < (int)RANK_TYPE.MAX);
             PagedRankDataList rankDataList = null;
             var rankDatas = (rankCategory == RANK_CATEGORY.WORLD
                 ? worldRankDatas[(int)rankType] : friendRankDatas[(int)rankType]);
@@ -641,9 +640,9 @@ namespace Game.Context.Friend
 
         private void ClearPageRequested()
         {
-            for (int i = 0; i < (int)RANK_TYPE.COUNT; ++i)
+            for (int i = 0; i < (int)RANK_TYPE.MAX; ++i)
             {
-                for (int j = 0; j < (int)RANK_CATEGORY.COUNT; ++j)
+                for (int j = 0; j < (int)RANK_CATEGORY.MAX; ++j)
                 {
                     BitArray requestFlagArray = 
                         GetRequestFlagsArray((RANK_TYPE)i, (RANK_CATEGORY)j);

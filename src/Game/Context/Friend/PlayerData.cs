@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Game.Context.Item;
 using Game.Extension;
-using Game.Extension.LogTracker;
 using Game.Extension.Utils;
 
 namespace Game.Context.Friend

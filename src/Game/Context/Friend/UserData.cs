@@ -30,7 +30,7 @@ namespace Game.Context.Friend
         public GoldenHandItem _GoldenHand = new GoldenHandItem();
 
 
-        private uint[] moneyArray = new uint[(int)MONEY_TYPE.MAX];
+        private uint[] moneyArray = new uint[(int)MONEY_TYPE.MT_MAX];
         private SpecialEvent[] specialEvents = new SpecialEvent[(int)SPECIAL_EVENT.MAX];
         private Hashtable friendsRequest = new Hashtable();
         private List<PlayerData> friendsRequestList = new List<PlayerData>();
@@ -193,10 +193,10 @@ namespace Game.Context.Friend
                 case GAME_MODE.BOSS: specialEvent = SPECIAL_EVENT.WORLDBOSS; break;
                 case GAME_MODE.ENDLESS: specialEvent = SPECIAL_EVENT.SURVIVE; break;
                 case GAME_MODE.PVP:
-                    // The PVP event depends on the mode chosen on the prebattle screen: normal
-                    // maps to PVP_MATES and any other mode to PVP_POINT.
+                    // The PVP event depends on the mode chosen on the prebattle screen: newcomer
+                    // maps to PVPNEW and any other mode to PVPMASTERS.
                     PVP_MODE pvpMode = (PVP_MODE)(int)InterfaceManager.RequestVariable<PrebattleInterface>("pvpMode");
-                    specialEvent = pvpMode == PVP_MODE.NORMAL ? SPECIAL_EVENT.PVP_MATES : SPECIAL_EVENT.PVP_POINT;
+                    specialEvent = pvpMode == PVP_MODE.NEWPLAYER ? SPECIAL_EVENT.PVPNEW : SPECIAL_EVENT.PVPMASTERS;
                     break;
             }
             if (specialEvent != SPECIAL_EVENT.MAX)

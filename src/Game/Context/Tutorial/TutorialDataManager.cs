@@ -103,7 +103,7 @@ namespace Game.Context.Tutorial
                 Debug.LogError("Can NOT find tutorial result handler.");
                 // With no registered handler the caller still gets a reply, so nothing waits
                 // forever on an unknown id.
-                GeneralUtils.Invoke<int, string, string>(responseHandler, msgId, "{empty:}", string.Empty, true);
+                GeneralUtils.Invoke<int, string, string>(responseHandler, msgId, MiniJSON.jsonEncode(this.CreateResponseMessage(msgId)), string.Empty, true);
             }
         }
 
@@ -178,7 +178,7 @@ namespace Game.Context.Tutorial
             responseData.Add("MaxSceneID", TSingleton<CoreContext>._Get._CurrentLevelID);
             LEVEL_END_REASON reason = (LEVEL_END_REASON) HashParameters.Get<byte>(requestData, "reason", 0);
             // A failed level gets no "LootList" at all, only silver, time and scene id.
-            if (reason != LEVEL_END_REASON.LEVEL_END_REASON_FAILED)
+            if (reason != LEVEL_END_REASON.LEVEL_FAILED)
             {
                 ArrayList lootList = new ArrayList();
                 LOOT_TYPE loot = LOOT_TYPE.LT_NONE;

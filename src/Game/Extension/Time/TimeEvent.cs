@@ -16,7 +16,7 @@ namespace Game.Extension.Time
         /// <param name="callback">高层回调</param>
         /// <param name="parameter">回调参数</param>
         /// <param name="loopCount">循环次数，默认0点不循环</param>
-        public TimeEvent(float total, Action<object> callback, object parameter, int loopCount = 0)
+        public TimeEvent(float total, Action<object> callback, object parameter = null, int loopCount = 0)
         {
             this.total = total;
             this.loopCount = loopCount;

@@ -17,10 +17,9 @@ namespace Game.Extension.Utils {
 	/// <summary>
 	/// GeneralUtils是各种工具类的集合
 	/// </summary>
-	public sealed class GeneralUtils
+	public static class GeneralUtils
     {
 		#region General API
-		public GeneralUtils(){}
 
 		/// <summary>
         /// 判断两个数组完全相等
@@ -56,7 +55,7 @@ namespace Game.Extension.Utils {
         /// <summary>
         /// 判定两个字符串相等
         /// </summary>
-            public static bool IsStringEqual(string s1, string s2) {
+            public static bool IsStringEqual(this string s1, string s2) {
             if (string.IsNullOrEmpty(s1) || string.IsNullOrEmpty(s2)) {
                 return false;
             }
@@ -124,7 +123,7 @@ namespace Game.Extension.Utils {
         /// <summary>
         /// Remove the duplication of a list.
         /// </summary>
-        public static List<string> RemoveListDuplicateString(List<string> list) {
+        public static List<string> RemoveListDuplicateString(this List<string> list) {
             List<string> result = new List<string>();
             if (list != null) {
                 foreach (string s in list) {
@@ -142,7 +141,7 @@ namespace Game.Extension.Utils {
         /// </summary>
         /// <returns>The list empty string.</returns>
         /// <param name="list">List.</param>
-        public static List<string> RemoveListEmptyString(List<string> list) {
+        public static List<string> RemoveListEmptyString(this List<string> list) {
             if (list != null) {
                 for (int i = 0; i < list.Count; i++) {
                     if (string.IsNullOrEmpty(list[i])) {
@@ -429,7 +428,7 @@ namespace Game.Extension.Utils {
         /// <summary>
         /// To the int.
         /// </summary>
-        public static int ToInt(string s) {
+        public static int ToInt(this string s) {
             if (string.IsNullOrEmpty(s)) {
                 return default(int);
             }
@@ -480,7 +479,7 @@ namespace Game.Extension.Utils {
         /// <summary>
         /// To the float.
         /// </summary>
-        public static float ToFloat(string s) {
+        public static float ToFloat(this string s) {
             if (string.IsNullOrEmpty(s)) {
                 return default(float);
             }
@@ -570,7 +569,7 @@ namespace Game.Extension.Utils {
         /// </summary>
         /// <param name="s">要分割的字符串</param>
         /// <param name="separator">做为分割依据的字符数组</param>
-        public static string[] SplitString(string s, char[] separator) {
+        public static string[] SplitString(this string s, params char[] separator) {
             if (string.IsNullOrEmpty(s) || separator == null) {
                 return null;
             }
@@ -1131,7 +1130,7 @@ namespace Game.Extension.Utils {
             return new DateTime(1970, 1, 1, 0, 0, 0, 0).ToLocalTime().AddSeconds(seconds);
         }
 
-        public static uint GetDay(uint seconds) {
+        public static uint GetDay(this uint seconds) {
             uint oneDaySecond = 3600 * 24;
             return (((seconds + 8 * 3600) / oneDaySecond));
         }
@@ -1144,7 +1143,7 @@ namespace Game.Extension.Utils {
         /// <summary>
         /// Determines whether this instance is the top of the hour.
         /// </summary>
-        public static bool IsTheTopOfTheHour(uint seconds, uint adjustment = 0) {
+        public static bool IsTheTopOfTheHour(this uint seconds, uint adjustment = 0) {
             return (seconds % (3600 + adjustment) == 0);
         }
 

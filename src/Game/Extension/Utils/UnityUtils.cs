@@ -6,7 +6,7 @@ namespace Game.Extension.Utils
     /// <summary>
     /// Unity语言的工具类
     /// </summary>
-    public sealed class UnityUtils
+    public static class UnityUtils
     {
         #region GameObject
         /// <summary>
@@ -74,7 +74,7 @@ namespace Game.Extension.Utils
         /// <param name="go"></param>
         /// <param name="name"></param>
         /// <returns></returns>
-        public static Transform GetChild(GameObject go, string name)
+        public static Transform GetChild(this GameObject go, string name)
         {
             // Depth-first search that checks the node itself before its children. The first match
             // in child order wins, even if a shallower match exists in a later branch.
@@ -102,7 +102,7 @@ namespace Game.Extension.Utils
         /// 销毁物体
         /// </summary>
         /// <param name="obj"></param>
-        public static void Destroy(UnityEngine.Object obj)
+        public static void Destroy(this UnityEngine.Object obj)
         {
             // A zero delay still defers destruction to the end of the current frame, so the object
             // stays usable until then.
@@ -263,7 +263,7 @@ namespace Game.Extension.Utils
             // Reuses the position and rotation reset and adds the scale reset.
             transform.localScale = Vector3.one;
         }
-        public static void NormalizeLocalNodeWithoutScale(Transform transform)
+        public static void NormalizeLocalNodeWithoutScale(this Transform transform)
         {
             if (null == transform)
             {
@@ -306,7 +306,7 @@ namespace Game.Extension.Utils
         /// </summary>
         /// <param name="target"></param>
         /// <returns></returns>
-        public static T CloneComponent<T>(GameObject target) where T : Component
+        public static T CloneComponent<T>(this GameObject target) where T : Component
         {
             if (null == target)
             {
@@ -492,7 +492,7 @@ namespace Game.Extension.Utils
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <param name="bindTarget"></param>
-        public static T AddComponent<T>(GameObject bindTarget, bool ignoreExsited = false) where T : Component
+        public static T AddComponent<T>(this GameObject bindTarget, bool ignoreExsited = false) where T : Component
         {
             if (null == bindTarget)
             {
@@ -551,7 +551,7 @@ namespace Game.Extension.Utils
         /// <typeparam name="T"></typeparam>
         /// <param name="go"></param>
         /// <param name="immediately"></param>
-        public static void RemoveComponents<T>(GameObject go, bool immediately) where T : Component
+        public static void RemoveComponents<T>(this GameObject go, bool immediately) where T : Component
         {
             if (null == go)
             {
@@ -603,7 +603,7 @@ namespace Game.Extension.Utils
         /// </summary>
         /// <param name="go"></param>
         /// <param name="index"></param>
-        public static void ChangeLayer(GameObject go, int target)
+        public static void ChangeLayer(this GameObject go, int target)
         {
             if (null == go)
             {
@@ -624,7 +624,7 @@ namespace Game.Extension.Utils
         /// </summary>
         /// <param name="go"></param>
         /// <param name="target"></param>
-        public static void ChangeRenderLayer(GameObject go, int target)
+        public static void ChangeRenderLayer(this GameObject go, int target)
         {
             if (null == go)
             {
@@ -767,7 +767,7 @@ namespace Game.Extension.Utils
         /// </summary>
         /// <param name="go"></param>
         /// <param name="method"></param>
-        public static void Call(GameObject go, string method)
+        public static void Call(this GameObject go, string method)
         {
             Call(go, method, null);
         }
@@ -908,7 +908,7 @@ namespace Game.Extension.Utils
         /// <typeparam name="T"></typeparam>
         /// <param name="path"></param>
         /// <returns></returns>
-        public static T Load<T>(string path, bool instantiate = false) where T : UnityEngine.Object
+        public static T Load<T>(this string path, bool instantiate = false) where T : UnityEngine.Object
         {
             // Type-filtered load, so an asset of the same name with another type is not picked.
             Object obj = Resources.Load(path, typeof(T));
@@ -1130,7 +1130,7 @@ namespace Game.Extension.Utils
         /// <param name="obj"></param>
         /// <param name="method"></param>
         /// <returns></returns>
-        public static Transform GetButtonTransfom(GameObject obj, string method, bool includeInActived = true)
+        public static Transform GetButtonTransfom(this GameObject obj, string method, bool includeInActived = true)
         {
             // NGUI UIButtonMessage components are matched by functionName. The first match in
             // hierarchy order wins.

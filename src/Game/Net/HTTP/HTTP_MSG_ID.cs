@@ -1,4 +1,3 @@
-using Game.Extension.Assert;
 using UnityEngine;
 using Game.Data;
 
