@@ -1,4 +1,4 @@
-// Stand-in for NGUI 3.x's SpringPosition: springs an object to a target position (see README).
+// Stand-in for NGUI 3.x's SpringPosition: springs an object to a target local position (see README).
 using UnityEngine;
 
 public class SpringPosition : MonoBehaviour
@@ -9,20 +9,15 @@ public class SpringPosition : MonoBehaviour
 
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
-	public bool worldSpace = false;
-	public bool ignoreTimeScale = false;
 	public OnFinished onFinished;
 
 	void Update ()
 	{
-		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
 		Transform t = transform;
-		Vector3 pos = worldSpace ? t.position : t.localPosition;
-		pos = NGUIMath.SpringLerp(pos, target, strength, delta);
+		Vector3 pos = NGUIMath.SpringLerp(t.localPosition, target, strength, Time.deltaTime);
 		bool done = (pos - target).sqrMagnitude < 0.01f;
 		if (done) pos = target;
-		if (worldSpace) t.position = pos;
-		else t.localPosition = pos;
+		t.localPosition = pos;
 
 		if (done)
 		{

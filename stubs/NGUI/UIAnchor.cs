@@ -8,8 +8,7 @@ public class UIAnchor : MonoBehaviour
 	public Camera uiCamera;
 	public Side side = Side.Center;
 	public bool runOnlyOnce = true;
-	// Offset as a fraction of the view, and in pixels.
-	public Vector2 relativeOffset = Vector2.zero;
+	// Offset in pixels.
 	public Vector2 pixelOffset = Vector2.zero;
 
 	Transform mTrans;
@@ -37,7 +36,7 @@ public class UIAnchor : MonoBehaviour
 		mStarted = true;
 	}
 
-	// Works in the camera's viewport: the side gives 0, 0.5 or 1 on each axis, the offsets add to it.
+	// Works in the camera's viewport: the side gives 0, 0.5 or 1 on each axis, the pixel offset adds to it.
 	void Update ()
 	{
 		if (mAnim != null && mAnim.enabled && mAnim.isPlaying) return;
@@ -52,8 +51,8 @@ public class UIAnchor : MonoBehaviour
 		if (side == Side.Top || side == Side.TopRight || side == Side.TopLeft) y = 1f;
 		else if (side == Side.Bottom || side == Side.BottomRight || side == Side.BottomLeft) y = 0f;
 
-		float px = Mathf.Round(x * rect.width + pixelOffset.x + relativeOffset.x * rect.width);
-		float py = Mathf.Round(y * rect.height + pixelOffset.y + relativeOffset.y * rect.height);
+		float px = Mathf.Round(x * rect.width + pixelOffset.x);
+		float py = Mathf.Round(y * rect.height + pixelOffset.y);
 		Vector3 v = new Vector3(px / rect.width, py / rect.height, uiCamera.WorldToViewportPoint(mTrans.position).z);
 		v = uiCamera.ViewportToWorldPoint(v);
 		if (mTrans.position != v) mTrans.position = v;

@@ -7,9 +7,6 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 delta;
-		public GameObject current;
-		public GameObject pressed;
 	}
 
 	public delegate void OnScreenResize ();
@@ -21,11 +18,9 @@ public class UICamera : MonoBehaviour
 	// The project's patch: every event goes through this listener first.
 	public static UINotifyEventListener notifyListener;
 
-	public static UICamera current;
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
 	public static GameObject hoveredObject;
 
-	static GameObject mSelected;
 	static bool mNotifying = false;
 	static int mWidth = -1;
 	static int mHeight = -1;
@@ -33,19 +28,6 @@ public class UICamera : MonoBehaviour
 	public LayerMask eventReceiverMask = -1;
 
 	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
-
-	// Changing the selection sends OnSelect(false) to the old object and OnSelect(true) to the new.
-	public static GameObject selectedObject
-	{
-		get { return mSelected; }
-		set
-		{
-			if (mSelected == value) return;
-			if (mSelected != null) Notify(mSelected, "OnSelect", false);
-			mSelected = value;
-			if (mSelected != null) Notify(mSelected, "OnSelect", true);
-		}
-	}
 
 	protected virtual void OnEnable () { list.Add(this); }
 

@@ -9,9 +9,6 @@ public class UIInput : MonoBehaviour
 	public UILabel label;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	// Also told of a submit, by SendMessage with the text (the object itself when empty).
-	public GameObject eventReceiver;
-	public string functionName = "OnSubmit";
 
 	[SerializeField] protected string mValue = "";
 	protected string mDefaultText = "";
@@ -39,7 +36,7 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	[System.Obsolete("Use UIInput.value instead")]
+	// The old name of value.
 	public string text { get { return value; } set { this.value = value; } }
 
 	protected void Init ()
@@ -57,15 +54,18 @@ public class UIInput : MonoBehaviour
 		UpdateLabel();
 	}
 
-	// Runs onSubmit with current set to this input, then sends functionName(text) to the receiver.
+	// Runs onSubmit with current set to this input; an input without onSubmit handlers sends
+	// OnSubmit(text) to its own object instead (NGUI's older event), so no handler runs twice.
 	public void Submit ()
 	{
 		UIInput before = current;
 		current = this;
-		EventDelegate.Execute(onSubmit);
-		GameObject receiver = (eventReceiver != null) ? eventReceiver : gameObject;
-		if (!string.IsNullOrEmpty(functionName)) receiver.SendMessage(functionName, mValue, SendMessageOptions.DontRequireReceiver);
-		current = before;
+		try
+		{
+			if (EventDelegate.IsValid(onSubmit)) EventDelegate.Execute(onSubmit);
+			else SendMessage("OnSubmit", mValue, SendMessageOptions.DontRequireReceiver);
+		}
+		finally { current = before; }
 	}
 
 	protected void ExecuteOnChange ()

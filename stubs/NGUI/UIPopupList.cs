@@ -29,7 +29,4 @@ public class UIPopupList : MonoBehaviour
 			finally { current = before; }
 		}
 	}
-
-	[System.Obsolete("Use UIPopupList.value instead")]
-	public string selection { get { return value; } set { this.value = value; } }
 }

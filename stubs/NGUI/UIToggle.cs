@@ -9,8 +9,6 @@ public class UIToggle : MonoBehaviour
 
 	// Toggles with the same non-zero group act as radio buttons.
 	public int group = 0;
-	// The checkmark; its alpha follows the state.
-	public UIWidget activeSprite;
 	public bool startsActive = false;
 	public bool optionCanBeNone = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -53,7 +51,6 @@ public class UIToggle : MonoBehaviour
 		{
 			mIsActive = state;
 			startsActive = state;
-			if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
 			return;
 		}
 		if (mIsActive == state) return;
@@ -70,7 +67,6 @@ public class UIToggle : MonoBehaviour
 		}
 
 		mIsActive = state;
-		if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
 
 		// onChange runs with current set; a change made by a handler does not run it again.
 		if (current == null)

@@ -18,9 +18,6 @@ public abstract class UITweener : MonoBehaviour
 	public float duration = 1f;
 	public bool steeperCurves = false;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
-	// Also told when a Once tween ends, by SendMessage(callWhenFinished, this tween).
-	public GameObject eventReceiver;
-	public string callWhenFinished;
 
 	bool mStarted = false;
 	float mStartTime = 0f;
@@ -47,7 +44,7 @@ public abstract class UITweener : MonoBehaviour
 	protected virtual void Start () { Update(); }
 
 	// Advances the factor; a Once tween that reaches its end samples it, disables itself and runs
-	// onFinished (with current set) and callWhenFinished.
+	// onFinished with current set.
 	protected virtual void Update ()
 	{
 		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
@@ -90,12 +87,7 @@ public abstract class UITweener : MonoBehaviour
 			if (current == null)
 			{
 				current = this;
-				try
-				{
-					EventDelegate.Execute(onFinished);
-					if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-						eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
-				}
+				try { EventDelegate.Execute(onFinished); }
 				finally { current = null; }
 			}
 		}
@@ -176,8 +168,6 @@ public abstract class UITweener : MonoBehaviour
 		comp.mFactor = 0f;
 		comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
 		comp.style = Style.Once;
-		comp.eventReceiver = null;
-		comp.callWhenFinished = null;
 		comp.enabled = true;
 		if (duration <= 0f)
 		{

@@ -63,7 +63,7 @@ public class UIWidget : UIRect
 	public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(mPivot); } }
 
 	// Corners in local space: bottom-left, top-left, top-right, bottom-right.
-	public Vector3[] localCorners
+	protected Vector3[] localCorners
 	{
 		get
 		{

@@ -11,7 +11,6 @@ namespace UnityEngine
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
 	public sealed class AnimationEvent
 	{
@@ -84,7 +83,6 @@ namespace UnityEngine
 			this.name = name;
 			speed = 1f;
 			wrapMode = WrapMode.Default;
-			blendMode = AnimationBlendMode.Blend;
 		}
 
 		public bool enabled { get; set; }
@@ -94,7 +92,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public AnimationClip clip { get; private set; }
 		public string name { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		public float length { get { return null != clip ? clip.length : 0f; } }
 
 		public float time
@@ -107,12 +104,6 @@ namespace UnityEngine
 		{
 			get { float l = length; return l > 0f ? m_Time / l : 0f; }
 			set { time = value * length; }
-		}
-
-		public float normalizedSpeed
-		{
-			get { float l = length; return l > 0f ? speed / l : 0f; }
-			set { speed = value * length; }
 		}
 
 		internal WrapMode EffectiveWrapMode
@@ -190,7 +181,6 @@ namespace UnityEngine
 		public AnimationClip clip { get { return m_Animation; } set { m_Animation = value; if (null != value && this[value.name] == null) AddClip(value, value.name); } }
 		public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
 		public AnimationCullingType cullingType { get { return m_CullingType; } set { m_CullingType = value; } }
-		public bool animatePhysics { get; set; }
 
 		public WrapMode wrapMode
 		{
@@ -220,8 +210,6 @@ namespace UnityEngine
 			return null != s && s.enabled;
 		}
 
-		public int GetClipCount() { return R.states.Count; }
-
 		public AnimationClip GetClip(string name)
 		{
 			AnimationState s = this[name];
@@ -243,17 +231,6 @@ namespace UnityEngine
 				list.Add(clip);
 				m_Animations = list.ToArray();
 			}
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			AnimationState s = this[clipName];
-			if (null != s) R.states.Remove(s);
-		}
-
-		public void RemoveClip(AnimationClip clip)
-		{
-			R.states.RemoveAll(s => s.clip == clip);
 		}
 
 		public bool Play() { return Play(PlayMode.StopSameLayer); }
@@ -333,8 +310,6 @@ namespace UnityEngine
 			if (null != s) s.Halt();
 		}
 
-		public void Rewind() { foreach (AnimationState s in R.states) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (null != s) s.time = 0f; }
 		public void Sample() { }
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(R.states).GetEnumerator(); }

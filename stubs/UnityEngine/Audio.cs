@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
 
 	public sealed class AudioClip : Object
 	{
@@ -13,10 +12,6 @@ namespace UnityEngine
 		internal AudioClip() { }
 
 		public float length { get { return m_Length; } internal set { m_Length = value; } }
-		public int frequency { get { return 44100; } }
-		public int channels { get { return 2; } }
-		public int samples { get { return (int)(m_Length * 44100); } }
-		public bool isReadyToPlay { get { return true; } }
 	}
 
 	// Plays for the clip's length (a clip of length 0 plays until Stop); time runs at pitch.
@@ -43,13 +38,6 @@ namespace UnityEngine
 		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 		public int priority { get { return m_Priority; } set { m_Priority = Mathf.Clamp(value, 0, 256); } }
-		public float panLevel { get; set; } = 1f;
-		public float dopplerLevel { get; set; } = 1f;
-		public float minDistance { get; set; } = 1f;
-		public float maxDistance { get; set; } = 500f;
-		public AudioRolloffMode rolloffMode { get; set; }
-		public bool ignoreListenerVolume { get; set; }
-		public bool bypassEffects { get; set; }
 
 		public bool isPlaying { get { return (m_Playing && !m_Paused) || m_OneShotsLeft.Count > 0; } }
 
@@ -116,9 +104,5 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
-	}
+	public sealed class AudioListener : Behaviour { }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
 	public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
 	public enum RuntimePlatform
@@ -39,38 +38,11 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		private static int s_Width = 1280;
-		private static int s_Height = 720;
-
-		public static int width { get { return s_Width; } }
-		public static int height { get { return s_Height; } }
+		public static int width { get { return 1280; } }
+		public static int height { get { return 720; } }
 		public static float dpi { get { return 160f; } }
-		public static bool fullScreen { get; set; } = true;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; } = true;
-		public static bool autorotateToLandscapeRight { get; set; } = true;
-		public static bool showCursor { get; set; } = true;
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			s_Width = Math.Max(1, width);
-			s_Height = Math.Max(1, height);
-			fullScreen = fullscreen;
-		}
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
-	}
-
-	public struct Touch
-	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
-		public TouchPhase phase { get; set; }
 	}
 
 	// No device: the player stand-in feeds keys, buttons and the pointer through the Set... methods.
@@ -80,18 +52,9 @@ namespace UnityEngine
 		private static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		private static readonly Dictionary<KeyCode, int> s_DownAt = new Dictionary<KeyCode, int>();
 		private static readonly Dictionary<KeyCode, int> s_UpAt = new Dictionary<KeyCode, int>();
-		private static readonly List<Touch> s_Touches = new List<Touch>();
 
 		public static Vector3 mousePosition { get; private set; }
-		public static Vector3 acceleration { get; private set; }
-		public static DeviceOrientation deviceOrientation { get; private set; } = DeviceOrientation.Unknown;
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static string inputString { get { return string.Empty; } }
-		public static string compositionString { get { return string.Empty; } }
-
-		public static int touchCount { get { return s_Touches.Count; } }
-		public static Touch[] touches { get { return s_Touches.ToArray(); } }
-		public static Touch GetTouch(int index) { return s_Touches[index]; }
+		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Unknown; } }
 
 		private static bool Recent(Dictionary<KeyCode, int> at, KeyCode key)
 		{
@@ -107,25 +70,11 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-		public static bool anyKey { get { return s_Held.Count > 0; } }
-		public static bool anyKeyDown
-		{
-			get
-			{
-				foreach (KeyCode k in s_DownAt.Keys) if (Recent(s_DownAt, k)) return true;
-				return false;
-			}
-		}
-
-		public static float GetAxis(string axisName) { return 0f; }
-		public static float GetAxisRaw(string axisName) { return 0f; }
-
 		public static void SetKeyDown(KeyCode key) { s_Held.Add(key); s_DownAt[key] = Time.frameCount; }
 		public static void SetKeyUp(KeyCode key) { s_Held.Remove(key); s_UpAt[key] = Time.frameCount; }
 		public static void SetMouseButtonDown(int button) { SetKeyDown(KeyCode.Mouse0 + button); }
 		public static void SetMouseButtonUp(int button) { SetKeyUp(KeyCode.Mouse0 + button); }
 		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
-		public static void SetDeviceOrientation(DeviceOrientation orientation) { deviceOrientation = orientation; }
 	}
 
 	public static class SystemInfo
@@ -140,17 +89,10 @@ namespace UnityEngine
 				return BitConverter.ToString(hash).Replace("-", string.Empty).ToLowerInvariant();
 			}
 		}
-		public static string deviceName { get { return Environment.MachineName; } }
 		public static string deviceModel { get { return "PC"; } }
 		public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
-		public static string processorType { get { return System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString(); } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-		public static int graphicsMemorySize { get { return 0; } }
-		public static string graphicsDeviceName { get { return "None"; } }
 		public static bool supportsVibration { get { return false; } }
-		public static bool supportsAccelerometer { get { return false; } }
-		public static bool supportsRenderTextures { get { return true; } }
 	}
 
 	public static class QualitySettings
@@ -162,41 +104,23 @@ namespace UnityEngine
 		public static int GetQualityLevel() { return s_Level; }
 		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1); }
-		public static QualityLevel currentLevel { get { return (QualityLevel)s_Level; } set { s_Level = (int)value; } }
 		public static int vSyncCount { get; set; } = 1;
-		public static int antiAliasing { get; set; }
-		public static int pixelLightCount { get; set; } = 2;
-		public static int masterTextureLimit { get; set; }
 	}
 
-	// Asset bundles are read from disk: the cache records which (url, version) pairs WWW has already fetched.
+	// Nothing is downloaded into a cache here, so no version is ever cached.
 	public static class Caching
 	{
-		private static readonly HashSet<string> s_Cached = new HashSet<string>();
-
 		public static bool ready { get { return true; } }
-		public static bool enabled { get; set; } = true;
 		public static long maximumAvailableDiskSpace { get; set; } = 4L * 1024 * 1024 * 1024;
-		public static long spaceOccupied { get; private set; }
-		public static long spaceFree { get { return maximumAvailableDiskSpace - spaceOccupied; } }
-		public static int expirationDelay { get; set; } = 150 * 24 * 3600;
+		public static long spaceFree { get { return maximumAvailableDiskSpace; } }
 
-		public static bool IsVersionCached(string url, int version) { return s_Cached.Contains(version + "|" + url); }
-		public static bool CleanCache() { s_Cached.Clear(); spaceOccupied = 0; return true; }
-
-		// For the engine's WWW.LoadFromCacheOrDownload.
-		internal static void MarkCached(string url, int version, long bytes)
-		{
-			if (s_Cached.Add(version + "|" + url)) spaceOccupied += bytes;
-		}
+		public static bool IsVersionCached(string url, int version) { return false; }
+		public static bool CleanCache() { return true; }
 	}
 
 	public static class Handheld
 	{
 		public static void Vibrate() { }
-		public static bool PlayFullScreenMovie(string path) { return true; }
-		public static bool PlayFullScreenMovie(string path, Color bgColor) { return true; }
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return true; }
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return true; }
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return null != collider ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return null != collider ? collider.attachedRigidbody : null; } }
 	}
 
 	// A collider is its world-space bounding box; nothing collides, triggers and rays test the boxes.
@@ -30,7 +29,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		public Bounds bounds
 		{
@@ -75,17 +73,6 @@ namespace UnityEngine
 		internal override Bounds LocalBounds() { return new Bounds(m_Center, m_Size); }
 	}
 
-	public class SphereCollider : Collider
-	{
-		[SerializeField] private Vector3 m_Center = Vector3.zero;
-		[SerializeField] private float m_Radius = 0.5f;
-
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-
-		internal override Bounds LocalBounds() { return new Bounds(m_Center, Vector3.one * (2f * m_Radius)); }
-	}
-
 	public class CapsuleCollider : Collider
 	{
 		[SerializeField] private Vector3 m_Center = Vector3.zero;
@@ -121,19 +108,12 @@ namespace UnityEngine
 		public bool freezeRotation { get { return m_FreezeRotation; } set { m_FreezeRotation = value; } }
 		public RigidbodyInterpolation interpolation { get { return m_Interpolation; } set { m_Interpolation = value; } }
 		public Vector3 centerOfMass { get; set; }
-		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
-		public float drag { get; set; }
-		public bool detectCollisions { get; set; }
 	}
 
 	public static class Physics
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
-
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -196,22 +176,6 @@ namespace UnityEngine
 			hit.distance = d;
 			hit.collider = c;
 			return true;
-		}
-
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			return OverlapSphere(position, radius, layerMask).Length > 0;
-		}
-
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-		{
-			List<Collider> list = new List<Collider>();
-			foreach (Collider c in Object.FindObjectsOfType<Collider>())
-			{
-				if (!c.IsLive || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				if (c.bounds.SqrDistance(position) <= radius * radius) list.Add(c);
-			}
-			return list.ToArray();
 		}
 
 		// Trigger contacts: pairs of colliders whose boxes overlapped at the last step.
@@ -330,7 +294,6 @@ namespace UnityEngine
 		[SerializeField] private float m_Height = 2f;
 		[SerializeField] private float m_BaseOffset;
 		[SerializeField] private bool m_AutoRepath = true;
-		[SerializeField] private bool m_AutoBraking = true;
 		[SerializeField] private bool m_AutoTraverseOffMeshLink = true;
 		[SerializeField] private int m_AvoidancePriority = 50;
 		[SerializeField] private int m_WalkableMask = -1;
@@ -353,7 +316,6 @@ namespace UnityEngine
 		public float height { get { return m_Height; } set { m_Height = value; } }
 		public float baseOffset { get { return m_BaseOffset; } set { m_BaseOffset = value; } }
 		public bool autoRepath { get { return m_AutoRepath; } set { m_AutoRepath = value; } }
-		public bool autoBraking { get { return m_AutoBraking; } set { m_AutoBraking = value; } }
 		public bool autoTraverseOffMeshLink { get { return m_AutoTraverseOffMeshLink; } set { m_AutoTraverseOffMeshLink = value; } }
 		public int avoidancePriority { get { return m_AvoidancePriority; } set { m_AvoidancePriority = value; } }
 		public int walkableMask { get { return m_WalkableMask; } set { m_WalkableMask = value; } }
@@ -363,12 +325,8 @@ namespace UnityEngine
 
 		public bool pathPending { get { return false; } }
 		public bool hasPath { get { return m_HasPath; } }
-		public bool isOnNavMesh { get { return true; } }
-		public bool isPathStale { get { return false; } }
 		public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
 		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-		public Vector3 desiredVelocity { get { return m_Velocity; } }
-		public Vector3 steeringTarget { get { return m_HasPath ? m_Destination : SimPosition; } }
 
 		public Vector3 destination
 		{

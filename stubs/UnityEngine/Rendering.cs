@@ -8,10 +8,6 @@ namespace UnityEngine
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34 }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
 
 	// Nothing is drawn: a camera holds its settings and does the projection math (the camera looks along its local +Z).
 	public sealed class Camera : Behaviour
@@ -45,18 +41,6 @@ namespace UnityEngine
 
 		public static Camera current { get { return main; } }
 
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (Camera c in Object.FindObjectsOfType<Camera>()) if (null != c && c.enabled) list.Add(c);
-				return list.ToArray();
-			}
-		}
-
-		public static int allCamerasCount { get { return allCameras.Length; } }
-
 		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public bool isOrthoGraphic { get { return m_Orthographic; } set { m_Orthographic = value; } }
@@ -66,10 +50,7 @@ namespace UnityEngine
 		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
 		public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
 		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-		public int eventMask { get; set; } = -1;
 		public float depth { get { return m_Depth; } set { m_Depth = value; } }
-		public bool useOcclusionCulling { get; set; } = true;
-		public bool hdr { get; set; }
 		public RenderTexture targetTexture { get; set; }
 		public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
 
@@ -83,7 +64,6 @@ namespace UnityEngine
 			}
 			set { m_Aspect = value; }
 		}
-		public void ResetAspect() { m_Aspect = -1f; }
 
 		private Vector2 TargetSize
 		{
@@ -107,13 +87,6 @@ namespace UnityEngine
 				m_Rect = new Rect(value.x / s.x, value.y / s.y, value.width / s.x, value.height / s.y);
 			}
 		}
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
-
-		public Matrix4x4 cameraToWorldMatrix { get { return Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one); } }
-		public Matrix4x4 worldToCameraMatrix { get { return cameraToWorldMatrix.inverse; } }
-
-		public void Render() { }
 
 		private float TanHalfFov { get { return (float)Math.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad); } }
 
@@ -171,20 +144,14 @@ namespace UnityEngine
 	{
 		[SerializeField] private bool m_Enabled = true;
 		[SerializeField] private Material[] m_Materials = new Material[0];
-		[SerializeField] private bool m_CastShadows = true;
-		[SerializeField] private bool m_ReceiveShadows = true;
 		[SerializeField] private bool m_UseLightProbes;
 
 		// Materials this renderer made for itself by reading .material(s); kept outside so a copy makes its own.
 		private static readonly ConditionalWeakTable<Renderer, HashSet<Material>> s_Owned = new ConditionalWeakTable<Renderer, HashSet<Material>>();
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool castShadows { get { return m_CastShadows; } set { m_CastShadows = value; } }
-		public bool receiveShadows { get { return m_ReceiveShadows; } set { m_ReceiveShadows = value; } }
 		public bool useLightProbes { get { return m_UseLightProbes; } set { m_UseLightProbes = value; } }
 		public Transform lightProbeAnchor { get; set; }
-		public int lightmapIndex { get; set; } = -1;
-		public int sortingOrder { get; set; }
 		public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
@@ -238,15 +205,7 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh { get; set; }
-		public bool updateWhenOffscreen { get; set; }
-		public Transform rootBone { get; set; }
-		public Transform[] bones { get; set; } = new Transform[0];
-	}
-
-	public class ParticleSystemRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
 
 	public class TrailRenderer : Renderer
 	{
@@ -257,30 +216,6 @@ namespace UnityEngine
 		public float time { get { return m_Time; } set { m_Time = value; } }
 		public float startWidth { get { return m_StartWidth; } set { m_StartWidth = value; } }
 		public float endWidth { get { return m_EndWidth; } set { m_EndWidth = value; } }
-		public bool autodestruct { get; set; }
-	}
-
-	public sealed class Mesh : Object
-	{
-		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Color[] colors { get; set; } = new Color[0];
-		public int[] triangles { get; set; } = new int[0];
-		public Bounds bounds { get; set; }
-		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			Bounds b = new Bounds(vertices[0], Vector3.zero);
-			foreach (Vector3 v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-	}
-
-	public sealed class MeshFilter : Component
-	{
-		public Mesh sharedMesh { get; set; }
-		public Mesh mesh { get { return sharedMesh ?? (sharedMesh = new Mesh()); } set { sharedMesh = value; } }
 	}
 
 	public sealed class Shader : Object
@@ -303,9 +238,7 @@ namespace UnityEngine
 			return s;
 		}
 
-		public bool isSupported { get { return true; } }
 		public int renderQueue { get { return 2000; } }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 	}
 
 	public class Material : Object
@@ -351,8 +284,6 @@ namespace UnityEngine
 		public float GetFloat(string propertyName) { float f; return m_Floats.TryGetValue(propertyName, out f) ? f : 0f; }
 		public void SetInt(string propertyName, int value) { m_Floats[propertyName] = value; }
 		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-		public void SetVector(string propertyName, Vector4 v) { m_Vectors[propertyName] = v; }
-		public Vector4 GetVector(string propertyName) { Vector4 v; return m_Vectors.TryGetValue(propertyName, out v) ? v : Vector4.zero; }
 		public void SetTexture(string propertyName, Texture t) { m_Textures[propertyName] = t; }
 		public Texture GetTexture(string propertyName) { Texture t; return m_Textures.TryGetValue(propertyName, out t) ? t : null; }
 		public void SetTextureOffset(string propertyName, Vector2 v) { m_Offsets[propertyName] = v; }
@@ -381,10 +312,6 @@ namespace UnityEngine
 
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
 	}
 
 	public sealed class Texture2D : Texture
@@ -398,11 +325,9 @@ namespace UnityEngine
 			m_Width = Math.Max(1, width);
 			m_Height = Math.Max(1, height);
 			this.format = format;
-			mipmapCount = mipmap ? 1 + (int)Math.Floor(Math.Log(Math.Max(m_Width, m_Height), 2)) : 1;
 		}
 
 		public TextureFormat format { get; private set; }
-		public int mipmapCount { get; private set; }
 
 		private Color[] Pixels
 		{
@@ -427,37 +352,14 @@ namespace UnityEngine
 
 		public void SetPixel(int x, int y, Color color) { Pixels[Index(x, y)] = color; }
 		public Color GetPixel(int x, int y) { return Pixels[Index(x, y)]; }
-		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * m_Width), (int)(v * m_Height)); }
-		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-		public void SetPixels(Color[] colors)
-		{
-			Color[] p = Pixels;
-			Array.Copy(colors, p, Math.Min(colors.Length, p.Length));
-		}
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public bool Resize(int width, int height)
-		{
-			m_Width = Math.Max(1, width);
-			m_Height = Math.Max(1, height);
-			m_Pixels = null;
-			return true;
-		}
 
-		// Reads only the size from PNG data; the pixels stay blank.
-		public bool LoadImage(byte[] data)
-		{
-			if (null == data || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P') return false;
-			Resize((data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19], (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23]);
-			return true;
-		}
 	}
 
 	public sealed class RenderTexture : Texture
 	{
-		private bool m_Created;
-
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
@@ -467,19 +369,11 @@ namespace UnityEngine
 			this.format = format;
 		}
 
-		public static RenderTexture active { get; set; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public bool isPowerOfTwo { get; set; }
-		public bool useMipMap { get; set; }
-		public int antiAliasing { get; set; } = 1;
 
-		public bool Create() { m_Created = true; return true; }
-		public void Release() { m_Created = false; }
-		public bool IsCreated() { return m_Created; }
-		public void DiscardContents() { }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
-		public static void ReleaseTemporary(RenderTexture temp) { if (null != (object)temp) temp.Release(); }
+		public bool Create() { return true; }
+		public void Release() { }
 	}
 
 	public sealed class Font : Object
@@ -488,34 +382,23 @@ namespace UnityEngine
 		public Font(string name) { this.name = name; }
 		public Material material { get; set; }
 		public bool dynamic { get { return false; } }
-		public string[] fontNames { get; set; } = new string[0];
 	}
 
 	public sealed class Light : Behaviour
 	{
 		[SerializeField] private float m_Intensity = 1f;
 		[SerializeField] private Color m_Color = Color.white;
-		[SerializeField] private float m_Range = 10f;
-		[SerializeField] private LightType m_Type = LightType.Point;
 
 		public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
 		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public float range { get { return m_Range; } set { m_Range = value; } }
-		public LightType type { get { return m_Type; } set { m_Type = value; } }
-		public float spotAngle { get; set; } = 30f;
-		public int cullingMask { get; set; } = -1;
 	}
 
 	public static class RenderSettings
 	{
 		public static bool fog { get; set; }
 		public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
-		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
-		public static float fogDensity { get; set; } = 0.01f;
 		public static float fogStartDistance { get; set; }
 		public static float fogEndDistance { get; set; } = 300f;
-		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
-		public static Material skybox { get; set; }
 	}
 
 	// Nothing is emitted: a system keeps its play state and its time, and stops after its duration unless it loops.
@@ -526,12 +409,9 @@ namespace UnityEngine
 		[SerializeField] private bool m_PlayOnAwake = true;
 		[SerializeField] private float m_StartDelay;
 		[SerializeField] private float m_StartLifetime = 5f;
-		[SerializeField] private float m_StartSpeed = 5f;
 		[SerializeField] private float m_StartSize = 1f;
-		[SerializeField] private Color m_StartColor = Color.white;
 		[SerializeField] private float m_PlaybackSpeed = 1f;
 		[SerializeField] private bool m_EnableEmission = true;
-		[SerializeField] private float m_EmissionRate = 10f;
 
 		private bool m_Playing;
 		private bool m_Paused;
@@ -541,23 +421,12 @@ namespace UnityEngine
 		public float duration { get { return m_Duration; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-		public float startDelay { get { return m_StartDelay; } set { m_StartDelay = value; } }
-		public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
-		public float startSpeed { get { return m_StartSpeed; } set { m_StartSpeed = value; } }
 		public float startSize { get { return m_StartSize; } set { m_StartSize = value; } }
-		public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
-		public float startRotation { get; set; }
-		public float gravityModifier { get; set; }
-		public int maxParticles { get; set; } = 1000;
-		public float playbackSpeed { get { return m_PlaybackSpeed; } set { m_PlaybackSpeed = value; } }
 		public bool enableEmission { get { return m_EnableEmission; } set { m_EnableEmission = value; } }
-		public float emissionRate { get { return m_EmissionRate; } set { m_EmissionRate = value; } }
-		public int particleCount { get { return 0; } }
 		public float time { get { return m_Time; } set { m_Time = value; } }
 
 		public bool isPlaying { get { return m_Playing && !m_Paused; } }
 		public bool isPaused { get { return m_Paused; } }
-		public bool isStopped { get { return !m_Playing && !m_Paused; } }
 		public bool IsAlive() { return IsAlive(true); }
 		public bool IsAlive(bool withChildren)
 		{
@@ -599,9 +468,6 @@ namespace UnityEngine
 
 		public void Clear() { }
 		public void Clear(bool withChildren) { }
-		public void Simulate(float t) { m_Time += t; }
-		public void Simulate(float t, bool withChildren) { m_Time += t; }
-		public void Emit(int count) { }
 
 		internal override void EngineUpdate()
 		{
