@@ -210,20 +210,27 @@ namespace UnityEngine
 		private static void StepTriggers()
 		{
 			List<Collider> live = new List<Collider>();
-			foreach (Collider c in Object.FindObjectsOfType<Collider>()) if (c.IsLive) live.Add(c);
-
-			Bounds[] bounds = new Bounds[live.Count];
-			for (int i = 0; i < live.Count; i++) bounds[i] = live[i].bounds;
+			List<int> triggers = new List<int>();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			{
+				if (!c.IsLive) continue;
+				if (c.isTrigger) triggers.Add(live.Count);
+				live.Add(c);
+			}
 
 			HashSet<Pair> now = new HashSet<Pair>();
-			for (int i = 0; i < live.Count; i++)
+			if (triggers.Count > 0)
 			{
-				for (int j = i + 1; j < live.Count; j++)
+				Bounds[] bounds = new Bounds[live.Count];
+				for (int i = 0; i < live.Count; i++) bounds[i] = live[i].bounds;
+				foreach (int i in triggers)
 				{
-					Collider a = live[i], b = live[j];
-					if (!a.isTrigger && !b.isTrigger) continue;
-					if (ReferenceEquals(a.gameObject, b.gameObject)) continue;
-					if (bounds[i].Intersects(bounds[j])) now.Add(new Pair(a, b));
+					for (int j = 0; j < live.Count; j++)
+					{
+						if (j == i || (live[j].isTrigger && j < i)) continue;
+						if (ReferenceEquals(live[i].gameObject, live[j].gameObject)) continue;
+						if (bounds[i].Intersects(bounds[j])) now.Add(new Pair(live[i], live[j]));
+					}
 				}
 			}
 

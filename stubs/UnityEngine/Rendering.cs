@@ -407,7 +407,6 @@ namespace UnityEngine
 		[SerializeField] private float m_Duration = 5f;
 		[SerializeField] private bool m_Loop = true;
 		[SerializeField] private bool m_PlayOnAwake = true;
-		[SerializeField] private float m_StartDelay;
 		[SerializeField] private float m_StartLifetime = 5f;
 		[SerializeField] private float m_StartSize = 1f;
 		[SerializeField] private float m_PlaybackSpeed = 1f;
@@ -482,7 +481,7 @@ namespace UnityEngine
 			{
 				if (m_Duration > 0f && m_Time >= m_Duration) m_Time %= m_Duration;
 			}
-			else if (m_Time >= m_StartDelay + m_Duration + m_StartLifetime)
+			else if (m_Time >= m_Duration + m_StartLifetime)
 			{
 				// The last particles have died.
 				m_Time = m_Duration;
