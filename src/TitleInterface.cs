@@ -74,7 +74,7 @@ public sealed class TitleInterface : InterfacePage
 		{
 			var loginWindow = currentWindow as LoginWindow;
 			Game.Extension.Utils.GeneralUtils.Assert(null != loginWindow);
-			loginWindow.SendMessage("OnLoginPlatform");
+			// Showing LoginWindow already ran its OnLoginPlatform, which opens the account window.
 		}
 	}
 

@@ -11,7 +11,12 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { }
 
 		public void Call(string methodName, params object[] args) { }
-		public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
+		// An object field (such as UnityPlayer.currentActivity) is another stand-in object.
+		public FieldType GetStatic<FieldType>(string fieldName)
+		{
+			if (typeof(FieldType) == typeof(AndroidJavaObject)) return (FieldType)(object)new AndroidJavaObject(fieldName);
+			return default(FieldType);
+		}
 		public void Dispose() { }
 	}
 

@@ -13,7 +13,7 @@ namespace Game.Tests
 	/// StreamingAssets/Data files (copied beside the test assembly), and the tables read their JSON
 	/// rows as the row structs define them.
 	/// </summary>
-	[Collection("PlayerLoop")]
+	[Collection("Game")]
 	public class DataTests
 	{
 		[Fact]

@@ -10,45 +10,16 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Guest play as the program sets it up: the start scene's app settings, Launch's interface
-	/// manager, AppManager's NetManager, CoreContext.InitManager after the patch, the local
-	/// platform login of LoginWindow.OnPromptOk, and OnLoginVisitor's offline mode and server.
+	/// The offline server, reached in guest play as the program starts it (GameFixture).
 	/// </summary>
-	public sealed class OfflinePlayFixture
+	[Collection("Game")]
+	public class ProtocolTests
 	{
-		public OfflinePlayFixture()
+		public ProtocolTests(GameFixture game)
 		{
-			UnityEngine.PlayerLoop.Reset();
-
-			AppSetting settings = new AppSetting();
-			settings._Mode = APP_MODE.DEBUG;
-			settings._Platform = PLATFORM_PROVIDER.INTERNAL;
-			settings._AssetSource = ASSET_SOURCE.LOCAL;
-			settings._DataSource = DATA_SOURCE.LOCAL;
-			settings._AppVersion = "1.0";
-			AppManager._Get.settings = settings;
-			InterfaceManager._Get.isInitialised = true;
-			NetManager._Get.Init();
-			TSingleton<CoreContext>._Get.InitManager();
-
-			Hashtable platformLogin = null;
-			TSingleton<DataCommunicationManager>._Get.SendLoginPlatform(HashParameters.Build(
-				"PlatformAccount", "guest",
-				"phone", 1234567890,
-				"plat", PLATFORM_PROVIDER.INTERNAL,
-				"onSuccess", (Action<Hashtable>)(message => platformLogin = message)));
-			Hashtable data = HashParameters.Get(platformLogin, "data", (Hashtable)null);
-			FriendManager._Get.userData.ReadBaseInfo(data);
-			FriendManager._Get.userData.ReadPlatformUserInfo(data);
-
-			GlobalConfigs._GamePlayMode = GAME_PLAY_MODE.OFFLINE;
-			OfflineDataManager._Get.Init();
+			game.ToLobby();
 		}
-	}
 
-	[Collection("PlayerLoop")]
-	public class ProtocolTests : IClassFixture<OfflinePlayFixture>
-	{
 		[Fact]
 		public void OfflineRepliesReachTheirCallbacks()
 		{

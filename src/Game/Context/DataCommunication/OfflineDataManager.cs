@@ -954,7 +954,7 @@ namespace Game.Context.DataCommunication
             responseData.Add("Name", "MyAccount");
 
             Hashtable chat = new Hashtable();
-            chat.Add("ip", "192.168.7.180");
+            chat.Add("ip", new System.Uri(NetManager._Get._ServerUrl).Host);
             chat.Add("port", 10000);
             responseData.Add("chat", chat);
 

@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Engine.Utility;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The game, started once per test process as the player stand-in starts it: the start scene's
+	/// object with AppManager (its settings) and Launch, on the engine stand-in's loop. Tests move it
+	/// with the waits and messages a player sends. GlobalMonoSingleton's static "existed" outlives
+	/// the objects, so the game cannot start twice in one process: every test that needs the game
+	/// is in the collection "Game", and ToLogin/ToLobby reach a screen from wherever the game is.
+	/// </summary>
+	public sealed class GameFixture
+	{
+		public const float FrameTime = 1f / 30f;
+		public const string Title = "_InterfaceManager/TitleInterface(Clone)";
+		public const string Lobby = "_InterfaceManager/LobbyInterface(Clone)";
+
+		readonly LogWriter log;
+
+		/// <summary>The errors logged by the start's first frame (Launch, AppManager.Init, the title).</summary>
+		public readonly List<string> StartErrors;
+
+		public GameFixture()
+		{
+			log = new LogWriter(Console.Out);
+			Console.SetOut(log);
+			PlayerLoop.DataRoot = AppContext.BaseDirectory;
+
+			GameObject scene = new GameObject("Launch");
+			scene.SetActive(false);
+			AppManager appManager = scene.AddComponent<AppManager>();
+			appManager.settings = new AppSetting();
+			appManager.settings._Mode = APP_MODE.DEBUG;
+			appManager.settings._Platform = PLATFORM_PROVIDER.INTERNAL;
+			appManager.settings._AssetSource = ASSET_SOURCE.LOCAL;
+			appManager.settings._DataSource = DATA_SOURCE.LOCAL;
+			appManager.settings._AppVersion = "1.0.0";
+			scene.AddComponent<Launch>();
+			scene.SetActive(true);
+			PlayerLoop.Step(FrameTime);
+			StartErrors = log.Take();
+		}
+
+		/// <summary>The errors and exceptions logged since the last call.</summary>
+		public List<string> TakeErrors()
+		{
+			return log.Take();
+		}
+
+		/// <summary>The object at PATH (its path from its root), or null.</summary>
+		public GameObject Find(string path)
+		{
+			string[] names = path.Split(new char[] { '/' }, 2);
+			foreach (GameObject root in PlayerLoop.Roots)
+			{
+				if (root.name != names[0])
+					continue;
+				if (names.Length == 1)
+					return root;
+				Transform child = root.transform.Find(names[1]);
+				if (null != child)
+					return child.gameObject;
+			}
+			return null;
+		}
+
+		public bool IsShown(string path)
+		{
+			GameObject go = Find(path);
+			return null != go && go.activeInHierarchy;
+		}
+
+		public void Wait(float seconds)
+		{
+			PlayerLoop.Run(seconds, FrameTime);
+		}
+
+		/// <summary>Runs frames until the condition holds, at most the given seconds.</summary>
+		public bool WaitFor(Func<bool> condition, float seconds = 10f)
+		{
+			for (float t = 0; t < seconds && !condition(); t += 0.5f)
+				Wait(0.5f);
+			return condition();
+		}
+
+		/// <summary>An input event as UICamera delivers it (the player's "send").</summary>
+		public void Send(string path, string message, object arg = null)
+		{
+			GameObject target = Find(path);
+			Assert.True(null != target, "no object at " + path);
+			UICamera.Notify(target, message, arg);
+			PlayerLoop.Step(FrameTime);
+		}
+
+		/// <summary>Text typed into a UIInput and submitted (the player's "type").</summary>
+		public void Type(string path, string text)
+		{
+			GameObject target = Find(path);
+			Assert.True(null != target, "no object at " + path);
+			UIInput input = target.GetComponent<UIInput>();
+			input.value = text;
+			input.Submit();
+			PlayerLoop.Step(FrameTime);
+		}
+
+		/// <summary>The login window: after the logos and the patch, or back from the lobby.</summary>
+		public void ToLogin()
+		{
+			if (IsShown(Lobby))
+				Send(Lobby, "OnReturnToTitle");
+			Assert.True(WaitFor(() => IsShown(Title + "/LoginWindow/AccountWindow")), "no login window");
+		}
+
+		/// <summary>The lobby, by the guest login (offline play) and the first server row.</summary>
+		public void ToLobby()
+		{
+			if (IsShown(Lobby))
+				return;
+			ToLogin();
+			Send(Title + "/LoginWindow/VisitorEnter", "OnClick");
+			Send(Title + "/LoginWindow/PromptWindow/Ok", "OnClick");
+			string row = Title + "/ServerSelectionWindow/ScrollView/Grid/ServerGridItem(Clone)";
+			Assert.True(WaitFor(() => IsShown(row)), "no server list");
+			Send(row, "OnSelectServer");
+			Assert.True(WaitFor(() => IsShown("_InterfaceManager/NoticeInterface(Clone)")), "no lobby notice");
+		}
+
+		/// <summary>Passes the program's output on and keeps the error lines.</summary>
+		sealed class LogWriter : TextWriter
+		{
+			readonly TextWriter inner;
+			readonly List<string> errors = new List<string>();
+
+			public LogWriter(TextWriter inner)
+			{
+				this.inner = inner;
+			}
+
+			public override Encoding Encoding { get { return inner.Encoding; } }
+
+			public override void Write(char value)
+			{
+				inner.Write(value);
+			}
+
+			public override void WriteLine(string value)
+			{
+				inner.WriteLine(value);
+				if (null != value && (value.StartsWith("Error: ") || value.StartsWith("Exception: ")))
+					lock (errors) errors.Add(value);
+			}
+
+			public List<string> Take()
+			{
+				lock (errors)
+				{
+					List<string> taken = new List<string>(errors);
+					errors.Clear();
+					return taken;
+				}
+			}
+		}
+	}
+
+	[CollectionDefinition("Game")]
+	public class GameCollection : ICollectionFixture<GameFixture>
+	{
+	}
+}
