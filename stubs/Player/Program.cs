@@ -42,7 +42,7 @@ public static class Program
 	}
 
 	// The start scene: one object with AppManager (its serialized settings filled for this machine) and Launch.
-	static void Start()
+	public static void Start()
 	{
 		GameObject scene = new GameObject("Launch");
 		scene.SetActive(false);
@@ -59,7 +59,8 @@ public static class Program
 		scene.SetActive(true);
 	}
 
-	static bool Execute(string line)
+	// Runs one command; false for quit.
+	public static bool Execute(string line)
 	{
 		string[] words = line.Split(new char[] { ' ' }, 2);
 		string rest = words.Length > 1 ? words[1].Trim() : "";
@@ -74,6 +75,8 @@ public static class Program
 		{
 			string[] parts = rest.Split(new char[] { ' ' }, 3);
 			GameObject target = FindPath(parts[0]);
+			if (null == target)
+				throw new Exception("no object at " + parts[0]);
 			object arg = parts.Length > 2 ? (object)parts[2] : null;
 			UICamera.Notify(target, parts[1], arg);
 			PlayerLoop.Step(FrameTime);
@@ -83,7 +86,10 @@ public static class Program
 		case "type":
 		{
 			string[] parts = rest.Split(new char[] { ' ' }, 2);
-			UIInput input = FindPath(parts[0]).GetComponent<UIInput>();
+			GameObject field = FindPath(parts[0]);
+			if (null == field)
+				throw new Exception("no object at " + parts[0]);
+			UIInput input = field.GetComponent<UIInput>();
 			input.value = parts.Length > 1 ? parts[1] : "";
 			input.Submit();
 			PlayerLoop.Step(FrameTime);
@@ -105,7 +111,7 @@ public static class Program
 	}
 
 	// PATH is the object's path from its root, e.g. "_InterfaceManager/LobbyInterface/...".
-	static GameObject FindPath(string path)
+	public static GameObject FindPath(string path)
 	{
 		string[] names = path.Split(new char[] { '/' }, 2);
 		foreach (GameObject root in PlayerLoop.Roots)
@@ -118,7 +124,7 @@ public static class Program
 			if (null != child)
 				return child.gameObject;
 		}
-		throw new Exception("no object at " + path);
+		return null;
 	}
 
 	// Prints the shown interfaces and, under each, its active labels, sprites and toggles.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Engine.Utility;
 using UnityEngine;
 using Xunit;
 
@@ -32,17 +31,7 @@ namespace Game.Tests
 			Console.SetOut(log);
 			PlayerLoop.DataRoot = AppContext.BaseDirectory;
 
-			GameObject scene = new GameObject("Launch");
-			scene.SetActive(false);
-			AppManager appManager = scene.AddComponent<AppManager>();
-			appManager.settings = new AppSetting();
-			appManager.settings._Mode = APP_MODE.DEBUG;
-			appManager.settings._Platform = PLATFORM_PROVIDER.INTERNAL;
-			appManager.settings._AssetSource = ASSET_SOURCE.LOCAL;
-			appManager.settings._DataSource = DATA_SOURCE.LOCAL;
-			appManager.settings._AppVersion = "1.0.0";
-			scene.AddComponent<Launch>();
-			scene.SetActive(true);
+			Program.Start();
 			PlayerLoop.Step(FrameTime);
 			StartErrors = log.Take();
 		}
@@ -56,18 +45,7 @@ namespace Game.Tests
 		/// <summary>The object at PATH (its path from its root), or null.</summary>
 		public GameObject Find(string path)
 		{
-			string[] names = path.Split(new char[] { '/' }, 2);
-			foreach (GameObject root in PlayerLoop.Roots)
-			{
-				if (root.name != names[0])
-					continue;
-				if (names.Length == 1)
-					return root;
-				Transform child = root.transform.Find(names[1]);
-				if (null != child)
-					return child.gameObject;
-			}
-			return null;
+			return Program.FindPath(path);
 		}
 
 		public bool IsShown(string path)
@@ -90,23 +68,15 @@ namespace Game.Tests
 		}
 
 		/// <summary>An input event as UICamera delivers it (the player's "send").</summary>
-		public void Send(string path, string message, object arg = null)
+		public void Send(string path, string message)
 		{
-			GameObject target = Find(path);
-			Assert.True(null != target, "no object at " + path);
-			UICamera.Notify(target, message, arg);
-			PlayerLoop.Step(FrameTime);
+			Program.Execute("send " + path + " " + message);
 		}
 
 		/// <summary>Text typed into a UIInput and submitted (the player's "type").</summary>
 		public void Type(string path, string text)
 		{
-			GameObject target = Find(path);
-			Assert.True(null != target, "no object at " + path);
-			UIInput input = target.GetComponent<UIInput>();
-			input.value = text;
-			input.Submit();
-			PlayerLoop.Step(FrameTime);
+			Program.Execute("type " + path + " " + text);
 		}
 
 		/// <summary>The login window: after the logos and the patch, or back from the lobby.</summary>
