@@ -27,12 +27,8 @@ public class HUDText : MonoBehaviour
 	/// </summary>
 	public Object ambigiousFont;
 
+	// The texts on show, oldest first.
 	readonly List<Entry> mList = new List<Entry>();
-
-	/// <summary>
-	/// The texts on show, oldest first.
-	/// </summary>
-	public List<Entry> entries { get { return mList; } }
 
 	/// <summary>
 	/// Adds a text shown for stayDuration seconds before it fades.
