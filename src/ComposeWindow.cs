@@ -406,6 +406,8 @@ public class ComposeWindow : InterfaceWindow, IGuideObject
         // as a material.
         FriendManager._Get.userData._MyHeros.RemoveCharacter(heroBUID);
         FriendManager._Get.userData._MyHeros.ReplaceCharacter(heroAUID, resultUID, resultID);
+        // The new card takes the target's place as the embattle screen's selected hero.
+        InterfaceManager.RegisterVariable<EmbattleInterface>("selectedActor", FriendManager._Get.userData._MyHeros.GetCharacter(resultUID));
 
         ActorData targetData = DataManager._Get.GetActorData(resultID);
 

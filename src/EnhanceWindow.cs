@@ -360,7 +360,7 @@ public class EnhanceWindow : InterfaceWindow, IGuideObject
 		// both are uint, so a lower new value would wrap.
 		enhanceResultLabel.text = bSucceed ? Localization.Localize("UI_ENHANCE_SUCCESS") : string.Format(Localization.Localize("UI_ENHANCE_FAILED"), target._LuckyPoint - prevPoint);
 
-		ActorData actorData =  DataManager._Get.GetActorData( targetId );
+		ActorData actorData =  DataManager._Get.GetActorData( target._ID );
 		EnhanceStatusData strengthenData =  DataManager._Get.GetEnhanceStatusData( actorData.RoleEnhanceStatusID );
 
 		GeneralUtils.Assert( prevLevel <= strengthenData.maxLevel, "ReceiveEnhanceSuccessfully--Strengthen");

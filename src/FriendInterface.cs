@@ -287,7 +287,7 @@ public class FriendInterface : InterfacePage, IGuideObject
 
 	/// <summary>
 	/// In the friend tutorial the play mode switches to TUTORIAL before the request. DoGuideStepEnd
-	/// restores ONLINE at FRIEND_END.
+	/// restores the mode it was entered from at FRIEND_END.
 	/// </summary>
 	private void RequestGameFriendsInvitation()
 	{
@@ -297,7 +297,7 @@ public class FriendInterface : InterfacePage, IGuideObject
         }
         else
         {
-            GlobalConfigs._GamePlayMode = GAME_PLAY_MODE.ONLINE;
+            GlobalConfigs._GamePlayMode = GlobalConfigs._PrevGamePlayMode;
         }
 
 		GlobalMonoSingleton<FriendManager>._Get.RequestGameFriendsInvitation(() =>
@@ -590,9 +590,9 @@ public class FriendInterface : InterfacePage, IGuideObject
                 {
                     if (TSingleton<CoreContext>._Get._TutorialId == TUTORIAL_ID.FRIEND)
                     {
-                        // Restores online mode set during the tutorial and removes the "GM" friend
+                        // Restores the mode the tutorial was entered from and removes the "GM" friend
                         // before the server is told the tutorial is complete.
-                        GlobalConfigs._GamePlayMode = GAME_PLAY_MODE.ONLINE;
+                        GlobalConfigs._GamePlayMode = GlobalConfigs._PrevGamePlayMode;
                         GlobalMonoSingleton<FriendManager>._Get.DeleteGameFriend("GM");
                         TSingleton<CoreContext>._Get.SendTutorialCompleted();
                     }

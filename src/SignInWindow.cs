@@ -108,7 +108,9 @@ public class SignInWindow : InterfaceWindow
     public override void OnHideInterface()
     {
         base.OnHideInterface();
-        // Closing the sign-in window gives the lobby a chance to carry on its guide.
-        InterfaceManager.GetInterface<LobbyInterface>().CheckGuide();
+        // Closing the sign-in window gives the lobby a chance to carry on its guide; not when the
+        // lobby itself is hiding, as it can start no coroutine then.
+        if (NGUITools.GetActive(_ResidesPage))
+            InterfaceManager.GetInterface<LobbyInterface>().CheckGuide();
     }
 }

@@ -46,7 +46,8 @@ namespace UnityEngine
 		// Unity 4: one handler; null removes it.
 		public static void RegisterLogCallback(LogCallback handler) { s_LogCallback = handler; }
 
-		// ---- levels (no scenes are written: loading destroys what DontDestroyOnLoad did not keep) ----
+		// ---- levels (no scenes are written: loading destroys what DontDestroyOnLoad did not keep; a scene
+		// held by a loaded asset bundle brings its objects, a copy of the bundle's prefab of that name) ----
 
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
 		public static int loadedLevel { get { return s_LoadedLevel; } }
@@ -68,6 +69,8 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in PlayerLoop.RootList.ToArray())
 				if (go && !go.m_DontDestroyOnLoad) Object.DestroyNow(go);
+			GameObject scene = name == null ? null : AssetBundle.FindScene(name);
+			if (scene != null) ((GameObject)Object.Instantiate(scene)).name = name;
 			s_LoadedLevelName = name ?? ("Level" + index);
 			s_LoadedLevel = index;
 			Time.s_LevelLoadTime = Time.time;

@@ -87,18 +87,42 @@ namespace Game.Tests
 			Assert.True(WaitFor(() => IsShown(Title + "/LoginWindow/AccountWindow")), "no login window");
 		}
 
-		/// <summary>The lobby, by the guest login (offline play) and the first server row.</summary>
+		/// <summary>
+		/// The lobby with its notice, by the guest login (offline play) and the first server row.
+		/// Entering the lobby shows the page last pushed on the interface stack (a page that a
+		/// pushed page left for the lobby); that page goes back to the lobby and the login is
+		/// made again.
+		/// </summary>
 		public void ToLobby()
 		{
 			if (IsShown(Lobby))
 				return;
-			ToLogin();
-			Send(Title + "/LoginWindow/VisitorEnter", "OnClick");
-			Send(Title + "/LoginWindow/PromptWindow/Ok", "OnClick");
-			string row = Title + "/ServerSelectionWindow/ScrollView/Grid/ServerGridItem(Clone)";
-			Assert.True(WaitFor(() => IsShown(row)), "no server list");
-			Send(row, "OnSelectServer");
-			Assert.True(WaitFor(() => IsShown("_InterfaceManager/NoticeInterface(Clone)")), "no lobby notice");
+			for (int i = 0; i < 4; i++)
+			{
+				ToLogin();
+				Send(Title + "/LoginWindow/VisitorEnter", "OnClick");
+				Send(Title + "/LoginWindow/PromptWindow/Ok", "OnClick");
+				string row = Title + "/ServerSelectionWindow/ScrollView/Grid/ServerGridItem(Clone)";
+				Assert.True(WaitFor(() => IsShown(row)), "no server list");
+				Send(row, "OnSelectServer");
+				Assert.True(WaitFor(() => IsShown("_InterfaceManager/NoticeInterface(Clone)") || null != PushedPage()), "no lobby");
+				InterfacePage page = PushedPage();
+				if (null == page)
+					return;
+				Send("_InterfaceManager/" + page.name, "OnReturnToLobby");
+			}
+			Assert.Fail("no lobby notice");
+		}
+
+		/// <summary>The page shown in the lobby state in the lobby's place, or null.</summary>
+		InterfacePage PushedPage()
+		{
+			if (IsShown(Lobby) || !(GlobalMonoSingleton<AppManager>._Get._StateMachine.GetTop() is Game.Framework.LobbyState))
+				return null;
+			foreach (InterfacePage page in Find("_InterfaceManager").GetComponentsInChildren<InterfacePage>())
+				if (!page.IsPermanent() && !(page is NoticeInterface || page is MessageInterface || page is CommunicationInterface || page is LoadingInterface))
+					return page;
+			return null;
 		}
 
 		/// <summary>Passes the program's output on and keeps the error lines.</summary>

@@ -47,6 +47,7 @@ namespace Game.Context.DataCommunication
         private int suggestFriendIndex = 8;
         private Dictionary<string, OfflinePlayerData> offlinePlayers = new Dictionary<string, OfflinePlayerData>();
         private List<OfflinePlayerData> offlinePlayerList = new List<OfflinePlayerData>();
+        private List<string> gameFriends = new List<string>();
         private List<string> gameFriendsInvitations = new List<string>();
         private List<string> gameFriendsSuggestions = new List<string>();
         /// <summary>
@@ -55,6 +56,40 @@ namespace Game.Context.DataCommunication
         private uint myRank = 100;
         private OfflinePlayerData myData = new OfflinePlayerData();
         private Dictionary<int, MISSION_STATE> missionStates = new Dictionary<int, MISSION_STATE>();
+        /// <summary>
+        /// The offline player's charge and consume records (testdata: 60 diamonds charged) and the
+        /// rebate tiers received, one bit per step.
+        /// </summary>
+        private uint rechargeNum = 60;
+        private uint consumeNum;
+        private uint rPrizeStep;
+        private uint cPrizeStep;
+        private List<string> usedCDKeys = new List<string>();
+        /// <summary>
+        /// Fragment counts by (type << 15) | id; testdata: 30 Guan Yu and 20 Green Dragon Blade
+        /// fragments.
+        /// </summary>
+        private Dictionary<uint, uint> fragmentCounts = new Dictionary<uint, uint>() { { 0x8000 | 18, 30 }, { 9, 20 } };
+        private uint knifeTime;
+        /// <summary>
+        /// The bounty tasks by task type (BOUNTY_HUNTERS - 1).
+        /// </summary>
+        private uint[] bountyTaskIDs = new uint[3];
+        private uint[] bountyTaskQualities = new uint[3];
+        private uint[] bountyTaskTimes = new uint[3];
+        /// <summary>
+        /// The server clock at login. The offline role was made at time 0, its first day; this is
+        /// the start of its second day, so its day-1 login reward and a make-up sign are due.
+        /// </summary>
+        private uint serverTime = 24 * 3600;
+        private uint newRoleDate = 0;
+        /// <summary>
+        /// Sign-in records: bit n is day n + 1 since the role was made, as UserRecords reads them.
+        /// </summary>
+        private uint signData;
+        private byte reSignTimes;
+        private byte flStep;
+        private uint rewardUniqueID = 10000;
 
         public void Init()
         {
@@ -74,9 +109,12 @@ namespace Game.Context.DataCommunication
             RegisterMsgHandler((int)eMSG.MSG_HERO_CHANGETEAMMENU_REQ, HandleMsgChangeTeamMember);
             RegisterMsgHandler((int)eMSG.MSG_TEAMEXPAND_REQ, HandleMsgExpandLimit);
             RegisterMsgHandler((int)eMSG.MSG_HERO_CHANGETEAMNAME_REQ, HandleMsgChangeTeamName);
+            RegisterMsgHandler((int)eMSG.MSG_SETTEAM_REQ, HandleMsgSetTeam);
 
             RegisterMsgHandler((int)eMSG.MSG_LEAVESCENE_REQ, HandleMsgLeaveScene);
             RegisterMsgHandler((int)eMSG.MSG_GETMISSIONREWARDS_REQ, HandleMsgGetMissionRewards);
+            RegisterMsgHandler((int)eMSG.MSG_SIGNIN_REQ, HandleMsgResign);
+            RegisterMsgHandler((int)eMSG.MSG_GETFLREWARD_REQ, HandleMsgGetLoginReward);
 
 
             RegisterMsgHandler((int)eMSG.MSG_ADDFRIEND_REQ, HandleMsgAddGameFriend);
@@ -94,6 +132,12 @@ namespace Game.Context.DataCommunication
 
             RegisterMsgHandler((int)eMSG.MSG_GETHEROINFO_REQ, HandleMsgGetHeroInfo);
             RegisterMsgHandler((int)eMSG.MSG_GETEQUIPMENTINFO_REQ, HandleMsgGetEquipmentInfo);
+            RegisterMsgHandler((int)eMSG.MSG_GETACTIVITYREWARD_REQ, HandleMsgGetActivityReward);
+            RegisterMsgHandler((int)eMSG.MSG_GETNEWPLAYERPRESENT_REQ, HandleMsgGetNewPlayerPresent);
+            RegisterMsgHandler((int)eMSG.MSG_EXCHANGEITEM_REQ, HandleMsgExchangeItem);
+            RegisterMsgHandler((int)eMSG.MSG_CHECKBLACKMARKET_REQ, HandleMsgCheckBlackMarket);
+            RegisterMsgHandler((int)eMSG.MSG_GETBOUNTYTASK_REQ, HandleMsgGetBountyTask);
+            RegisterMsgHandler((int)eMSG.MSG_GETTASKKNIFE_REQ, HandleMsgGetTaskKnife);
 
             InitGMHandlers();
             InitChat();
@@ -131,6 +175,55 @@ namespace Game.Context.DataCommunication
             for (int i = 0; i < completeMission.Count; ++i)
                 AddMissionState(messageData, completeMission[i]._Data.ID, MISSION_STATE.MS_COMPLETE);
             return true;
+        }
+
+        /// <summary>
+        /// Missions of the target whose condition1 the counter has reached, and that were never
+        /// sent before, go out complete in the reply.
+        /// </summary>
+        private void CompleteMissions(MISSION_CONDITION target, int count, Hashtable messageData)
+        {
+            List<Mission.Mission> completeMission = new List<Mission.Mission>();
+            IEnumerator enumerator = DataManager._Get.GetMissionDataEnumerator();
+            while (null != enumerator && enumerator.MoveNext())
+            {
+                MissionData data = (MissionData)enumerator.Current;
+                if (data.target != target || count < data.condition1 || missionStates.ContainsKey(data.ID))
+                    continue;
+                Mission.Mission mission = new Mission.Mission();
+                mission.InitData(ref data);
+                completeMission.Add(mission);
+            }
+            GenerateCompleteMissionData(completeMission, messageData);
+        }
+
+        /// <summary>
+        /// The money rewards of the missions go out as the new totals ("CurSilver" and the like),
+        /// the keys the client's money and reward pages read.
+        /// </summary>
+        private void AddMissionRewards(ArrayList missionIDs, Hashtable messageData)
+        {
+            if (null == missionIDs) return;
+            UserData userData = FriendManager._Get.userData;
+            for (int i = 0; i < missionIDs.Count; ++i)
+            {
+                MissionData data = DataManager._Get.GetMissionData(HashParameters.Get(missionIDs, i, 0));
+                string key = null;
+                MONEY_TYPE type = MONEY_TYPE.MT_MAX;
+                switch (data.rewardType)
+                {
+                    case MISSION_REWARD.GOLD: key = "CurSilver"; type = MONEY_TYPE.MT_SLIVER; break;
+                    case MISSION_REWARD.DIAMONDS: key = "CurGold"; type = MONEY_TYPE.MT_GOLD; break;
+                    case MISSION_REWARD.KEY: key = "CurRaidKey"; type = MONEY_TYPE.MT_RAIDSKEY; break;
+                    case MISSION_REWARD.FRIEND_SHIP: key = "CurFriend"; type = MONEY_TYPE.MT_FRIEND; break;
+                    case MISSION_REWARD.LVCARD1: key = "CurLevelCard1"; type = MONEY_TYPE.MT_JUNIOR_CARD; break;
+                    case MISSION_REWARD.LVCARD2: key = "CurLevelCard2"; type = MONEY_TYPE.MT_MEDIUM_CARD; break;
+                    case MISSION_REWARD.LVCARD3: key = "CurLevelCard3"; type = MONEY_TYPE.MT_SENIOR_CARD; break;
+                    case MISSION_REWARD.KNIFE_MONEY: key = "CurKnife"; type = MONEY_TYPE.MT_DAO; break;
+                }
+                if (null == key) continue;
+                messageData[key] = HashParameters.Get(messageData, key, userData.GetMoney(type)) + data.param1;
+            }
         }
 
         private void GenerateRewardReceivedMissionData(ArrayList rewardReceivedMission, Hashtable messageData)
@@ -236,6 +329,7 @@ namespace Game.Context.DataCommunication
             responseData.Add("HeroUID", heroAUniqueID);
             responseData.Add("MaterialHeroUID", heroBUniqueID);
             responseData.Add("CurSLevl", heroCurLevel + 1);
+            CompleteMissions(MISSION_CONDITION.STRENGTHEN, ++enhanceCount, responseData);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENHANCE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
@@ -246,19 +340,32 @@ namespace Game.Context.DataCommunication
             GeneralUtils.Assert(null != messageData);
             uint heroAUniqueID = HashParameters.Get(messageData, "heroAUniqueID", (uint)0);
             uint heroBUniqueID = HashParameters.Get(messageData, "heroBUniqueID", (uint)0);
-            int actorCount = DataManager._Get.GetActorCount(-1);
+            UserData userData = FriendManager._Get.userData;
+            Context.Item.HeroDataBase heroA = userData._MyHeros.GetCharacter(heroAUniqueID);
+            Context.Item.HeroDataBase heroB = userData._MyHeros.GetCharacter(heroBUniqueID);
+            GeneralUtils.Assert(null != heroA && null != heroB);
 
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_COMPOSE_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
-            // Unity's integer Random.Range excludes its maximum. With actorCount = 10, the result
-            // is 1 to 9.
-            uint heroCthoda = (uint)UnityEngine.Random.Range((int)1, actorCount);
+            // A pair listed in the rechange table gives its result; any other pair gives a random
+            // visible actor of the table.
+            List<RechangeData> rechanges = DataManager._Get.GetRechangeData(heroA._ID);
+            int recipe = (null == rechanges) ? -1 : rechanges.FindIndex((RechangeData data) => { return heroB._ID == data.secondCommander; });
+            List<uint> actorIDs = new List<uint>();
+            IEnumerator enumerator = DataManager._Get.GetActorEnumerator();
+            while (null != enumerator && enumerator.MoveNext())
+            {
+                if (null != enumerator.Current && 0 != ((ActorData)enumerator.Current).visible)
+                    actorIDs.Add((uint)((ActorData)enumerator.Current).RolePID);
+            }
+            uint heroCthoda = (-1 != recipe) ? (uint)rechanges[recipe].result1 : actorIDs[UnityEngine.Random.Range(0, actorIDs.Count)];
 
             responseData.Add("HeroAUniqueID", heroAUniqueID);
             responseData.Add("HeroBUniqueID", heroBUniqueID);
             // The merged hero keeps hero A's unique ID; only its hero ID changes.
             responseData.Add("NewHeroUID", heroAUniqueID);
             responseData.Add("NewHeroID", heroCthoda);
+            CompleteMissions(MISSION_CONDITION.SYNTHESIS, ++composeCount, responseData);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_COMPOSE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
@@ -280,6 +387,17 @@ namespace Game.Context.DataCommunication
             // level, since newLevel - 1 is the hero's present level.
             if ((uint)LEVEL_CARD.LEVELMAX != heroInfo._Level)
             {
+                // The level-up costs the cards the card table gives for the hero's star and level,
+                // of the tier it names (junior, medium, senior); "LevelCard" is what remains.
+                CardData cardData = DataManager._Get.GetCardData(heroInfo._ActorData.RoleQuality, (int)heroInfo._Level);
+                uint cards = userData.GetMoney(MONEY_TYPE.MT_JUNIOR_CARD + (int)cardData.type);
+                if (cards < cardData.needNum)
+                {
+                    SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MSG, responseHandler);
+                    return;
+                }
+                responseData.Add("LevelCard", cards - (uint)cardData.needNum);
+
                 uint newLevel = heroInfo._Level + 1;
                 uint expMax = (uint)DataManager._Get.GetMaxExpByLevel(heroInfo._ActorData.RoleExpID, (int)newLevel - 1);
                 responseData.Add("HeroCurExp", expMax);
@@ -302,13 +420,13 @@ namespace Game.Context.DataCommunication
                 OfflinePlayerData tempData = offlinePlayerList[UnityEngine.Random.Range(0, offlinePlayerList.Count)];
                 Hashtable table = new Hashtable();
                 table.Add("Name", tempData.nick);
-                // Record times run from 50 to 119, and hero counts from 1 to 3; the upper bounds
-                // are excluded.
+                // Record times run from 50 to 119, and hero counts from 1 to 3 (that player's
+                // heroes); the upper bounds are excluded.
                 table.Add("Time", UnityEngine.Random.Range((int)50, 120));
                 ArrayList heroListItem = new ArrayList();
                 int cur = UnityEngine.Random.Range((int)1, 4);
                 for (int j = 0; j < cur; ++j)
-                    heroListItem.Add(1);
+                    heroListItem.Add(tempData.heroList[j]._ID);
                 table.Add("HeroList", heroListItem);
                 infos.Add(table);
             }
@@ -335,6 +453,8 @@ namespace Game.Context.DataCommunication
             // The unsigned decrement wraps to uint.MaxValue when the key count is already 0.
             raidsKeyCurrent--;
             responseData.Add("CurRaidsKey", raidsKeyCurrent);
+            // The one-shot items the player took go back as the battle's items.
+            responseData.Add("Param", HashParameters.Get(messageData, "param", (uint)0));
 
             uint roleId = HashParameters.Get(messageData, "roleID", (uint)0);
             OfflinePlayerData playerData = null;
@@ -406,6 +526,7 @@ namespace Game.Context.DataCommunication
                 }
                 responseData.Add("LootList", rewards);
             }
+            CompleteMissions(MISSION_CONDITION.END_DUNGEON, dungeonClearCount, responseData);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENDSCENE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
@@ -499,10 +620,129 @@ namespace Game.Context.DataCommunication
 
         #region Buy items
 
+        /// <summary>
+        /// Sells the first goods of goodsIDList for its price (nothing while goods 2, 3 or the day's
+        /// key are free, as the client's records tell) and sends what ShopGridIem reads for its
+        /// goods type, with the whole money array.
+        /// </summary>
         private void HandMsgBuyItem(Hashtable request, Action<int, string, string> responseHandler)
         {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            if (TCPShopTypeDefine.TYPE_BLACKMARKET == HashParameters.Get(messageData, "shopType", 0))
+            {
+                HandleMsgBuyBlackMarketGoods(messageData, responseHandler);
+                return;
+            }
+            ShopData goods = DataManager._Get.GetShopData(HashParameters.Get(HashParameters.Get(messageData, "goodsIDList", (ArrayList)null), 0, 0));
+            UserData userData = FriendManager._Get.userData;
+
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_BUYITEM_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+
+            bool free = goods.moneyValue == 0
+                || (goods.id == 2 && userData._Records.IsItemID2Free(userData))
+                || (goods.id == 3 && userData._Records.IsItemID3Free(userData))
+                || (goods.goodsType == SHOP_GOODS_TYPE.RAIDS_KEY && goods.condition1 == 0 && userData._Records.IsRaidsKeyFree(userData));
+            // SHOP_MONEY_TYPE up to LVCARD3 has the MONEY_TYPE numbers; RMB goods are paid on the platform.
+            MONEY_TYPE moneyType = (MONEY_TYPE)goods.moneyType;
+            if (0 == goods.id || (!free && (goods.moneyType == SHOP_MONEY_TYPE.RMB || userData.GetMoney(moneyType) < (uint)goods.moneyValue)))
+            {
+                responseMessage.Remove("data");
+                responseMessage.Add("errorno", (int)HTTP_MSG_ERROR.MSG_ERROR_MSG);
+                GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_BUYITEM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+                return;
+            }
+
+            uint[] money = new uint[(int)MONEY_TYPE.MT_MAX];
+            for (int i = 0; i < money.Length; ++i)
+                money[i] = userData.GetMoney((MONEY_TYPE)i);
+            if (!free)
+                money[(int)moneyType] -= (uint)goods.moneyValue;
+
+            switch (goods.goodsType)
+            {
+                case SHOP_GOODS_TYPE.RANDOM_HERO:
+                case SHOP_GOODS_TYPE.TUTORIAL_HERO:
+                    FillRandomHeros(goods, userData, responseData);
+                    break;
+                case SHOP_GOODS_TYPE.RANDOM_EQUIPMENT:
+                    FillRandomEquipment(goods, userData, responseData);
+                    break;
+                case SHOP_GOODS_TYPE.LVUP_CARD:
+                    // condition2 is the card tier (1 to 3), condition1 the cards bought.
+                    int card = (int)MONEY_TYPE.MT_JUNIOR_CARD + goods.condition2 - 1;
+                    money[card] += (uint)goods.condition1;
+                    responseData.Add("LevelCard", money[card]);
+                    break;
+                case SHOP_GOODS_TYPE.RAIDS_KEY:
+                    // condition1 0 fills the keys up, once a day for free; otherwise it adds that many.
+                    if (goods.condition1 == 0)
+                    {
+                        money[(int)MONEY_TYPE.MT_RAIDSKEY] = Math.Max(money[(int)MONEY_TYPE.MT_RAIDSKEY], (uint)Constant._Max_RaidsKey);
+                        if (free)
+                            responseData.Add("GFKTime", userData._ClientTime);
+                    }
+                    else
+                        money[(int)MONEY_TYPE.MT_RAIDSKEY] += (uint)goods.condition1;
+                    break;
+                case SHOP_GOODS_TYPE.GOLDEN_HAND:
+                    money[(int)MONEY_TYPE.MT_SLIVER] += (uint)goods.condition1;
+                    responseData.Add("SilverHandNum", userData._GoldenHand._BuyCount + 1);
+                    responseData.Add("SilverHandTime", 0 == userData._GoldenHand._BuyCount ? userData._ClientTime : userData._GoldenHand._FirstBuyTime);
+                    responseData.Add("CurSilver", money[(int)MONEY_TYPE.MT_SLIVER]);
+                    break;
+            }
+            responseData.Add("Money", new ArrayList(money));
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_BUYITEM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// condition1 heroes of a random quality from condition2 to condition3, as new heroes after
+        /// the player's highest unique id, in the columns RewardHeroWindow reads.
+        /// </summary>
+        private void FillRandomHeros(ShopData goods, UserData userData, Hashtable responseData)
+        {
+            List<ActorData> actors = new List<ActorData>();
+            for (int quality = goods.condition2; quality <= goods.condition3; ++quality)
+                actors.AddRange(DataManager._Get.GetActorDataFromQuality(quality, int.MaxValue));
+            GeneralUtils.Assert(actors.Count > 0);
+
+            uint uniqueID = 0;
+            foreach (uint key in userData._MyHeros.Keys)
+                uniqueID = Math.Max(uniqueID, key);
+            Hashtable heroInfo = new Hashtable();
+            for (int i = 0; i < Math.Max(1, goods.condition1); ++i)
+            {
+                AddColumnValue(heroInfo, "UniqueID", ++uniqueID);
+                AddColumnValue(heroInfo, "HeroID", actors[UnityEngine.Random.Range(0, actors.Count)].RolePID);
+            }
+            responseData.Add("HeroInfo", heroInfo);
+        }
+
+        /// <summary>
+        /// One equipment of a quality from condition2 to condition3, in the bag, after the highest
+        /// unique id held.
+        /// </summary>
+        private void FillRandomEquipment(ShopData goods, UserData userData, Hashtable responseData)
+        {
+            List<EquipData> equipments = new List<EquipData>();
+            for (IEnumerator enumerator = DataManager._Get.GetEquipEnumerator(); null != enumerator && enumerator.MoveNext(); )
+            {
+                if (null == enumerator.Current) continue;
+                EquipData data = (EquipData)enumerator.Current;
+                if (data.quality >= goods.condition2 && data.quality <= goods.condition3)
+                    equipments.Add(data);
+            }
+            GeneralUtils.Assert(equipments.Count > 0);
+
+            uint uniqueID = 0;
+            foreach (uint key in userData._MyEquipments.Keys)
+                uniqueID = Math.Max(uniqueID, key);
+            Hashtable equipmentInfo = new Hashtable();
+            AddColumnValue(equipmentInfo, "UniqueID", uniqueID + 1);
+            AddColumnValue(equipmentInfo, "EquipMentID", equipments[UnityEngine.Random.Range(0, equipments.Count)].id);
+            responseData.Add("EquipMentInfo", equipmentInfo);
         }
 
         #endregion
@@ -569,6 +809,7 @@ namespace Game.Context.DataCommunication
                 offlinePlayerList.Add(data);
             }
 
+            gameFriends.Add(offlinePlayerList[loginFriendIndex].account);
             // Invitations take indices 1 to 7 (requestFriendIndex up to requestFriendIndex +
             // requestFriendCount - 1). Accounts that are already friends are skipped.
             for (int i = requestFriendIndex; i < requestFriendIndex + requestFriendCount; ++i)
@@ -589,9 +830,9 @@ namespace Game.Context.DataCommunication
 
         private void FillLoginFriends(Hashtable messageData)
         {
-            // Only the one player at loginFriendIndex is sent as a friend at login.
-            OfflinePlayerData tempData = offlinePlayerList[loginFriendIndex];
-            FillFriend(messageData, tempData);
+            // The player at loginFriendIndex, then every accepted request, less the deleted ones.
+            for (int i = 0; i < gameFriends.Count; ++i)
+                FillFriend(messageData, offlinePlayers[gameFriends[i]]);
         }
 
         private void FillInviteList(Hashtable messageData)
@@ -726,6 +967,17 @@ namespace Game.Context.DataCommunication
             offlinePlayers.TryGetValue(account, out offline);
 
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETPLAYERINFO_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            // The found player as single values, the form PlayerData.ReadBaseInfo reads.
+            if (null != offline)
+            {
+                responseData.Add("RoleID", offline.roleID);
+                responseData.Add("Account", offline.account);
+                responseData.Add("Name", offline.nick);
+                responseData.Add("NearestHero", offline.heroList[0]._ActorData.RolePID);
+            }
+            else
+                responseMessage.Add("errorno", (int)HTTP_MSG_ERROR.MSG_ERROR_NOEXIST_PLAYER);
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETPLAYERINFO_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
@@ -755,6 +1007,9 @@ namespace Game.Context.DataCommunication
             // null.
             GeneralUtils.Assert(null != offline);
             FillFriend(responseData, offline);
+            gameFriendsInvitations.Remove(account);
+            if (!gameFriends.Contains(account))
+                gameFriends.Add(account);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ADDFRIEND_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
@@ -777,8 +1032,9 @@ namespace Game.Context.DataCommunication
             GeneralUtils.Assert(null != messageData);
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GIVEFRIENDSHIP_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
-            // Reports the last give time as 120 (2 × 60).
-            responseData.Add("LastGiveTime", 2 * 60);
+            // The friend given to, and the give time on the clock the client keeps from login.
+            responseData.Add("DesPlayer", HashParameters.Get(messageData, "desplayer", string.Empty));
+            responseData.Add("LastGiveTime", FriendManager._Get.userData._ClientTime);
             this.giveFriendPoint += 10;
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GIVEFRIENDSHIP_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
@@ -786,6 +1042,8 @@ namespace Game.Context.DataCommunication
 
         private void HandleMsgDeleteGameFriend(Hashtable request, Action<int, string, string> responseHandler)
         {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_DELFRIEND_RES);
             // The error is returned once the count reaches the limit. The counter still rises
             // after every request, including the failing ones.
@@ -793,6 +1051,8 @@ namespace Game.Context.DataCommunication
             {
                 responseMessage.Add("errorno", (int)GAMEFRIEND_ERROR.GE_COPY_FRIEND);
             }
+            else
+                gameFriends.Remove(HashParameters.Get(messageData, "desplayer", string.Empty));
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_DELFRIEND_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
 
             deleteGameFriendCount++;
@@ -866,7 +1126,7 @@ namespace Game.Context.DataCommunication
             responseData.Add("MaxEquipMent", 30);
             responseData.Add("MaxFriend", 50);
             responseData.Add("MaxHero", 30);
-            responseData.Add("CurServerTime", 0);
+            responseData.Add("CurServerTime", serverTime);
             responseData.Add("CurGuidIndex", (byte)0);
 
             // Event Counter
@@ -895,9 +1155,9 @@ namespace Game.Context.DataCommunication
                     limitTime = Constant._WorldBoss_RefreshTime;
                 }
                 eventRecord.Add("dwEventNum", countMax - 1);
-                // Every record gets the PVP master refresh time as its event time, whatever its
-                // type.
-                eventRecord.Add("dwEventTime", Constant._PVPMaster_RefreshTime);
+                // Every record gets the PVP master refresh time after the login time as its event
+                // time, whatever its type.
+                eventRecord.Add("dwEventTime", serverTime + Constant._PVPMaster_RefreshTime);
                 eventDatasRecord.Add(eventRecord);
             }
             responseData.Add("SpecilEvents", eventDatasRecord);
@@ -919,6 +1179,24 @@ namespace Game.Context.DataCommunication
             heroInfo.Add("UniqueID", uniqueIDs);
             heroInfo.Add("HeroID", heroIDs);
             responseData.Add("HeroInfo", heroInfo);
+            // The hero total: these and the visible actors that MSG_GETHEROINFO sends.
+            uint heroNum = (uint)presetHeroID.Length;
+            IEnumerator actors = DataManager._Get.GetActorEnumerator();
+            while (null != actors && actors.MoveNext())
+            {
+                if (null != actors.Current && 0 != ((ActorData)actors.Current).visible)
+                    heroNum++;
+            }
+            responseData.Add("HeroNum", heroNum);
+            // The bag holds every equipment that MSG_GETEQUIPMENTINFO sends.
+            uint equipmentNum = 0;
+            IEnumerator equipments = DataManager._Get.GetEquipEnumerator();
+            while (null != equipments && equipments.MoveNext())
+            {
+                if (null != equipments.Current)
+                    equipmentNum++;
+            }
+            responseData.Add("EquipMentInBagNum", equipmentNum);
 
             //testdata
             ArrayList teams = new ArrayList();
@@ -948,7 +1226,19 @@ namespace Game.Context.DataCommunication
             }
             while (enumerator.MoveNext());
             records.Add("Fastest", timeOfLost);
+            // The sign-in month starts with the role. The first login of a day signs that day.
+            uint today = serverTime.GetDay() - newRoleDate.GetDay();
+            records.Add("FirstLogin", 0 == (signData & (1U << (int)today)));
+            signData |= 1U << (int)today;
+            records.Add("RewardListID", 1);
+            records.Add("NewRoleDate", newRoleDate);
+            records.Add("StartDate", newRoleDate);
+            records.Add("SignData", signData);
+            records.Add("ReSignTimes", reSignTimes);
+            records.Add("FLStep", flStep);
+            FillChargeConsume(records);
             responseData.Add("RoleRecord", records);
+            responseData.Add("ActIDList", GetOpenedActivities());
 
             responseData.Add("Account", "MyAccount");
             responseData.Add("Name", "MyAccount");
@@ -995,13 +1285,25 @@ namespace Game.Context.DataCommunication
                     FillSuggestList(messageData, responseData);
                     break;
                 case GET_INFO_TYPE.RANK_ENDLESS:
+                case GET_INFO_TYPE.RANK_WORLDBOSS:
+                case GET_INFO_TYPE.RANK_PVPNEW:
+                case GET_INFO_TYPE.RANK_PVPMASTER:
                     FillEndlessRank(messageData, responseData);
+                    break;
+                case GET_INFO_TYPE.RANK_ENDLESS_FRIEND:
+                case GET_INFO_TYPE.RANK_WORLDBOSS_FRIEND:
+                case GET_INFO_TYPE.RANK_PVPNEW_FRIEND:
+                case GET_INFO_TYPE.RANK_PVPMASTER_FRIEND:
+                    FillFriendRank(responseData);
                     break;
                 case GET_INFO_TYPE.RANK_MYPOS:
                     FillMyRankPos(messageData, responseData);
                     break;
                 case GET_INFO_TYPE.SCENE_FASTRANK:
                     FillFastRankInfo(messageData, responseData);
+                    break;
+                case GET_INFO_TYPE.ITEM_PIECE:
+                    FillItemPieces(responseData, fragmentCounts.Keys);
                     break;
                 default:
                     break;
@@ -1052,6 +1354,11 @@ namespace Game.Context.DataCommunication
                 EquipData data = (EquipData)enumerator.Current;
                 AddColumnValue(equipList, "UniqueID", idCount++);
                 AddColumnValue(equipList, "EquipMentID", data.id);
+                // Each property is rolled within its status range.
+                EquipStatusData status1 = DataManager._Get.GetEquipStatusData((uint)data.statusType1);
+                EquipStatusData status2 = DataManager._Get.GetEquipStatusData((uint)data.statusType2);
+                AddColumnValue(equipList, "Property_1", UnityEngine.Random.Range(status1.minValue, status1.maxValue + 1));
+                AddColumnValue(equipList, "Property_2", UnityEngine.Random.Range(status2.minValue, status2.maxValue + 1));
             }
             responseData.Add("Over", true);
             responseData.Add("EquipMentInfo", equipList);
@@ -1094,7 +1401,8 @@ namespace Game.Context.DataCommunication
 
             int position = HashParameters.Get(data, "param", 1);
             int _Max_EndlessRankCount = 50;
-            // Returns 50 entries starting at the requested position. With the default of 1,
+            // Serves every world ranking (endless, boss, both PvP arenas): 50 entries, each at its
+            // position, starting at the requested position. With the default of 1,
             // positions 1 to 50 are covered. The slot equal to myRank (100) shows the local
             // player's account; the others are random fake players and may repeat.
             for (int i = position; i < position + _Max_EndlessRankCount; ++i)
@@ -1104,6 +1412,7 @@ namespace Game.Context.DataCommunication
                 if (i == myRank)
                 {
                     myData.account = FriendManager._Get.userData.account;
+                    myData.nick = FriendManager._Get.userData.roleName;
                     tempData = myData;
                 }
                 else
@@ -1113,7 +1422,32 @@ namespace Game.Context.DataCommunication
                 info.Add("Account", tempData.account);
                 info.Add("Name", tempData.nick);
                 info.Add("Point", 0);
-                info.Add("Postion", 0);
+                info.Add("Postion", i);
+                rankList.Add(info);
+            }
+
+            messageData.Add("PlayerList", rankList);
+        }
+
+        private void FillFriendRank(Hashtable messageData)
+        {
+            ArrayList rankList = new ArrayList();
+
+            // The game friends take the first positions in their order, and the local player
+            // keeps myRank.
+            for (int i = 0; i <= gameFriends.Count; ++i)
+            {
+                Hashtable info = new Hashtable();
+                OfflinePlayerData tempData = (i < gameFriends.Count) ? offlinePlayers[gameFriends[i]] : myData;
+                if (tempData == myData)
+                {
+                    myData.account = FriendManager._Get.userData.account;
+                    myData.nick = FriendManager._Get.userData.roleName;
+                }
+                info.Add("Account", tempData.account);
+                info.Add("Name", tempData.nick);
+                info.Add("Point", 0);
+                info.Add("Postion", (tempData == myData) ? myRank : (uint)(i + 1));
                 rankList.Add(info);
             }
 
@@ -1155,8 +1489,87 @@ namespace Game.Context.DataCommunication
             // A missing or empty task list adds no "TaskList" key; the reply then carries only the
             // message id.
             GenerateRewardReceivedMissionData(HashParameters.Get(messageData, "taskIDList", (ArrayList)null), responseData);
+            AddMissionRewards(HashParameters.Get(messageData, "taskIDList", (ArrayList)null), responseData);
             responseData.Add("TaskIDList", HashParameters.Get(messageData, "taskIDList", new ArrayList()));
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETMISSIONREWARDS_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+        #endregion
+
+        #region Sign-in and login rewards
+
+        /// <summary>
+        /// A make-up sign of a past unsigned day (signDay counts from 0). It costs 10 times the
+        /// triangular number of the make-up count in gold, the price SignInItem shows.
+        /// </summary>
+        private void HandleMsgResign(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            int signDay = HashParameters.Get(messageData, "signDay", 0);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_SIGNIN_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            uint gold = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_GOLD);
+            int times = reSignTimes + 1;
+            uint cost = (uint)((1 + times) * times / 2 * 10);
+            uint today = serverTime.GetDay() - newRoleDate.GetDay();
+            if (signDay < 0 || signDay >= today || 0 != (signData & (1U << signDay)))
+            {
+                responseMessage.Add("errorno", (int)HTTP_MSG_ERROR.MSG_ERROR_HAVESIGNED);
+            }
+            else if (gold < cost)
+            {
+                responseMessage.Add("errorno", (int)HTTP_MSG_ERROR.MSG_ERROR_MSG);
+            }
+            else
+            {
+                signData |= 1U << signDay;
+                ++reSignTimes;
+                responseData.Add("SignData", signData);
+                responseData.Add("ReSignTimes", reSignTimes);
+                responseData.Add("CurGold", gold - cost);
+            }
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_SIGNIN_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// The new role's login rewards, bits of FLStep: step 1, the hero 18, from the role's
+        /// second day; step 2, the equipment 9, from its third (the ids LoginRewards shows).
+        /// </summary>
+        private void HandleMsgGetLoginReward(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            byte step = HashParameters.Get(messageData, "getStep", (byte)0);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETFLREWARD_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            uint day = serverTime.GetDay() - newRoleDate.GetDay();
+            if (0 != (flStep & step))
+            {
+                responseMessage.Add("errorno", (int)HTTP_MSG_ERROR.MSG_ERROR_HAVEGETFLREWARD);
+            }
+            else if ((1 != step && 2 != step) || day < step)
+            {
+                responseMessage.Add("errorno", (int)HTTP_MSG_ERROR.MSG_ERROR_GETFLREWARDFAIL);
+            }
+            else
+            {
+                flStep |= step;
+                responseData.Add("CurStep", flStep);
+                if (1 == step)
+                {
+                    responseData.Add("UniqueID", ++rewardUniqueID);
+                    responseData.Add("HeroID", 18);
+                    CompleteMissions(MISSION_CONDITION.GAINHERO, FriendManager._Get.userData._MyHeros.Count + 1, responseData);
+                }
+                else
+                {
+                    Hashtable equipment = new Hashtable();
+                    equipment.Add("UniqueID", ++rewardUniqueID);
+                    equipment.Add("EquipMentID", 9);
+                    responseData.Add("EquipMent", equipment);
+                }
+            }
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETFLREWARD_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
         #endregion
 
@@ -1187,14 +1600,409 @@ namespace Game.Context.DataCommunication
         #endregion
         #region HandleMsgExpandLimit
 
+        /// <summary>
+        /// Every expansion costs 50 gold, as the client's prompts say: the equipment and hero bags
+        /// grow by 5, the teams by one.
+        /// </summary>
         private void HandleMsgExpandLimit(Hashtable request, Action<int, string, string> responseHandler)
         {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            LIMIT_EXPAND_TYPE expandType = (LIMIT_EXPAND_TYPE)HashParameters.Get(messageData, "expandType", 0);
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_TEAMEXPAND_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            UserData userData = FriendManager._Get.userData;
+            uint gold = userData.GetMoney(MONEY_TYPE.MT_GOLD);
+            if (gold < 50)
+            {
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MONEY_GOLD, responseHandler);
+                return;
+            }
+
+            int curLimit = 0;
+            switch (expandType)
+            {
+                case LIMIT_EXPAND_TYPE.EQUIPMENT:
+                    curLimit = userData._MaxEquipmentsCount + 5;
+                    break;
+                case LIMIT_EXPAND_TYPE.HERO:
+                    curLimit = userData._MaxHerosCount + 5;
+                    break;
+                case LIMIT_EXPAND_TYPE.TEAM:
+                    curLimit = userData._MyTeams.Count + 1;
+                    break;
+                default:
+                    SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MSG, responseHandler);
+                    return;
+            }
+            responseData.Add("ExpandType", (byte)expandType);
+            responseData.Add("CurLimit", curLimit);
+            responseData.Add("CurGold", gold - 50);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_TEAMEXPAND_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
+
+        private void HandleMsgSetTeam(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_SETTEAM_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            responseData.Add("TeamID", HashParameters.Get(messageData, "teamID", 0));
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_SETTEAM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
         #endregion
+        #region Activities, fragments and bounty hunters
+
+        /// <summary>
+        /// The charge and consume rebates: the tier's condition against the offline player's
+        /// records, each tier once. Only currencies are sent back (the Cur* keys that every reply
+        /// is read for), with the records the client re-reads from "data".
+        /// </summary>
+        private void HandleMsgGetActivityReward(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            ChargeConsumeData data = DataManager._Get.GetChargeConsumeDataByID(HashParameters.Get(messageData, "ID", (uint)0));
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETACTIVITYREWARD_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+
+            bool charge = data.type == (uint)ACTIVITY_TYPE.CHARGE_REWARD;
+            uint prizeStep = charge ? rPrizeStep : cPrizeStep;
+            if (0 == data.ID || (charge ? rechargeNum : consumeNum) < data.condition)
+            {
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_GETCCPRIZEFAIL, responseHandler);
+                return;
+            }
+            if (0 != (prizeStep & data.step))
+            {
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_HAVEGETPRIZE, responseHandler);
+                return;
+            }
+
+            if (charge)
+                rPrizeStep |= data.step;
+            else
+                cPrizeStep |= data.step;
+            for (int i = 0; i < data.rewardTypes.Count; ++i)
+            {
+                switch ((ACTIVITY_REWARD_TYPE)data.rewardTypes[i])
+                {
+                    case ACTIVITY_REWARD_TYPE.COIN: AddMoney(responseData, "CurSilver", MONEY_TYPE.MT_SLIVER, (int)data.param1[i]); break;
+                    case ACTIVITY_REWARD_TYPE.DIAMOND: AddMoney(responseData, "CurGold", MONEY_TYPE.MT_GOLD, (int)data.param1[i]); break;
+                    case ACTIVITY_REWARD_TYPE.RAIDSKEY: AddMoney(responseData, "CurRaidKey", MONEY_TYPE.MT_RAIDSKEY, (int)data.param1[i]); break;
+                    case ACTIVITY_REWARD_TYPE.FRIEND_POINT: AddMoney(responseData, "CurFriend", MONEY_TYPE.MT_FRIEND, (int)data.param1[i]); break;
+                    case ACTIVITY_REWARD_TYPE.LOW_LVCARD: AddMoney(responseData, "CurLevelCard1", MONEY_TYPE.MT_JUNIOR_CARD, (int)data.param1[i]); break;
+                    case ACTIVITY_REWARD_TYPE.MEDIUM_LVCARD: AddMoney(responseData, "CurLevelCard2", MONEY_TYPE.MT_MEDIUM_CARD, (int)data.param1[i]); break;
+                    case ACTIVITY_REWARD_TYPE.HIGH_LVCARD: AddMoney(responseData, "CurLevelCard3", MONEY_TYPE.MT_SENIOR_CARD, (int)data.param1[i]); break;
+                    // Heroes and equipment are not read from this reply by the client.
+                    default: break;
+                }
+            }
+            FillChargeConsume(responseData);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETACTIVITYREWARD_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        private void FillChargeConsume(Hashtable messageData)
+        {
+            messageData.Add("RechargeNum", rechargeNum);
+            messageData.Add("ConsumeNum", consumeNum);
+            messageData.Add("RPrizeStep", rPrizeStep);
+            messageData.Add("CPrizeStep", cPrizeStep);
+        }
+
+        /// <summary>
+        /// One bit per activity of the table (bit ID - 1), as ActivityManager reads "ActIDList":
+        /// offline every configured activity is open.
+        /// </summary>
+        private uint GetOpenedActivities()
+        {
+            uint flags = 0;
+            ActivityData[] activities = DataManager._Get.GetActivityList();
+            for (int i = 0; null != activities && i < activities.Length; ++i)
+                flags |= 1u << (int)(activities[i].ID - 1);
+            return flags;
+        }
+
+        /// <summary>
+        /// The offline server knows no key batches: any new key is taken, once.
+        /// </summary>
+        private void HandleMsgGetNewPlayerPresent(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETNEWPLAYERPRESENT_RES);
+            string key = HashParameters.Get(messageData, "CDKey", string.Empty);
+            if (usedCDKeys.Contains(key))
+            {
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_CDKEY_NOORUSED, responseHandler);
+                return;
+            }
+            usedCDKeys.Add(key);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETNEWPLAYERPRESENT_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// Fragments go out as the columns {"ID": [(type << 15) | id], "Num": [count]} that
+        /// Fragments.ReadFragments reads; a count of 0 removes one.
+        /// </summary>
+        private void FillItemPieces(Hashtable messageData, ICollection<uint> pieceIDs)
+        {
+            Hashtable itemPiece = new Hashtable();
+            itemPiece.Add("ID", new ArrayList());
+            itemPiece.Add("Num", new ArrayList());
+            foreach (uint pieceID in pieceIDs)
+            {
+                uint count = 0;
+                fragmentCounts.TryGetValue(pieceID, out count);
+                AddColumnValue(itemPiece, "ID", pieceID);
+                AddColumnValue(itemPiece, "Num", count);
+            }
+            messageData.Add("ItemPiece", itemPiece);
+        }
+
+        /// <summary>
+        /// Trades the fragment table's count of fragments for its hero, as a new hero after the
+        /// player's highest unique id, or for its equipment.
+        /// </summary>
+        private void HandleMsgExchangeItem(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_EXCHANGEITEM_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            uint pieceID = HashParameters.Get(messageData, "ItemPieceID", (uint)0);
+            FragmentItemData item = DataManager._Get.GetFragmentItemData((int)pieceID);
+            uint count = 0;
+            fragmentCounts.TryGetValue(pieceID, out count);
+            if (0 == item.id || count < (uint)item.num)
+            {
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MSG, responseHandler);
+                return;
+            }
+
+            fragmentCounts[pieceID] = count - (uint)item.num;
+            if (FRAGMENT_TYPE.EQUIPMENT == (FRAGMENT_TYPE)(pieceID >> 15))
+            {
+                Hashtable equipment = new Hashtable();
+                equipment.Add("UniqueID", ++rewardUniqueID);
+                equipment.Add("EquipMentID", (uint)item.cId);
+                EquipData data = DataManager._Get.GetEquipData((uint)item.cId);
+                EquipStatusData status1 = DataManager._Get.GetEquipStatusData((uint)data.statusType1);
+                EquipStatusData status2 = DataManager._Get.GetEquipStatusData((uint)data.statusType2);
+                equipment.Add("Property_1", UnityEngine.Random.Range(status1.minValue, status1.maxValue + 1));
+                equipment.Add("Property_2", UnityEngine.Random.Range(status2.minValue, status2.maxValue + 1));
+                responseData.Add("EquipMent", equipment);
+            }
+            else
+            {
+                uint uniqueID = 0;
+                foreach (uint key in FriendManager._Get.userData._MyHeros.Keys)
+                    uniqueID = Math.Max(uniqueID, key);
+                responseData.Add("UniqueID", uniqueID + 1);
+                responseData.Add("HeroID", (uint)item.cId);
+            }
+            FillItemPieces(responseData, new uint[] { pieceID });
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_EXCHANGEITEM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// The market sells every goods of its table until the next day.
+        /// </summary>
+        private void HandleMsgCheckBlackMarket(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_CHECKBLACKMARKET_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            ArrayList goods = new ArrayList();
+            for (uint id = 1; DataManager._Get.GetBlackMarketData(id).ID == id; ++id)
+                goods.Add(id);
+            responseData.Add("GoodsList", goods);
+            responseData.Add("BlackMarketTime", GetNextDayTime(FriendManager._Get.userData._ClientTime));
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_CHECKBLACKMARKET_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// Sells the goods of goodsIDList for their prices: heroes in the columns
+        /// ReadOwnedHerosInfo reads, fragments as "ItemPiece", and the whole money array.
+        /// </summary>
+        private void HandleMsgBuyBlackMarketGoods(Hashtable messageData, Action<int, string, string> responseHandler)
+        {
+            UserData userData = FriendManager._Get.userData;
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_BUYITEM_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            ArrayList goodsIDs = HashParameters.Get(messageData, "goodsIDList", new ArrayList());
+
+            uint[] money = new uint[(int)MONEY_TYPE.MT_MAX];
+            for (int i = 0; i < money.Length; ++i)
+                money[i] = userData.GetMoney((MONEY_TYPE)i);
+            for (int i = 0; i < goodsIDs.Count; ++i)
+            {
+                BlackMarketData goods = DataManager._Get.GetBlackMarketData(HashParameters.Get(goodsIDs, i, (uint)0));
+                if (0 == goods.ID || money[(int)goods.moneyType] < goods.cost)
+                {
+                    SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MSG, responseHandler);
+                    return;
+                }
+                money[(int)goods.moneyType] -= goods.cost;
+            }
+
+            uint uniqueID = 0;
+            foreach (uint key in userData._MyHeros.Keys)
+                uniqueID = Math.Max(uniqueID, key);
+            Hashtable heroInfo = new Hashtable();
+            List<uint> pieceIDs = new List<uint>();
+            for (int i = 0; i < goodsIDs.Count; ++i)
+            {
+                BlackMarketData goods = DataManager._Get.GetBlackMarketData(HashParameters.Get(goodsIDs, i, (uint)0));
+                switch (goods.goodsType)
+                {
+                    case SHOP_GOODS_TYPE.SPECIFIED_HERO:
+                        AddColumnValue(heroInfo, "UniqueID", ++uniqueID);
+                        AddColumnValue(heroInfo, "HeroID", goods.param1);
+                        break;
+                    // For fragments param1 is the count and param2 the actor or equipment id.
+                    case SHOP_GOODS_TYPE.HERO_FRAG:
+                    case SHOP_GOODS_TYPE.EQUIPMENT_FRAG:
+                        {
+                            FRAGMENT_TYPE type = goods.goodsType == SHOP_GOODS_TYPE.HERO_FRAG ? FRAGMENT_TYPE.HERO : FRAGMENT_TYPE.EQUIPMENT;
+                            uint pieceID = FragmentDataBase.CompactUniqueID(type, goods.param2);
+                            uint count = 0;
+                            fragmentCounts.TryGetValue(pieceID, out count);
+                            fragmentCounts[pieceID] = count + goods.param1;
+                            pieceIDs.Add(pieceID);
+                        }
+                        break;
+                    case SHOP_GOODS_TYPE.KNIFE_MONEY:
+                        money[(int)MONEY_TYPE.MT_DAO] += goods.param1;
+                        break;
+                }
+            }
+            if (heroInfo.Count > 0)
+                responseData.Add("HeroInfo", heroInfo);
+            if (pieceIDs.Count > 0)
+                FillItemPieces(responseData, pieceIDs);
+            responseData.Add("Money", new ArrayList(money));
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_BUYITEM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// Takes a bounty task (OperateType 0, for the knives) or moves on to another one of a
+        /// higher quality (OperateType 1, for diamonds). A task lasts until the next day.
+        /// </summary>
+        private void HandleMsgGetBountyTask(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETBOUNTYTASK_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            UserData userData = FriendManager._Get.userData;
+            int taskType = HashParameters.Get(messageData, "TaskType", 0);
+            GeneralUtils.Assert(0 <= taskType && taskType < bountyTaskIDs.Length);
+
+            if ((byte)Game.Logic.BOUNTY_TASK_REQUEST_TYPE.BTRT_PURCHASE == HashParameters.Get(messageData, "OperateType", (byte)0))
+            {
+                if (userData.GetMoney(MONEY_TYPE.MT_DAO) < (uint)Constant._Mission_Cost_Dao)
+                {
+                    SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MONEY_KNIFE, responseHandler);
+                    return;
+                }
+                responseData.Add("CurKnife", userData.GetMoney(MONEY_TYPE.MT_DAO) - (uint)Constant._Mission_Cost_Dao);
+                bountyTaskQualities[taskType] = 1;
+                bountyTaskTimes[taskType]++;
+            }
+            else
+            {
+                if (userData.GetMoney(MONEY_TYPE.MT_GOLD) < (uint)Constant._RefreshBounty_Diamond)
+                {
+                    SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MONEY_GOLD, responseHandler);
+                    return;
+                }
+                responseData.Add("CurGold", userData.GetMoney(MONEY_TYPE.MT_GOLD) - (uint)Constant._RefreshBounty_Diamond);
+                bountyTaskQualities[taskType]++;
+            }
+
+            // A monster of the task's type if the table has one, else any; a stage of any theme.
+            List<uint> monsters = new List<uint>();
+            List<uint> allMonsters = new List<uint>();
+            for (uint id = 1; DataManager._Get.GetBountyMonsterData(id).ID == id; ++id)
+            {
+                allMonsters.Add(id);
+                if ((int)DataManager._Get.GetBountyMonsterData(id).rewradTaskType == taskType)
+                    monsters.Add(id);
+            }
+            if (0 == monsters.Count)
+                monsters = allMonsters;
+            GeneralUtils.Assert(monsters.Count > 0);
+            BountyMonsterData monster = DataManager._Get.GetBountyMonsterData(monsters[UnityEngine.Random.Range(0, monsters.Count)]);
+            List<uint> stages = new List<uint>();
+            IEnumerator enumerator = DataManager._Get.GetLevelEnumerator();
+            while (null != enumerator && enumerator.MoveNext())
+            {
+                LevelData level = (LevelData)enumerator.Current;
+                if (level.levelTheme > 0)
+                    stages.Add(level.levelId);
+            }
+            GeneralUtils.Assert(stages.Count > 0);
+
+            // The quality picks the reward (rewards[quality - 1]), so it stays within the rewards.
+            bountyTaskQualities[taskType] = (uint)Math.Min((int)bountyTaskQualities[taskType], Math.Min(Constant._Max_Mission_Quality, monster.rewards.Length));
+            bountyTaskIDs[taskType] = monster.ID;
+            responseData.Add("RewardTaskCurID", monster.ID);
+            responseData.Add("RewardTaskResetTime", GetNextDayTime(userData._ClientTime));
+            responseData.Add("RewardTaskNextDayID", 0);
+            responseData.Add("RewardTaskLevelID", stages[UnityEngine.Random.Range(0, stages.Count)]);
+            responseData.Add("RewardTaskLevel", bountyTaskQualities[taskType]);
+            responseData.Add("RewardTaskTimes", bountyTaskTimes[taskType]);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETBOUNTYTASK_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// The daily knives, once a day.
+        /// </summary>
+        private void HandleMsgGetTaskKnife(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETTASKKNIFE_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            UserData userData = FriendManager._Get.userData;
+            if (0 != knifeTime && GeneralUtils.IsTheSameDay(knifeTime, userData._ClientTime))
+            {
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_HAVEGETPRIZE, responseHandler);
+                return;
+            }
+            knifeTime = userData._ClientTime;
+            responseData.Add("LoginKnifeTime", knifeTime);
+            AddMoney(responseData, "CurKnife", MONEY_TYPE.MT_DAO, Constant._Daily_Bounty);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETTASKKNIFE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// The first second of the next day, as GeneralUtils.IsTheSameDay counts days (UTC+8).
+        /// </summary>
+        private uint GetNextDayTime(uint time)
+        {
+            uint oneDaySecond = 3600 * 24;
+            return ((time + 8 * 3600) / oneDaySecond + 1) * oneDaySecond - 8 * 3600;
+        }
+
+        /// <summary>
+        /// Adds to the amount under key in the reply, or else to the player's money.
+        /// </summary>
+        private void AddMoney(Hashtable responseData, string key, MONEY_TYPE type, int count)
+        {
+            uint money = HashParameters.Get(responseData, key, FriendManager._Get.userData.GetMoney(type));
+            responseData[key] = (uint)(money + count);
+        }
+
+        private void SendError(Hashtable responseMessage, HTTP_MSG_ERROR error, Action<int, string, string> responseHandler)
+        {
+            int msgId = HashParameters.Get(responseMessage, "msg", 0);
+            responseMessage.Remove("data");
+            responseMessage.Add("errorno", (int)error);
+            GeneralUtils.Invoke(responseHandler, msgId, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+        #endregion
+
         private class OfflinePlayerData
         {
             public string nick;

@@ -1,0 +1,141 @@
+using Game.Context;
+using Game.Context.Friend;
+using Game.Data;
+using Game.Extension;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The rankings, as a guest: the challenge modes (the lobby's OnPVP), the endless world and friends'
+	/// rankings with the reward list, and a dungeon level's fastest clears; a GM command typed in the
+	/// battle's chat. (SystemConfigInterface and the debug panel have no opener a player reaches, so
+	/// they have no test here.)
+	/// </summary>
+	[Collection("Game")]
+	public class RankTests
+	{
+		const string Selection = "_InterfaceManager/PVPSelectionInterface(Clone)";
+		const string PrePVP = "_InterfaceManager/PrePVPInterface(Clone)";
+		const string Dungeons = "_InterfaceManager/LobbyDungeonInterface(Clone)";
+		const string Prebattle = "_InterfaceManager/PrebattleInterface(Clone)";
+		const string Level = "_InterfaceManager/LevelInterface(Clone)";
+		const string Chat = "_InterfaceManager/ChatInterface(Clone)";
+
+		readonly GameFixture game;
+
+		public RankTests(GameFixture game)
+		{
+			this.game = game;
+		}
+
+		static string Text(GameFixture game, string path)
+		{
+			return game.Find(path).GetComponent<UILabel>().text;
+		}
+
+		[Fact]
+		public void TheEndlessRankingItsRewardsAndADungeonsFastestClearsAreShown()
+		{
+			game.ToLobby();
+			game.TakeErrors();
+			UserData user = FriendManager._Get.userData;
+
+			// The modes, each with the player's score once the offline server told the ranks.
+			game.Send(GameFixture.Lobby, "OnPVP");
+			Assert.True(game.WaitFor(() => game.IsShown(Selection) && Text(game, Selection + "/Survivior/Score") != ""));
+			Assert.Equal(user.GetMoney(MONEY_TYPE.MT_SURVIVE).ToString(), Text(game, Selection + "/Survivior/Score"));
+			Assert.Equal(user.GetMoney(MONEY_TYPE.MT_WORLDBOSS).ToString(), Text(game, Selection + "/Boss/Score"));
+
+			// The endless mode: the player's rank (100th, in tenths of a percent) and the world's first 50.
+			game.Send(Selection + "/Survivior", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(PrePVP + "/ScrollView/Grid/PVPTargetGridItem(Clone)")));
+			MyRankData mine = FriendManager._Get.GetMyRankData(RANK_TYPE.ENDLESS);
+			Assert.Equal(100u, mine.rank);
+			Assert.Equal(string.Format("100({0}%)", mine.rankPercent / 10.0f), Text(game, PrePVP + "/EndlessInfo/Rank"));
+			Assert.Equal(50, FriendManager._Get.GetRankDataCount(RANK_TYPE.ENDLESS, RANK_CATEGORY.WORLD));
+			BaseRankData first = FriendManager._Get.GetRankData(0, RANK_TYPE.ENDLESS, RANK_CATEGORY.WORLD);
+			Assert.Equal(first.name, Text(game, PrePVP + "/ScrollView/Grid/PVPTargetGridItem(Clone)/Name"));
+			Assert.Equal(string.Format(Localization.Localize("UI_PREPVP_RANK"), 1), Text(game, PrePVP + "/ScrollView/Grid/PVPTargetGridItem(Clone)/Rank"));
+
+			// The friends' ranking: the player's game friends first, then the player at 100th.
+			game.Send(PrePVP + "/Category2", "OnClick");
+			game.Wait(1f);
+			int friends = FriendManager._Get.GetRankDataCount(RANK_TYPE.ENDLESS, RANK_CATEGORY.FRIEND);
+			Assert.True(friends >= 1);
+			BaseRankData last = FriendManager._Get.GetRankData(friends - 1, RANK_TYPE.ENDLESS, RANK_CATEGORY.FRIEND);
+			Assert.Equal(user.roleName, last.name);
+			Assert.Equal(100u, last.rank);
+			Assert.Equal(friends, game.Find(PrePVP + "/ScrollView/Grid").GetComponent<UIGridEx>()._TotalItemCount);
+
+			// The reward list of the endless ranking, from the prize table.
+			game.Send(PrePVP, "OnViewRewardList");
+			game.Send(PrePVP + "/ChallengeRewardWindow/RankTab", "OnClick");
+			game.Wait(1f);
+			PrizeData[] prizes = TSingleton<DataManager>._Get.GetPrizeDataFromCategory(PRIZE_TYPE.RANK, PRIZE_RANK_TYPE.ENDLESS);
+			UIGridEx rankGrid = game.Find(PrePVP + "/ChallengeRewardWindow/ScrollView/RankGrid").GetComponent<UIGridEx>();
+			Assert.Equal(prizes.Length, rankGrid._TotalItemCount);
+			Assert.Equal("zuanshi1", game.Find(PrePVP + "/ChallengeRewardWindow/ScrollView/RankGrid/ChallengeRankRewardsGridItem(Clone)/Reward1/Sprite").GetComponent<UISprite>().spriteName);
+			game.Send(PrePVP + "/ChallengeRewardWindow", "OnClose");
+			game.Send(PrePVP, "OnReturnToLobby");
+			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
+
+			// Level 1-1's fastest clears: the fastest first with the gold badge, the player's own row apart.
+			game.Send(GameFixture.Lobby, "OnEnterDungeon");
+			game.Wait(1f);
+			game.Send(Dungeons + "/Tab1", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Dungeons + "/ScrollView/Grid/00")));
+			game.Send(Dungeons + "/ScrollView/Grid/00", "OnDungeonRank");
+			string grid = Dungeons + "/DungeonRankWindow/ScrollView/Grid";
+			Assert.True(game.WaitFor(() => game.IsShown(grid + "/DungeonRankGridItem(Clone)")));
+			Transform fastest = game.Find(grid).transform.GetChild(0), second = game.Find(grid).transform.GetChild(1);
+			Assert.Equal("guanjun", fastest.Find("Rank").GetComponent<UISprite>().spriteName);
+			Assert.StartsWith("projectSG", fastest.Find("Name").GetComponent<UILabel>().text);
+			Assert.True(string.CompareOrdinal(fastest.Find("Time").GetComponent<UILabel>().text, second.Find("Time").GetComponent<UILabel>().text) <= 0);
+			Assert.Equal(user.roleName, Text(game, Dungeons + "/DungeonRankWindow/MyRank/DungeonRankGridItem(Clone)/Name"));
+			game.Send(Dungeons + "/DungeonRankWindow", "OnClose");
+			game.Send(Dungeons, "OnReturnToLobby");
+			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
+			Assert.Empty(game.TakeErrors());
+		}
+
+		[Fact]
+		public void AGMCommandTypedInTheBattleChatSetsTheMoney()
+		{
+			game.ToLobby();
+			game.TakeErrors();
+			UserData user = FriendManager._Get.userData;
+
+			// Chat opens only in battle: level 1-1, without a friend.
+			game.Send(GameFixture.Lobby, "OnEnterDungeon");
+			game.Wait(1f);
+			game.Send(Dungeons + "/Tab1", "OnClick");
+			game.Wait(1f);
+			game.Send(Dungeons + "/ScrollView/Grid/00", "OnSelectItem");
+			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)));
+			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
+			game.Wait(1f);
+			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Level)));
+			game.Send(Level, "OnLevelChat");
+			Assert.True(game.WaitFor(() => game.IsShown(Chat)));
+			// The chat connection to the login reply's chat server (no chat server runs here) is
+			// not this job's: its failure is let pass.
+			game.Wait(1f);
+			game.TakeErrors();
+
+			// "@gm m m <MONEY_TYPE> <count>": the offline server sets that money.
+			game.Type(Chat + "/Input", "@gm m m " + (int)MONEY_TYPE.MT_HONOR + " 4321");
+			Assert.True(game.WaitFor(() => user.GetMoney(MONEY_TYPE.MT_HONOR) == 4321u));
+			Assert.Equal("", game.Find(Chat + "/Input").GetComponent<UIInput>().value);
+
+			game.Send(Level, "OnLevelChat");
+			game.Send(Level, "OnExitGame");
+			Assert.True(game.WaitFor(() => game.IsShown(Dungeons), 20f));
+			game.Send(Dungeons, "OnReturnToLobby");
+			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
+			Assert.Empty(game.TakeErrors());
+		}
+	}
+}
