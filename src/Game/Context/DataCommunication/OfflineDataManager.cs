@@ -138,6 +138,8 @@ namespace Game.Context.DataCommunication
             RegisterMsgHandler((int)eMSG.MSG_CHECKBLACKMARKET_REQ, HandleMsgCheckBlackMarket);
             RegisterMsgHandler((int)eMSG.MSG_GETBOUNTYTASK_REQ, HandleMsgGetBountyTask);
             RegisterMsgHandler((int)eMSG.MSG_GETTASKKNIFE_REQ, HandleMsgGetTaskKnife);
+            RegisterMsgHandler((int)eMSG.MSG_ENTERCHALLENGE_REQ, HandleMsgEnterChallenge);
+            RegisterMsgHandler((int)eMSG.MSG_CHALLENGEOVER_REQ, HandleMsgEndChallenge);
 
             InitGMHandlers();
             InitChat();
@@ -536,6 +538,30 @@ namespace Game.Context.DataCommunication
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_LEAVESCENE_RES);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_LEAVESCENE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// The challenges share one request: challengeType 0 is endless, 1 the boss, 2 and 3 PVP.
+        /// </summary>
+        private void HandleMsgEnterChallenge(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            switch (HashParameters.Get(HashParameters.Get(request, "data", (Hashtable)null), "challengeType", (byte)0))
+            {
+                case 0: HandleMsgEnterEndless(request, responseHandler); break;
+                case 1: HandleMsgEnterBoss(request, responseHandler); break;
+                default: HandleMsgEnterPVP(request, responseHandler); break;
+            }
+        }
+
+        /// <summary>
+        /// The end of a challenge: endless and the boss report a score, PVP a win or a loss.
+        /// </summary>
+        private void HandleMsgEndChallenge(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            if (HashParameters.Get(HashParameters.Get(request, "data", (Hashtable)null), "challengeType", (byte)0) < 2)
+                HandleMsgEndEndless(request, responseHandler);
+            else
+                HandleMsgEndPVP(request, responseHandler);
         }
 
         private void HandleMsgEnterEndless(Hashtable request, Action<int, string, string> responseHandler)
