@@ -419,7 +419,7 @@ public class BossController : LevelController
 		}
 		
         BossAreaPoint[] pointList = bossAreaPoint.GetData(currentIndex);
-        int randomIndex = Random.Range(0, pointList.Length - 1); 
+        int randomIndex = Random.Range(0, pointList.Length); 
         Vector3 position = new Vector3(pointList[randomIndex].x, 0.0f, pointList[randomIndex].z);
         position += areaRoot.transform.position;
         UnityUtils.SampleTerrainPosition(ref position, Constant._NavLayerBit_Walkable, 10.0f);
@@ -476,11 +476,12 @@ public class BossController : LevelController
 			else
 			{
 				Debug.LogError("BossCalloutDataList is null. Id is " + stringId);
+				return;
 			}
 		}
 		
 		// Sending a random call.
-		int dataIndex = Random.Range(0, calloutArray.Length-1);
+		int dataIndex = Random.Range(0, calloutArray.Length);
 		uint calloutId = calloutArray[dataIndex];
 		
 		// Callout of data.
@@ -601,7 +602,7 @@ public class BossController : LevelController
 			// EFX data.
 			FxData efxDataBase = DataManager._Get.GetFxData(attackData.areaEfxId);
             // Selected at random from a list of areas.
-			int areaIndex = Random.Range(0, areaListDataId.num - 1);
+			int areaIndex = Random.Range(0, areaListDataId.num);
 			int areaDataId = areaListDataId.areaListId[areaIndex];
 			// Data area.
 			BossAreaList areaDataList = DataManager._Get.GetBossAreaList(areaDataId);
