@@ -231,7 +231,7 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
-		// A type by its full or short name, in any loaded assembly.
+		// A type by its full name, or an engine object type by its short name, in any loaded assembly.
 		internal static Type TypeByName(string name)
 		{
 			lock (s_Types)
@@ -246,7 +246,7 @@ namespace UnityEngine
 					{
 						if (t == null) continue;
 						if (t.FullName == name) { best = t; break; }
-						if (best == null && t.Name == name) best = t;
+						if (best == null && t.Name == name && typeof(Object).IsAssignableFrom(t)) best = t;
 					}
 					if (best != null && best.FullName == name) break;
 				}
