@@ -105,6 +105,9 @@ public class EndlessController : LevelController {
 	protected override void PreHandleLevelLoaded(Boolean result)
 	{
 		base.PreHandleLevelLoaded(result);
+		// A failed load has already sent the player back to the lobby.
+		if (!result)
+			return;
 		// load level data
 		var waveData			= DataManager._Get.GetEndlessWaveData(waves[waveIndex]);
 
@@ -241,6 +244,8 @@ public class EndlessController : LevelController {
                                                                                                                        "time", 1.0f,
                                                                                                                        "onEffectEnd", (Action<System.Object>)((System.Object what) => {
 				ScreenEffectBase prevScreenEffect		= what as ScreenEffectBase;
+				// Terminating the kept fade-out later must not load the level again.
+				prevScreenEffect.ClearCallback();
 				LoadLevel(waveData.bundleName, waveData.nameIndex, (Action<Boolean>)((result) => {
 					Debug.Log("#AddEffect at frame: " + Time.frameCount);
 					// delay for actor loading
@@ -417,9 +422,7 @@ public class EndlessController : LevelController {
 		String groupTag					= monsterData._ActorData.RoleType == ACTOR_TYPE.BOSS ? Constant._Tag_Boss : Constant._Tag_Monster;
 		Int32 terrainBitMask            = Constant._NavLayerBit_Walkable;
 
-        // Unity's integer Random.Range excludes the max, so with Length - 1 the last spawn offset
-        // is never picked; a 4-entry table yields indices 0..2 only.
-        Int32 posIdx                    = UnityEngine.Random.Range(0, posArray.Length - 1);
+        Int32 posIdx                    = UnityEngine.Random.Range(0, posArray.Length);
         Vector3 monsterPos              = new Vector3(posArray[posIdx].x, 0, posArray[posIdx].y);
         // The offsets in the table are relative to the player, and the sampled terrain height
         // replaces y = 0.
@@ -472,7 +475,7 @@ public class EndlessController : LevelController {
 		}
 
 		Vector2[] posArray	                = DataManager._Get.GetEndlessMonsterPosFromIndex(birthIndex);
-        Int32 posIdx                        = UnityEngine.Random.Range(0, posArray.Length - 1);
+        Int32 posIdx                        = UnityEngine.Random.Range(0, posArray.Length);
         Vector3 randomPos                   = new Vector3(posArray[posIdx].x, 0, posArray[posIdx].y);
         randomPos                           += controlledActor.GetPosition();
         UnityUtils.SampleTerrainPosition(ref randomPos, Constant._NavLayerBit_Walkable, 10f);
@@ -498,9 +501,7 @@ public class EndlessController : LevelController {
     }
 
     private void CreateRandomGimmick() {
-        // Same exclusive upper bound: the last gimmick entry is never chosen, and with a single
-        // entry Range(0, 0) returns 0.
-        int index = UnityEngine.Random.Range(0, gimmickDataList.Count - 1);
+        int index = UnityEngine.Random.Range(0, gimmickDataList.Count);
         GimmickData data = gimmickDataList[index];
         // Creates maxGimmickCount copies of the same gimmick type in one batch.
         for (int i = 0; i < maxGimmickCount; i++) {

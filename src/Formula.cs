@@ -258,7 +258,7 @@ public class Formula
 	/// <summary>
 	/// Round 1 is the base round, and the clamp only stops negative values. Every 20th round and
 	/// every 5th round add extra steps. For example, round 21 gives real 20, steps 1 and 4, and
-	/// 142000 HP. Only _MaxHP is set here, so _HP is left as it was.
+	/// 142000 more HP. The bonus adds to the base stats and the actor starts at full health.
 	/// </summary>
 	public static void ApplyEndlessProperty(ref PropertyComponent property, int round)
 	{
@@ -266,9 +266,10 @@ public class Formula
 		realRound = Mathf.Clamp(realRound, 0, realRound);
 		var rareBonusRound1 = Mathf.FloorToInt(realRound * 0.05f);
 		var rareBonusRound2 = Mathf.FloorToInt(realRound * 0.2f);
-		property._MaxHP = 120000 * rareBonusRound1 + 5000 * rareBonusRound2 + 100 * realRound;
-		property._Attack = 2000 * rareBonusRound1 + 200 * rareBonusRound2 + 20 * realRound;
-		property._Defence = 1200 * rareBonusRound1 + 120 * rareBonusRound2 + 12 * realRound;
+		property._MaxHP += 120000 * rareBonusRound1 + 5000 * rareBonusRound2 + 100 * realRound;
+		property._Attack += 2000 * rareBonusRound1 + 200 * rareBonusRound2 + 20 * realRound;
+		property._Defence += 1200 * rareBonusRound1 + 120 * rareBonusRound2 + 12 * realRound;
+		property._HP = property._MaxHP;
 	}
 
 	/// <summary>

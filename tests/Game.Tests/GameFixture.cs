@@ -109,7 +109,10 @@ namespace Game.Tests
 				InterfacePage page = PushedPage();
 				if (null == page)
 					return;
+				// The page's own requests and the page switch hold input back for a moment.
+				Wait(1f);
 				Send("_InterfaceManager/" + page.name, "OnReturnToLobby");
+				Wait(1f);
 			}
 			Assert.Fail("no lobby notice");
 		}

@@ -566,12 +566,38 @@ namespace Game.Context.DataCommunication
             }
         }
 
+        /// <summary>
+        /// The client counts the attempt itself; the reply only lets it enter.
+        /// </summary>
         private void HandleMsgEnterEndless(Hashtable request, Action<int, string, string> responseHandler)
         {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ENTERCHALLENGE_RES);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENTERCHALLENGE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
+        /// <summary>
+        /// The score is added to the mode's points (endless or boss) and the coins to the silver;
+        /// both go out as the new totals.
+        /// </summary>
         private void HandleMsgEndEndless(Hashtable request, Action<int, string, string> responseHandler)
         {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            bool boss = 1 == HashParameters.Get(messageData, "challengeType", (byte)0);
+            uint gainPoint = (uint)HashParameters.Get(messageData, "gainPoint", (int)0);
+            uint gainSilver = (uint)HashParameters.Get(messageData, "gainSilver", (int)0);
+            UserData userData = FriendManager._Get.userData;
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_CHALLENGEOVER_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            responseData.Add(boss ? "CurMoney_WorldBoss" : "CurMoney_Survive", userData.GetMoney(boss ? MONEY_TYPE.MT_WORLDBOSS : MONEY_TYPE.MT_SURVIVE) + gainPoint);
+            responseData.Add("CurSilver", userData.GetMoney(MONEY_TYPE.MT_SLIVER) + gainSilver);
+            if (boss)
+                CompleteMissions(MISSION_CONDITION.END_BOSS, ++bossCount, responseData);
+            else
+                CompleteMissions(MISSION_CONDITION.END_ENDLESS, ++endlessCount, responseData);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_CHALLENGEOVER_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
         /// <summary>
