@@ -558,12 +558,10 @@ namespace Game.Context.DataCommunication
         /// </summary>
         private void HandleMsgEndChallenge(Hashtable request, Action<int, string, string> responseHandler)
         {
-            switch (HashParameters.Get(HashParameters.Get(request, "data", (Hashtable)null), "challengeType", (byte)0))
-            {
-                case 0: HandleMsgEndEndless(request, responseHandler); break;
-                case 1: HandleMsgEndBoss(request, responseHandler); break;
-                default: HandleMsgEndPVP(request, responseHandler); break;
-            }
+            if (HashParameters.Get(HashParameters.Get(request, "data", (Hashtable)null), "challengeType", (byte)0) < 2)
+                HandleMsgEndEndless(request, responseHandler);
+            else
+                HandleMsgEndPVP(request, responseHandler);
         }
 
         /// <summary>
@@ -611,24 +609,6 @@ namespace Game.Context.DataCommunication
             responseData.Add("BossHP", (ushort)0);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENTERCHALLENGE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
-        }
-
-        /// <summary>
-        /// The boss score is added to the player's world boss total ("CurMoney_WorldBoss", which the
-        /// summary shows).
-        /// </summary>
-        private void HandleMsgEndBoss(Hashtable request, Action<int, string, string> responseHandler)
-        {
-            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
-            GeneralUtils.Assert(null != messageData);
-            int gainPoint = HashParameters.Get(messageData, "gainPoint", (int)0);
-
-            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_CHALLENGEOVER_RES);
-            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
-            responseData.Add("CurMoney_WorldBoss", FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_WORLDBOSS) + (uint)gainPoint);
-            CompleteMissions(MISSION_CONDITION.END_BOSS, ++bossCount, responseData);
-
-            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_CHALLENGEOVER_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
         private void HandleMsgEnterPVP(Hashtable request, Action<int, string, string> responseHandler)
