@@ -408,8 +408,19 @@ namespace Game.Context.DataCommunication
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_CARDLEVELUP_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
+        /// <summary>
+        /// The opponent: a generated player, as single values with its heroes in columns, the
+        /// form EnemyData.ReadCharacterInfo reads.
+        /// </summary>
         private void FillPVPTarget(Hashtable messageData)
         {
+            OfflinePlayerData target = offlinePlayerList[UnityEngine.Random.Range(0, offlinePlayerList.Count)];
+            messageData.Add("RoleID", target.roleID);
+            messageData.Add("PlatformAccount", target.account);
+            messageData.Add("Account", target.account);
+            messageData.Add("Name", target.nick);
+            messageData.Add("profile_image_url", target.profileImage);
+            FillHeroInfo(messageData, target.equippedHeros, target.heroList);
         }
 
         private void FillFastRankInfo(Hashtable data, Hashtable messageData)
@@ -613,10 +624,30 @@ namespace Game.Context.DataCommunication
 
         private void HandleMsgEnterPVP(Hashtable request, Action<int, string, string> responseHandler)
         {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ENTERCHALLENGE_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            FillPVPTarget(responseData);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENTERCHALLENGE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
+        /// <summary>
+        /// The score of the match's mode (challengeType 2 newcomer, 3 master) grows by the points
+        /// the client reports.
+        /// </summary>
         private void HandleMsgEndPVP(Hashtable request, Action<int, string, string> responseHandler)
         {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            bool newPlayer = 2 == HashParameters.Get(messageData, "challengeType", (byte)0);
+
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_CHALLENGEOVER_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            AddMoney(responseData, newPlayer ? "CurMoney_New" : "CurMoney_Master", newPlayer ? MONEY_TYPE.MT_NEW : MONEY_TYPE.MT_MASTERS,
+                HashParameters.Get(messageData, "gainPoint", (int)0));
+            CompleteMissions(newPlayer ? MISSION_CONDITION.END_PVP_NEW : MISSION_CONDITION.END_PVP_MASTER, ++pvpCount, responseData);
+
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_CHALLENGEOVER_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
         #endregion
