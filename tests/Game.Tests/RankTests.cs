@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Game.Context;
 using Game.Context.Friend;
 using Game.Data;
@@ -121,9 +122,14 @@ namespace Game.Tests
 			game.Send(Level, "OnLevelChat");
 			Assert.True(game.WaitFor(() => game.IsShown(Chat)));
 			// The chat connection to the login reply's chat server (no chat server runs here) is
-			// not this job's: its failure is let pass.
-			game.Wait(1f);
-			game.TakeErrors();
+			// not this job's: its failure, logged on the connect's own thread, is let pass.
+			List<string> errors = new List<string>();
+			Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+			{
+				game.Wait(0.1f);
+				errors.AddRange(game.TakeErrors());
+				return errors.Exists(e => e.Contains("refused"));
+			}, 10000), "no chat connection");
 
 			// "@gm m m <MONEY_TYPE> <count>": the offline server sets that money.
 			game.Type(Chat + "/Input", "@gm m m " + (int)MONEY_TYPE.MT_HONOR + " 4321");
