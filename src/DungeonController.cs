@@ -387,26 +387,15 @@ public class DungeonController : LevelController, IGuideObject
     }
 
     /// <summary>
-    /// While an assistant exists, only the assistant's own death is handled here. The base handler
-    /// runs only when there is no assistant.
+    /// The assistant's death also frees the assistant slot; every death goes to the base handler.
     /// </summary>
     public override void KillPlayer(Actor ac)
     {
-        if (null != ac)
+        if (null != ac && ac == assistantActor)
         {
-            if (null != assistantActor)
-            {
-                if (ac == assistantActor)
-                {
-                    assistantActor.GotoDead();
-                    assistantActor = null;
-                }
-            }
-            else
-            {
-                base.KillPlayer(ac);
-            }
+            assistantActor = null;
         }
+        base.KillPlayer(ac);
     }
 
     public override void Destroy()

@@ -63,7 +63,7 @@ public sealed class SkillComponent : ActorComponent
 		currentId = 0;
 		skillAnimationState = null;
 		_Actor.StopNavMesh();
-		isMovable = false;
+		isMovable = true;
 	}
 
 	protected override void OnUpdate()

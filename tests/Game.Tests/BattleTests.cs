@@ -7,7 +7,8 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The dungeon battle: from the lobby's dungeon list through the prebattle page, the level's
-	/// scene and the fight (auto play) to the result, the summary and back to the lobby.
+	/// scene and the fight (auto play) to the result, the reward boxes, the summary and back to the
+	/// lobby; and the level failed when the controlled hero falls.
 	/// </summary>
 	[Collection("Game")]
 	public class BattleTests
@@ -16,6 +17,7 @@ namespace Game.Tests
 		const string Prebattle = "_InterfaceManager/PrebattleInterface(Clone)";
 		const string Level = "_InterfaceManager/LevelInterface(Clone)";
 		const string Summary = "_InterfaceManager/LevelSummaryInterface(Clone)";
+		const string Reward = Level + "/ResultWindow/Reward";
 
 		readonly GameFixture game;
 
@@ -31,12 +33,17 @@ namespace Game.Tests
 			game.ToLobby();
 			UserData user = FriendManager._Get.userData;
 			uint keys = user.GetMoney(MONEY_TYPE.MT_RAIDSKEY);
+			int items = user._MyHeros.Count + user._MyEquipments.Count;
+			// A player who has only level 1 open (the guest login opens every level).
+			ushort progress = CoreContext._Get._CurrentLevelID;
+			CoreContext._Get._CurrentLevelID = CoreContext._Get._PrevLevelID = 0x0101;
 
 			// Theme 1, its first level, then the prebattle page with the battle team.
 			game.Send(GameFixture.Lobby, "OnEnterDungeon");
 			game.Wait(1f);
 			game.Send(Dungeon + "/Tab1", "OnClick");
 			game.Wait(1f);
+			Assert.True(game.Find(Dungeon + "/ScrollView/Grid/01").GetComponent<DungeonItem>().lockObject.activeSelf);
 			game.Send(Dungeon + "/ScrollView/Grid/00", "OnSelectItem");
 			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)), "no prebattle page");
 			Assert.Equal("LV1 Zhao Yun", InterfaceManager.GetInterface<PrebattleInterface>().nameLabel.text);
@@ -57,20 +64,69 @@ namespace Game.Tests
 			// The heroes fight on auto play until the level is clear.
 			if (!CoreContext._Get._AutoPlay)
 				game.Send(Level + "/Auto", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Summary), 120f), "no summary");
+			// The clear's reward boxes, open to a pick.
+			Assert.True(game.WaitFor(() => game.IsShown(Reward + "/Prompt") && game.Find(Reward + "/Box2").GetComponent<BoxCollider>().enabled, 120f), "no reward boxes");
 			Assert.Equal(LEVEL_END_REASON.LEVEL_CLEAR,
 				(LEVEL_END_REASON)InterfaceManager.RequestVariable<LevelInterface, LevelResultWindow>("endReason"));
 			Assert.Null(GameObject.Find("MONSTER_1001_Yellow Turban Soldier"));
+			Assert.Equal(0x0102, CoreContext._Get._CurrentLevelID);
+
+			// The second box: its loot (a hero or an equipment) joins the player's, then Next.
+			game.Send(Reward + "/Box2", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Reward + "/Next")), "no next button");
+			Assert.Equal(items + 1, user._MyHeros.Count + user._MyEquipments.Count);
+			game.Send(Reward + "/Next", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Summary)), "no summary");
 			LevelSummaryInterface summary = InterfaceManager.GetInterface<LevelSummaryInterface>();
 			// The summary shows after the leave-battle reply.
 			Assert.True(game.WaitFor(() => summary.PVEObj.activeSelf), "no dungeon summary");
 			Assert.Equal("Zhao Yun", summary.characterSlots[0].nameLabel.text);
 			Assert.Equal("Zhuge Liang", summary.characterSlots[1].nameLabel.text);
+			Assert.True(summary.rewardItems[0]._CachedGameObject.activeSelf);
 
-			// Back to the lobby's dungeon list, then the lobby.
+			// Back to the lobby's dungeon list, level 2 now open, then the lobby.
 			game.Send(Summary + "/Buttons/Submit", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Dungeon)), "no dungeon list after the battle");
 			Assert.Equal("Launch", Application.loadedLevelName);
+			Assert.True(game.WaitFor(() => !game.Find(Dungeon + "/ScrollView/Grid/01").GetComponent<DungeonItem>().lockObject.activeSelf), "level 2 still locked");
+			CoreContext._Get._CurrentLevelID = CoreContext._Get._PrevLevelID = progress;
+			game.Send(Dungeon, "OnReturnToLobby");
+			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
+			Assert.Empty(game.TakeErrors());
+		}
+
+		[Fact]
+		public void TheHeroFallingBesideTheSummonedFriendFailsTheLevel()
+		{
+			game.TakeErrors();
+			game.ToLobby();
+			game.Send(GameFixture.Lobby, "OnEnterDungeon");
+			game.Wait(1f);
+			game.Send(Dungeon + "/Tab1", "OnClick");
+			game.Wait(1f);
+			game.Send(Dungeon + "/ScrollView/Grid/00", "OnSelectItem");
+			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)), "no prebattle page");
+
+			// The friend picked in the friend window, then summoned in the battle.
+			string friend = Prebattle + "/InviteFriendWindow/ScrollView/Grid/InviteFriendGridItem(Clone)";
+			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(friend)), "no friend to summon");
+			game.Send(friend, "OnSelectItem");
+			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Level) && null != LevelManager._Controller.GetControlledPlayer()), "no battle");
+			game.Send(Level + "/Summon", "OnClick");
+			Assert.NotNull(LevelManager._Controller.GetAssistantPlayer());
+
+			// A blow the controlled hero does not survive fails the level.
+			Actor hero = LevelManager._Controller.GetControlledPlayer();
+			hero.RefreshHP(hero._PropertyComponent._HP);
+			Assert.True(game.WaitFor(() => game.IsShown(Summary), 20f), "no summary");
+			Assert.Equal(LEVEL_END_REASON.LEVEL_FAILED,
+				(LEVEL_END_REASON)InterfaceManager.RequestVariable<LevelInterface, LevelResultWindow>("endReason"));
+			Assert.True(game.WaitFor(() => InterfaceManager.GetInterface<LevelSummaryInterface>().PVEObj.activeSelf), "no dungeon summary");
+
+			game.Send(Summary + "/Buttons/Submit", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Dungeon)), "no dungeon list after the battle");
 			game.Send(Dungeon, "OnReturnToLobby");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
 			Assert.Empty(game.TakeErrors());

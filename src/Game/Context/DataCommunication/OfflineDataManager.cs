@@ -90,6 +90,10 @@ namespace Game.Context.DataCommunication
         private byte reSignTimes;
         private byte flStep;
         private uint rewardUniqueID = 10000;
+        /// <summary>
+        /// The loot of the last cleared level's boxes still to be won, first entry first.
+        /// </summary>
+        private ArrayList boxLoot;
 
         public void Init()
         {
@@ -100,6 +104,7 @@ namespace Game.Context.DataCommunication
             responseHandlers = new Dictionary<int, Action<Hashtable, Action<int, string, string>>>();
             RegisterMsgHandler((int)eMSG.MSG_ENTERSCENE_REQ, HandleMsgEnterBattle);
             RegisterMsgHandler((int)eMSG.MSG_ENDSCENE_REQ, HandleMsgEndScene);
+            RegisterMsgHandler((int)eMSG.MSG_TREASUREBOX_REQ, HandleMsgTreasureBox);
             RegisterMsgHandler((int)eMSG.MSG_GAMELOGIN_REQ, HandleMsgGameLogin);
 
             RegisterMsgHandler((int)eMSG.MSG_ENHANCE_REQ, HandleMsgEnhance);
@@ -524,24 +529,73 @@ namespace Game.Context.DataCommunication
             responseData.Add("HeroExp", userTeamData);
 
             LEVEL_END_REASON clear = (LEVEL_END_REASON)HashParameters.Get(messageData, "reason", (byte)(0));
-            // Loot is added when the end reason is anything other than SUCCESS. The loot is three
-            // hero-exp rewards of 100 each.
-            if (LEVEL_END_REASON.LEVEL_CLEAR != clear)
+            // A clear opens the next level: MaxSceneID is (theme << 8) | level id of the highest
+            // open level, as the dungeon list reads it. Its loot is one entry for each box, from
+            // the level's normal, senior and rare box rows.
+            ushort maxSceneID = CoreContext._Get._CurrentLevelID;
+            if (LEVEL_END_REASON.LEVEL_CLEAR == clear)
             {
                 ++dungeonClearCount;
-                ArrayList rewards = new ArrayList();
-                for (int i = 0; i < 3; ++i)
-                {
-                    Hashtable reward = new Hashtable();
-                    reward.Add("LootType", (byte)COMMONITEM_TYPE.CT_HEROEXP);
-                    reward.Add("Param1", 100);
-                    rewards.Add(reward);
-                }
-                responseData.Add("LootList", rewards);
+                LevelData next = DataManager._Get.GetLevelData(LevelManager._CurrentId + 1);
+                if (0 != next.levelId)
+                    maxSceneID = Math.Max(maxSceneID, (ushort)((next.levelTheme << 8) | (int)next.levelId));
+                LevelLootData loot = DataManager._Get.GetLevelLootData(LevelManager._CurrentId);
+                boxLoot = new ArrayList();
+                boxLoot.Add(CreateBoxLoot(loot.normalItemId));
+                boxLoot.Add(CreateBoxLoot(loot.seniorItemId));
+                boxLoot.Add(CreateBoxLoot(loot.rareItemId));
+                responseData.Add("LootList", boxLoot);
             }
+            responseData.Add("MaxSceneID", maxSceneID);
             CompleteMissions(MISSION_CONDITION.END_DUNGEON, dungeonClearCount, responseData);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENDSCENE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// A box holds a hero of its row's hero list (heroRate percent) or else an equipment of its
+        /// item list: the two lists the level's drop window shows.
+        /// </summary>
+        private Hashtable CreateBoxLoot(int boxId)
+        {
+            BoxLootData box = DataManager._Get.GetBoxLootData(boxId.ToString());
+            bool hero = GeneralUtils.IsRandomInRange(box.heroRate);
+            List<uint> ids = hero ? box.heroIdList : box.itemIdList;
+            Hashtable loot = new Hashtable();
+            loot.Add("LootType", (byte)(hero ? LOOT_TYPE.LT_HERO : LOOT_TYPE.LT_EQUIPMENT));
+            loot.Add("Param1", ids[UnityEngine.Random.Range(0, ids.Count)]);
+            return loot;
+        }
+
+        /// <summary>
+        /// The picked box gets the first loot left, the entry the client shows as won and then
+        /// drops: a hero as UniqueID/HeroID, an equipment as "EquipMent".
+        /// </summary>
+        private void HandleMsgTreasureBox(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_TREASUREBOX_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            Hashtable loot = (Hashtable)boxLoot[0];
+            boxLoot.RemoveAt(0);
+            uint id = (uint)loot["Param1"];
+            if (LOOT_TYPE.LT_HERO == (LOOT_TYPE)(byte)loot["LootType"])
+            {
+                responseData.Add("UniqueID", ++rewardUniqueID);
+                responseData.Add("HeroID", id);
+            }
+            else
+            {
+                Hashtable equipment = new Hashtable();
+                equipment.Add("UniqueID", ++rewardUniqueID);
+                equipment.Add("EquipMentID", id);
+                EquipData data = DataManager._Get.GetEquipData(id);
+                EquipStatusData status1 = DataManager._Get.GetEquipStatusData((uint)data.statusType1);
+                EquipStatusData status2 = DataManager._Get.GetEquipStatusData((uint)data.statusType2);
+                equipment.Add("Property_1", UnityEngine.Random.Range(status1.minValue, status1.maxValue + 1));
+                equipment.Add("Property_2", UnityEngine.Random.Range(status2.minValue, status2.maxValue + 1));
+                responseData.Add("EquipMent", equipment);
+            }
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_TREASUREBOX_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
         private void HandleMsgLeaveScene(Hashtable request, Action<int, string, string> responseHandler)

@@ -955,11 +955,11 @@ namespace Game.Extension.Utils {
         }
 
         public static bool IsRandomInRange(float val) {
-            return UnityEngine.Random.Range(0, 100) <= val;
+            return UnityEngine.Random.Range(0, 100) < val;
         }
 
         public static bool IsRandomInRange(int val) {
-            return UnityEngine.Random.Range(0, 100) <= val;
+            return UnityEngine.Random.Range(0, 100) < val;
         }
 
         public static float DistanceMagnitude(Vector3 p1, Vector3 p2) {
