@@ -379,6 +379,9 @@ public class BountyHunterDungeonController : DungeonController
 			// Only bounty boxes open the window. Like KillEnemy, the map entry is kept so the
 			// delayed callback can read the reward.
 			this.bountyBoxes.Remove(chest);
+
+			// The last box of an area, like its last enemy, reveals the end point.
+			this.RevealEndPoint();
 		}
 	}
 	

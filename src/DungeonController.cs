@@ -367,21 +367,28 @@ public class DungeonController : LevelController, IGuideObject
                 base.KillEnemy(ac);
             }
 
-            // Once the area is empty, the end point is revealed and its collider turned on, which
-            // arms the transmit trigger added in EnterArea. The final area has no end point, so
-            // nothing is revealed there.
-            if (IsAllEnemyClear())
+            RevealEndPoint();
+        }
+    }
+
+    /// <summary>
+    /// Once the area is empty, the end point is revealed and its collider turned on, which arms
+    /// the transmit trigger added in EnterArea. The final area has no end point, so nothing is
+    /// revealed there.
+    /// </summary>
+    protected void RevealEndPoint()
+    {
+        if (IsAllEnemyClear())
+        {
+            AreaInfo info = GetAreaInfo(currentIndex);
+            if ((null != info.endPoint) && (!info.endPoint.activeSelf))
             {
-                AreaInfo info = GetAreaInfo(currentIndex);
-                if ((null != info.endPoint) && (!info.endPoint.activeSelf))
+                Collider collider = UnityUtils.GetComponent<Collider>(info.endPoint.transform);
+                if (null != collider)
                 {
-                    Collider collider = UnityUtils.GetComponent<Collider>(info.endPoint.transform);
-                    if (null != collider)
-                    {
-                        collider.enabled = true;
-                    }
-                    info.endPoint.SetActive(true);
+                    collider.enabled = true;
                 }
+                info.endPoint.SetActive(true);
             }
         }
     }
@@ -582,7 +589,7 @@ public class DungeonController : LevelController, IGuideObject
     /// <summary>
     /// Resets every area's start and end points, removing old triggers and disabling their
     /// colliders, so only the entered area's end point can fire. That end point gets a fresh
-    /// trigger but stays hidden until KillEnemy reveals it.
+    /// trigger but stays hidden until RevealEndPoint reveals it.
     /// </summary>
     virtual protected void EnterArea(int areaIndex)
     {

@@ -46,7 +46,8 @@ namespace Game.Tests
 			Assert.True(game.Find(Dungeon + "/ScrollView/Grid/01").GetComponent<DungeonItem>().lockObject.activeSelf);
 			game.Send(Dungeon + "/ScrollView/Grid/00", "OnSelectItem");
 			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)), "no prebattle page");
-			Assert.Equal("LV1 Zhao Yun", InterfaceManager.GetInterface<PrebattleInterface>().nameLabel.text);
+			// Its level is what earlier cleared battles left.
+			Assert.Matches("^LV[0-9]+ Zhao Yun$", InterfaceManager.GetInterface<PrebattleInterface>().nameLabel.text);
 
 			// The defence one-shot item, then Start: the friend window, and enter without a friend.
 			if (!CoreContext._Get.ContainsOneShotItem(ONE_SHOT_ITEM.DEFENSEBUFF))

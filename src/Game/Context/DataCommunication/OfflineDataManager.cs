@@ -77,6 +77,9 @@ namespace Game.Context.DataCommunication
         private uint[] bountyTaskIDs = new uint[3];
         private uint[] bountyTaskQualities = new uint[3];
         private uint[] bountyTaskTimes = new uint[3];
+        private uint[] bountyTaskStages = new uint[3];
+        private uint[] bountyTaskResetTimes = new uint[3];
+        private uint[] bountyTaskNextIDs = new uint[3];
         /// <summary>
         /// The server clock at login. The offline role was made at time 0, its first day; this is
         /// the start of its second day, so its day-1 login reward and a make-up sign are due.
@@ -117,7 +120,7 @@ namespace Game.Context.DataCommunication
             RegisterMsgHandler((int)eMSG.MSG_SETTEAM_REQ, HandleMsgSetTeam);
 
             RegisterMsgHandler((int)eMSG.MSG_LEAVESCENE_REQ, HandleMsgLeaveScene);
-            RegisterMsgHandler((int)eMSG.MSG_GETMISSIONREWARDS_REQ, HandleMsgGetMissionRewards);
+            RegisterMsgHandler((int)eMSG.MSG_GETMISSIONREWARDS_REQ, HandleMsgGetTaskReward);
             RegisterMsgHandler((int)eMSG.MSG_SIGNIN_REQ, HandleMsgResign);
             RegisterMsgHandler((int)eMSG.MSG_GETFLREWARD_REQ, HandleMsgGetLoginReward);
 
@@ -211,26 +214,33 @@ namespace Game.Context.DataCommunication
         private void AddMissionRewards(ArrayList missionIDs, Hashtable messageData)
         {
             if (null == missionIDs) return;
-            UserData userData = FriendManager._Get.userData;
             for (int i = 0; i < missionIDs.Count; ++i)
             {
                 MissionData data = DataManager._Get.GetMissionData(HashParameters.Get(missionIDs, i, 0));
-                string key = null;
-                MONEY_TYPE type = MONEY_TYPE.MT_MAX;
-                switch (data.rewardType)
-                {
-                    case MISSION_REWARD.GOLD: key = "CurSilver"; type = MONEY_TYPE.MT_SLIVER; break;
-                    case MISSION_REWARD.DIAMONDS: key = "CurGold"; type = MONEY_TYPE.MT_GOLD; break;
-                    case MISSION_REWARD.KEY: key = "CurRaidKey"; type = MONEY_TYPE.MT_RAIDSKEY; break;
-                    case MISSION_REWARD.FRIEND_SHIP: key = "CurFriend"; type = MONEY_TYPE.MT_FRIEND; break;
-                    case MISSION_REWARD.LVCARD1: key = "CurLevelCard1"; type = MONEY_TYPE.MT_JUNIOR_CARD; break;
-                    case MISSION_REWARD.LVCARD2: key = "CurLevelCard2"; type = MONEY_TYPE.MT_MEDIUM_CARD; break;
-                    case MISSION_REWARD.LVCARD3: key = "CurLevelCard3"; type = MONEY_TYPE.MT_SENIOR_CARD; break;
-                    case MISSION_REWARD.KNIFE_MONEY: key = "CurKnife"; type = MONEY_TYPE.MT_DAO; break;
-                }
-                if (null == key) continue;
-                messageData[key] = HashParameters.Get(messageData, key, userData.GetMoney(type)) + data.param1;
+                AddMissionReward(messageData, data.rewardType, data.param1);
             }
+        }
+
+        /// <summary>
+        /// One money reward (of a mission or of a bounty mission) added to its new total.
+        /// </summary>
+        private void AddMissionReward(Hashtable messageData, MISSION_REWARD rewardType, uint count)
+        {
+            string key = null;
+            MONEY_TYPE type = MONEY_TYPE.MT_MAX;
+            switch (rewardType)
+            {
+                case MISSION_REWARD.GOLD: key = "CurSilver"; type = MONEY_TYPE.MT_SLIVER; break;
+                case MISSION_REWARD.DIAMONDS: key = "CurGold"; type = MONEY_TYPE.MT_GOLD; break;
+                case MISSION_REWARD.KEY: key = "CurRaidKey"; type = MONEY_TYPE.MT_RAIDSKEY; break;
+                case MISSION_REWARD.FRIEND_SHIP: key = "CurFriend"; type = MONEY_TYPE.MT_FRIEND; break;
+                case MISSION_REWARD.LVCARD1: key = "CurLevelCard1"; type = MONEY_TYPE.MT_JUNIOR_CARD; break;
+                case MISSION_REWARD.LVCARD2: key = "CurLevelCard2"; type = MONEY_TYPE.MT_MEDIUM_CARD; break;
+                case MISSION_REWARD.LVCARD3: key = "CurLevelCard3"; type = MONEY_TYPE.MT_SENIOR_CARD; break;
+                case MISSION_REWARD.KNIFE_MONEY: key = "CurKnife"; type = MONEY_TYPE.MT_DAO; break;
+            }
+            if (null == key) return;
+            messageData[key] = HashParameters.Get(messageData, key, FriendManager._Get.userData.GetMoney(type)) + count;
         }
 
         private void GenerateRewardReceivedMissionData(ArrayList rewardReceivedMission, Hashtable messageData)
@@ -1382,6 +1392,14 @@ namespace Game.Context.DataCommunication
             records.Add("SignData", signData);
             records.Add("ReSignTimes", reSignTimes);
             records.Add("FLStep", flStep);
+            // The daily knives and the bounty missions taken (BountyHunters.ReadBountyHunters).
+            records.Add("LoginKnifeTime", knifeTime);
+            records.Add("RewardTaskCurID", new ArrayList(bountyTaskIDs));
+            records.Add("RewardTaskResetTime", new ArrayList(bountyTaskResetTimes));
+            records.Add("RewardTaskNextDayID", new ArrayList(bountyTaskNextIDs));
+            records.Add("RewardTaskLevel", new ArrayList(bountyTaskQualities));
+            records.Add("RewardTaskLevelID", new ArrayList(bountyTaskStages));
+            records.Add("RewardTaskTimes", new ArrayList(bountyTaskTimes));
             FillChargeConsume(records);
             responseData.Add("RoleRecord", records);
             responseData.Add("ActIDList", GetOpenedActivities());
@@ -1624,6 +1642,18 @@ namespace Game.Context.DataCommunication
             }
         }
 
+
+        /// <summary>
+        /// The task rewards share one request: taskType TYPE_DAILYTASK is the missions', TYPE_DAILYREWARD
+        /// a bounty mission's.
+        /// </summary>
+        private void HandleMsgGetTaskReward(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            if (TCPGetTaskTypeDefine.TYPE_DAILYREWARD == HashParameters.Get(HashParameters.Get(request, "data", (Hashtable)null), "taskType", (byte)0))
+                HandleMsgGetBountyReward(request, responseHandler);
+            else
+                HandleMsgGetMissionRewards(request, responseHandler);
+        }
 
         private void HandleMsgGetMissionRewards(Hashtable request, Action<int, string, string> responseHandler)
         {
@@ -2068,19 +2098,8 @@ namespace Game.Context.DataCommunication
                 bountyTaskQualities[taskType]++;
             }
 
-            // A monster of the task's type if the table has one, else any; a stage of any theme.
-            List<uint> monsters = new List<uint>();
-            List<uint> allMonsters = new List<uint>();
-            for (uint id = 1; DataManager._Get.GetBountyMonsterData(id).ID == id; ++id)
-            {
-                allMonsters.Add(id);
-                if ((int)DataManager._Get.GetBountyMonsterData(id).rewradTaskType == taskType)
-                    monsters.Add(id);
-            }
-            if (0 == monsters.Count)
-                monsters = allMonsters;
-            GeneralUtils.Assert(monsters.Count > 0);
-            BountyMonsterData monster = DataManager._Get.GetBountyMonsterData(monsters[UnityEngine.Random.Range(0, monsters.Count)]);
+            // A stage of any theme.
+            BountyMonsterData monster = RandomBountyMonster(taskType);
             List<uint> stages = new List<uint>();
             IEnumerator enumerator = DataManager._Get.GetLevelEnumerator();
             while (null != enumerator && enumerator.MoveNext())
@@ -2094,13 +2113,60 @@ namespace Game.Context.DataCommunication
             // The quality picks the reward (rewards[quality - 1]), so it stays within the rewards.
             bountyTaskQualities[taskType] = (uint)Math.Min((int)bountyTaskQualities[taskType], Math.Min(Constant._Max_Mission_Quality, monster.rewards.Length));
             bountyTaskIDs[taskType] = monster.ID;
+            bountyTaskResetTimes[taskType] = GetNextDayTime(userData._ClientTime);
+            bountyTaskNextIDs[taskType] = 0;
+            bountyTaskStages[taskType] = stages[UnityEngine.Random.Range(0, stages.Count)];
             responseData.Add("RewardTaskCurID", monster.ID);
-            responseData.Add("RewardTaskResetTime", GetNextDayTime(userData._ClientTime));
-            responseData.Add("RewardTaskNextDayID", 0);
-            responseData.Add("RewardTaskLevelID", stages[UnityEngine.Random.Range(0, stages.Count)]);
+            responseData.Add("RewardTaskResetTime", bountyTaskResetTimes[taskType]);
+            responseData.Add("RewardTaskNextDayID", bountyTaskNextIDs[taskType]);
+            responseData.Add("RewardTaskLevelID", bountyTaskStages[taskType]);
             responseData.Add("RewardTaskLevel", bountyTaskQualities[taskType]);
             responseData.Add("RewardTaskTimes", bountyTaskTimes[taskType]);
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETBOUNTYTASK_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// A monster of the task's type if the table has one, else any.
+        /// </summary>
+        private BountyMonsterData RandomBountyMonster(int taskType)
+        {
+            List<uint> monsters = new List<uint>();
+            List<uint> allMonsters = new List<uint>();
+            for (uint id = 1; DataManager._Get.GetBountyMonsterData(id).ID == id; ++id)
+            {
+                allMonsters.Add(id);
+                if ((int)DataManager._Get.GetBountyMonsterData(id).rewradTaskType == taskType)
+                    monsters.Add(id);
+            }
+            if (0 == monsters.Count)
+                monsters = allMonsters;
+            GeneralUtils.Assert(monsters.Count > 0);
+            return DataManager._Get.GetBountyMonsterData(monsters[UnityEngine.Random.Range(0, monsters.Count)]);
+        }
+
+        /// <summary>
+        /// A bounty mission done (taskIDList holds its task type): the reward its quality picks; it
+        /// is no longer taken (its dungeon no longer a bounty one), and the next day's mission marks
+        /// it done.
+        /// </summary>
+        private void HandleMsgGetBountyReward(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETMISSIONREWARDS_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            int taskType = HashParameters.Get(HashParameters.Get(messageData, "taskIDList", (ArrayList)null), 0, 0);
+            GeneralUtils.Assert(0 <= taskType && taskType < bountyTaskIDs.Length && 0 != bountyTaskIDs[taskType]);
+
+            BountyMonsterData monster = DataManager._Get.GetBountyMonsterData(bountyTaskIDs[taskType]);
+            BountyMissionData reward = DataManager._Get.GetBountyMissionData(monster.rewards[bountyTaskQualities[taskType] - 1]);
+            AddMissionReward(responseData, reward.rewardType, reward.param1);
+            bountyTaskIDs[taskType] = 0;
+            bountyTaskNextIDs[taskType] = RandomBountyMonster(taskType).ID;
+            responseData.Add("RewardTaskCurID", bountyTaskIDs[taskType]);
+            responseData.Add("RewardTaskNextDayID", bountyTaskNextIDs[taskType]);
+            responseData.Add("RewardTaskLevel", bountyTaskQualities[taskType]);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETMISSIONREWARDS_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
         /// <summary>
