@@ -36,14 +36,15 @@ namespace Game.Tests
 			UserData user = FriendManager._Get.userData;
 			BountyHunters hunters = user._BountyHunters;
 
-			// The equipment hunter's mission, paid with the daily knives unless already taken.
-			game.Send(GameFixture.Lobby, "OnBountyHunter");
-			Assert.True(game.WaitFor(() => game.IsShown(Bounty)), "no bounty hunter");
+			// The equipment hunter's mission costs 5 knives: a GM command (as typed in chat) gives them.
 			if (!hunters.IsBountyMissionAccepted(BOUNTY_HUNTERS.EQUIPMENT))
 			{
-				game.Send(Bounty, "OnReceiveDao");
-				Assert.True(game.WaitFor(() => !hunters._DailyBountyEnabled));
+				Game.Extension.TSingleton<Game.Context.DataCommunication.DataCommunicationManager>._Get.SendGMCommand(
+					HashParameters.Build("command", "@gm m m " + (int)MONEY_TYPE.MT_DAO + " 10"));
+				Assert.True(game.WaitFor(() => user.GetMoney(MONEY_TYPE.MT_DAO) == 10u));
 			}
+			game.Send(GameFixture.Lobby, "OnBountyHunter");
+			Assert.True(game.WaitFor(() => game.IsShown(Bounty)), "no bounty hunter");
 			game.Send(Bounty, "OnEquipment");
 			Assert.True(game.WaitFor(() => game.IsShown(Bounty + "/BountyMissionWindow")), "no mission");
 			Assert.Equal(BOUNTY_TASK_TYPE.KILL_CHEST, hunters.GetTaskType(BOUNTY_HUNTERS.EQUIPMENT));
@@ -91,8 +92,11 @@ namespace Game.Tests
 			game.Send(Level + "/BountyResultWindow/Function/Continue", "OnClick");
 			Assert.Equal(1f, Time.timeScale);
 
-			// The level is cleared: the result, the summary, the dungeon list, the lobby.
-			Assert.True(game.WaitFor(() => game.IsShown(Summary), 120f), "no summary");
+			// The level is cleared: the result, its reward boxes (skipped), the summary, the dungeon
+			// list, the lobby.
+			Assert.True(game.WaitFor(() => game.IsShown(Level + "/ResultWindow/Reward/Skip"), 120f), "no reward boxes");
+			game.Send(Level + "/ResultWindow/Reward/Skip", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Summary)), "no summary");
 			Assert.Equal(LEVEL_END_REASON.LEVEL_CLEAR,
 				(LEVEL_END_REASON)InterfaceManager.RequestVariable<LevelInterface, LevelResultWindow>("endReason"));
 			LevelSummaryInterface summary = InterfaceManager.GetInterface<LevelSummaryInterface>();
