@@ -115,7 +115,7 @@ namespace Game.Tests
 			game.Send(friend, "OnSelectItem");
 			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Level) && null != LevelManager._Controller.GetControlledPlayer()), "no battle");
-			game.Send(Level + "/Summon", "OnClick");
+			game.Send(Level + "/Summon/Enabled", "OnClick");
 			Assert.NotNull(LevelManager._Controller.GetAssistantPlayer());
 
 			// A blow the controlled hero does not survive fails the level.
