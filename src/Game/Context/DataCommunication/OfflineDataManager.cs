@@ -240,7 +240,7 @@ namespace Game.Context.DataCommunication
                 case MISSION_REWARD.KNIFE_MONEY: key = "CurKnife"; type = MONEY_TYPE.MT_DAO; break;
             }
             if (null == key) return;
-            messageData[key] = HashParameters.Get(messageData, key, FriendManager._Get.userData.GetMoney(type)) + count;
+            AddMoney(messageData, key, type, (int)count);
         }
 
         private void GenerateRewardReceivedMissionData(ArrayList rewardReceivedMission, Hashtable messageData)
@@ -595,15 +595,7 @@ namespace Game.Context.DataCommunication
             }
             else
             {
-                Hashtable equipment = new Hashtable();
-                equipment.Add("UniqueID", ++rewardUniqueID);
-                equipment.Add("EquipMentID", id);
-                EquipData data = DataManager._Get.GetEquipData(id);
-                EquipStatusData status1 = DataManager._Get.GetEquipStatusData((uint)data.statusType1);
-                EquipStatusData status2 = DataManager._Get.GetEquipStatusData((uint)data.statusType2);
-                equipment.Add("Property_1", UnityEngine.Random.Range(status1.minValue, status1.maxValue + 1));
-                equipment.Add("Property_2", UnityEngine.Random.Range(status2.minValue, status2.maxValue + 1));
-                responseData.Add("EquipMent", equipment);
+                responseData.Add("EquipMent", CreateRewardEquipment(id));
             }
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_TREASUREBOX_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
@@ -657,14 +649,13 @@ namespace Game.Context.DataCommunication
             Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
             GeneralUtils.Assert(null != messageData);
             bool boss = 1 == HashParameters.Get(messageData, "challengeType", (byte)0);
-            uint gainPoint = (uint)HashParameters.Get(messageData, "gainPoint", (int)0);
-            uint gainSilver = (uint)HashParameters.Get(messageData, "gainSilver", (int)0);
-            UserData userData = FriendManager._Get.userData;
+            int gainPoint = HashParameters.Get(messageData, "gainPoint", (int)0);
+            int gainSilver = HashParameters.Get(messageData, "gainSilver", (int)0);
 
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_CHALLENGEOVER_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
-            responseData.Add(boss ? "CurMoney_WorldBoss" : "CurMoney_Survive", userData.GetMoney(boss ? MONEY_TYPE.MT_WORLDBOSS : MONEY_TYPE.MT_SURVIVE) + gainPoint);
-            responseData.Add("CurSilver", userData.GetMoney(MONEY_TYPE.MT_SLIVER) + gainSilver);
+            AddMoney(responseData, boss ? "CurMoney_WorldBoss" : "CurMoney_Survive", boss ? MONEY_TYPE.MT_WORLDBOSS : MONEY_TYPE.MT_SURVIVE, gainPoint);
+            AddMoney(responseData, "CurSilver", MONEY_TYPE.MT_SLIVER, gainSilver);
             if (boss)
                 CompleteMissions(MISSION_CONDITION.END_BOSS, ++bossCount, responseData);
             else
@@ -804,15 +795,11 @@ namespace Game.Context.DataCommunication
             MONEY_TYPE moneyType = (MONEY_TYPE)goods.moneyType;
             if (0 == goods.id || (!free && (goods.moneyType == SHOP_MONEY_TYPE.RMB || userData.GetMoney(moneyType) < (uint)goods.moneyValue)))
             {
-                responseMessage.Remove("data");
-                responseMessage.Add("errorno", (int)HTTP_MSG_ERROR.MSG_ERROR_MSG);
-                GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_BUYITEM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MSG, responseHandler);
                 return;
             }
 
-            uint[] money = new uint[(int)MONEY_TYPE.MT_MAX];
-            for (int i = 0; i < money.Length; ++i)
-                money[i] = userData.GetMoney((MONEY_TYPE)i);
+            uint[] money = GetMoneyArray(userData);
             if (!free)
                 money[(int)moneyType] -= (uint)goods.moneyValue;
 
@@ -864,9 +851,7 @@ namespace Game.Context.DataCommunication
                 actors.AddRange(DataManager._Get.GetActorDataFromQuality(quality, int.MaxValue));
             GeneralUtils.Assert(actors.Count > 0);
 
-            uint uniqueID = 0;
-            foreach (uint key in userData._MyHeros.Keys)
-                uniqueID = Math.Max(uniqueID, key);
+            uint uniqueID = GetMaxUniqueID(userData._MyHeros.Keys);
             Hashtable heroInfo = new Hashtable();
             for (int i = 0; i < Math.Max(1, goods.condition1); ++i)
             {
@@ -892,9 +877,7 @@ namespace Game.Context.DataCommunication
             }
             GeneralUtils.Assert(equipments.Count > 0);
 
-            uint uniqueID = 0;
-            foreach (uint key in userData._MyEquipments.Keys)
-                uniqueID = Math.Max(uniqueID, key);
+            uint uniqueID = GetMaxUniqueID(userData._MyEquipments.Keys);
             Hashtable equipmentInfo = new Hashtable();
             AddColumnValue(equipmentInfo, "UniqueID", uniqueID + 1);
             AddColumnValue(equipmentInfo, "EquipMentID", equipments[UnityEngine.Random.Range(0, equipments.Count)].id);
@@ -1961,22 +1944,11 @@ namespace Game.Context.DataCommunication
             fragmentCounts[pieceID] = count - (uint)item.num;
             if (FRAGMENT_TYPE.EQUIPMENT == (FRAGMENT_TYPE)(pieceID >> 15))
             {
-                Hashtable equipment = new Hashtable();
-                equipment.Add("UniqueID", ++rewardUniqueID);
-                equipment.Add("EquipMentID", (uint)item.cId);
-                EquipData data = DataManager._Get.GetEquipData((uint)item.cId);
-                EquipStatusData status1 = DataManager._Get.GetEquipStatusData((uint)data.statusType1);
-                EquipStatusData status2 = DataManager._Get.GetEquipStatusData((uint)data.statusType2);
-                equipment.Add("Property_1", UnityEngine.Random.Range(status1.minValue, status1.maxValue + 1));
-                equipment.Add("Property_2", UnityEngine.Random.Range(status2.minValue, status2.maxValue + 1));
-                responseData.Add("EquipMent", equipment);
+                responseData.Add("EquipMent", CreateRewardEquipment((uint)item.cId));
             }
             else
             {
-                uint uniqueID = 0;
-                foreach (uint key in FriendManager._Get.userData._MyHeros.Keys)
-                    uniqueID = Math.Max(uniqueID, key);
-                responseData.Add("UniqueID", uniqueID + 1);
+                responseData.Add("UniqueID", GetMaxUniqueID(FriendManager._Get.userData._MyHeros.Keys) + 1);
                 responseData.Add("HeroID", (uint)item.cId);
             }
             FillItemPieces(responseData, new uint[] { pieceID });
@@ -2009,9 +1981,7 @@ namespace Game.Context.DataCommunication
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
             ArrayList goodsIDs = HashParameters.Get(messageData, "goodsIDList", new ArrayList());
 
-            uint[] money = new uint[(int)MONEY_TYPE.MT_MAX];
-            for (int i = 0; i < money.Length; ++i)
-                money[i] = userData.GetMoney((MONEY_TYPE)i);
+            uint[] money = GetMoneyArray(userData);
             for (int i = 0; i < goodsIDs.Count; ++i)
             {
                 BlackMarketData goods = DataManager._Get.GetBlackMarketData(HashParameters.Get(goodsIDs, i, (uint)0));
@@ -2023,9 +1993,7 @@ namespace Game.Context.DataCommunication
                 money[(int)goods.moneyType] -= goods.cost;
             }
 
-            uint uniqueID = 0;
-            foreach (uint key in userData._MyHeros.Keys)
-                uniqueID = Math.Max(uniqueID, key);
+            uint uniqueID = GetMaxUniqueID(userData._MyHeros.Keys);
             Hashtable heroInfo = new Hashtable();
             List<uint> pieceIDs = new List<uint>();
             for (int i = 0; i < goodsIDs.Count; ++i)
@@ -2204,6 +2172,45 @@ namespace Game.Context.DataCommunication
         {
             uint money = HashParameters.Get(responseData, key, FriendManager._Get.userData.GetMoney(type));
             responseData[key] = (uint)(money + count);
+        }
+
+        /// <summary>
+        /// The player's money, by MONEY_TYPE, as the "Money" array of a reply carries it.
+        /// </summary>
+        private uint[] GetMoneyArray(UserData userData)
+        {
+            uint[] money = new uint[(int)MONEY_TYPE.MT_MAX];
+            for (int i = 0; i < money.Length; ++i)
+                money[i] = userData.GetMoney((MONEY_TYPE)i);
+            return money;
+        }
+
+        /// <summary>
+        /// The highest unique id held (0 for none); new heroes and equipment are numbered after it.
+        /// </summary>
+        private uint GetMaxUniqueID(IEnumerable<uint> uniqueIDs)
+        {
+            uint uniqueID = 0;
+            foreach (uint key in uniqueIDs)
+                uniqueID = Math.Max(uniqueID, key);
+            return uniqueID;
+        }
+
+        /// <summary>
+        /// A won equipment ("EquipMent" of a reply): a new reward unique id, each property rolled
+        /// within its status range.
+        /// </summary>
+        private Hashtable CreateRewardEquipment(uint equipID)
+        {
+            Hashtable equipment = new Hashtable();
+            equipment.Add("UniqueID", ++rewardUniqueID);
+            equipment.Add("EquipMentID", equipID);
+            EquipData data = DataManager._Get.GetEquipData(equipID);
+            EquipStatusData status1 = DataManager._Get.GetEquipStatusData((uint)data.statusType1);
+            EquipStatusData status2 = DataManager._Get.GetEquipStatusData((uint)data.statusType2);
+            equipment.Add("Property_1", UnityEngine.Random.Range(status1.minValue, status1.maxValue + 1));
+            equipment.Add("Property_2", UnityEngine.Random.Range(status2.minValue, status2.maxValue + 1));
+            return equipment;
         }
 
         private void SendError(Hashtable responseMessage, HTTP_MSG_ERROR error, Action<int, string, string> responseHandler)
