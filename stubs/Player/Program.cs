@@ -1,6 +1,7 @@
 // Stand-in for the Unity player and the start scene (see README): it creates what the start scene holds
 // (Launch and AppManager with its settings), runs the frame loop and reads typed commands from standard input.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using Engine.Utility;
@@ -74,9 +75,7 @@ public static class Program
 		case "send":
 		{
 			string[] parts = rest.Split(new char[] { ' ' }, 3);
-			GameObject target = FindPath(parts[0]);
-			if (null == target)
-				throw new Exception("no object at " + parts[0]);
+			GameObject target = FindShown(parts[0]);
 			object arg = parts.Length > 2 ? (object)parts[2] : null;
 			UICamera.Notify(target, parts[1], arg);
 			PlayerLoop.Step(FrameTime);
@@ -86,9 +85,7 @@ public static class Program
 		case "type":
 		{
 			string[] parts = rest.Split(new char[] { ' ' }, 2);
-			GameObject field = FindPath(parts[0]);
-			if (null == field)
-				throw new Exception("no object at " + parts[0]);
+			GameObject field = FindShown(parts[0]);
 			UIInput input = field.GetComponent<UIInput>();
 			input.value = parts.Length > 1 ? parts[1] : "";
 			input.Submit();
@@ -110,21 +107,61 @@ public static class Program
 		return true;
 	}
 
-	// PATH is the object's path from its root, e.g. "_InterfaceManager/LobbyInterface/...".
+	// PATH is the object's path from its root, e.g. "_InterfaceManager/LobbyInterface(Clone)/...". A name
+	// picks the first shown object of that name among its siblings (else the first one); "Name[3]" the
+	// third shown one, counting from 1 in the order of the children.
 	public static GameObject FindPath(string path)
 	{
-		string[] names = path.Split(new char[] { '/' }, 2);
+		string[] names = path.Split('/');
+		List<Transform> level = new List<Transform>();
 		foreach (GameObject root in PlayerLoop.Roots)
+			level.Add(root.transform);
+
+		Transform found = null;
+		foreach (string part in names)
 		{
-			if (root.name != names[0])
-				continue;
-			if (names.Length == 1)
-				return root;
-			Transform child = root.transform.Find(names[1]);
-			if (null != child)
-				return child.gameObject;
+			string name = part;
+			int nth = 0;
+			int open = part.LastIndexOf('[');
+			if (open > 0 && part.EndsWith("]"))
+			{
+				name = part.Substring(0, open);
+				nth = int.Parse(part.Substring(open + 1, part.Length - open - 2), CultureInfo.InvariantCulture);
+			}
+
+			found = null;
+			int shown = 0;
+			foreach (Transform t in level)
+			{
+				if (t.gameObject.name != name)
+					continue;
+				if (t.gameObject.activeInHierarchy && ++shown == Math.Max(nth, 1))
+				{
+					found = t;
+					break;
+				}
+				if (0 == nth && null == found)
+					found = t;
+			}
+			if (null == found)
+				return null;
+
+			level.Clear();
+			for (int i = 0; i < found.childCount; i++)
+				level.Add(found.GetChild(i));
 		}
-		return null;
+		return found.gameObject;
+	}
+
+	// The object at PATH, which a player sees: a press on a hidden object reaches nothing.
+	static GameObject FindShown(string path)
+	{
+		GameObject go = FindPath(path);
+		if (null == go)
+			throw new Exception("no object at " + path);
+		if (!go.activeInHierarchy)
+			throw new Exception("not shown: " + path);
+		return go;
 	}
 
 	// Prints the shown interfaces and, under each, its active labels, sprites and toggles.

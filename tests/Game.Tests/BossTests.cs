@@ -52,9 +52,7 @@ namespace Game.Tests
 			Assert.Equal(joins + 1, user._Records._JionRNum[1]);
 			Boss boss = GameObject.Find("BOSS_1279_Lu Bu").GetComponent<Boss>();
 
-			// The hero fights on auto play; only its fall ends the fight.
-			if (!CoreContext._Get._AutoPlay)
-				game.Send(Level + "/Auto", "OnClick");
+			// The hero fights on its own (no auto button here); only its fall ends the fight.
 			Assert.True(game.WaitFor(() => game.IsShown(Summary), 120f), "no summary");
 			Assert.Equal(LEVEL_END_REASON.LEVEL_FAILED,
 				(LEVEL_END_REASON)InterfaceManager.RequestVariable<LevelInterface, LevelResultWindow>("endReason"));
