@@ -58,7 +58,7 @@ public sealed class AppManager : GlobalMonoSingleton<AppManager>
                 errorLogger.Init(Application.persistentDataPath + "/Error/", System.DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss") + ".txt");
                 Application.RegisterLogCallback(errorLogger.ErrorCallback);
 
-                gameLogger = UnityUtils.AddComponent<Logger>(_CachedGameObject, false);
+                gameLogger = UnityUtils.AddComponent<Logger>(_CachedGameObject, true);
                 gameLogger.Init(Application.persistentDataPath + "/Log/", System.DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss") + ".txt");
                 break;
             case APP_MODE.DEBUG_INTERNAL:
@@ -67,7 +67,7 @@ public sealed class AppManager : GlobalMonoSingleton<AppManager>
                 errorLogger.Init(Application.persistentDataPath + "/Error/", System.DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss") + ".txt");
                 Application.RegisterLogCallback(errorLogger.ErrorCallback);
 
-                gameLogger = UnityUtils.AddComponent<Logger>(_CachedGameObject, false);
+                gameLogger = UnityUtils.AddComponent<Logger>(_CachedGameObject, true);
                 gameLogger.Init(Application.persistentDataPath + "/Log/", System.DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss") + ".txt");
                 break;
             case APP_MODE.RELEASE_INTERNAL:

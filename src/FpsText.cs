@@ -1,14 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Measures the frame rate over each half second of real time and shows it on the UILabel of its
-/// object when there is one.
+/// Measures the frame rate over each half second of real time and draws it in the corner (OnGUI).
 /// </summary>
 public class FpsText : MonoExtension
 {
     public float updateInterval = 0.5f;
 
-    private UILabel label;
     private float startTime;
     private int frames;
 
@@ -17,7 +15,6 @@ public class FpsText : MonoExtension
     protected override void OnStart()
     {
         base.OnStart();
-        label = GetComponent<UILabel>();
         startTime = Time.realtimeSinceStartup;
         frames = 0;
     }
@@ -32,6 +29,10 @@ public class FpsText : MonoExtension
         _FPS = frames / elapsed;
         startTime = Time.realtimeSinceStartup;
         frames = 0;
-        if (null != label) label.text = string.Format("FPS:{0:F1}", _FPS);
+    }
+
+    private void OnGUI()
+    {
+        GUI.Label(new Rect(Screen.width - 100, 0, 100, 20), string.Format("FPS:{0:F1}", _FPS));
     }
 }

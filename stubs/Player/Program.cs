@@ -16,7 +16,7 @@ public static class Program
 		Console.OutputEncoding = Encoding.UTF8;
 		PlayerLoop.DataRoot = AppContext.BaseDirectory;
 
-		Start();
+		Start(args);
 		PlayerLoop.Step(FrameTime);
 
 		string line;
@@ -43,7 +43,8 @@ public static class Program
 	}
 
 	// The start scene: one object with AppManager (its serialized settings filled for this machine) and Launch.
-	public static void Start()
+	// ARGS may set the mode and the platform: "mode=DEBUG_INTERNAL", "platform=FGwan".
+	public static void Start(params string[] args)
 	{
 		GameObject scene = new GameObject("Launch");
 		scene.SetActive(false);
@@ -55,6 +56,16 @@ public static class Program
 		appManager.settings._AssetSource = ASSET_SOURCE.LOCAL;
 		appManager.settings._DataSource = DATA_SOURCE.LOCAL;
 		appManager.settings._AppVersion = "1.0.0";
+		foreach (string arg in args)
+		{
+			string[] pair = arg.Split('=');
+			if (pair[0] == "mode")
+				appManager.settings._Mode = Enum.Parse<APP_MODE>(pair[1], true);
+			else if (pair[0] == "platform")
+				appManager.settings._Platform = Enum.Parse<PLATFORM_PROVIDER>(pair[1], true);
+			else
+				throw new ArgumentException("unknown setting: " + arg);
+		}
 
 		scene.AddComponent<Launch>();
 		scene.SetActive(true);
@@ -89,6 +100,20 @@ public static class Program
 			UIInput input = field.GetComponent<UIInput>();
 			input.value = parts.Length > 1 ? parts[1] : "";
 			input.Submit();
+			PlayerLoop.Step(FrameTime);
+			break;
+		}
+
+		case "tap":
+			Tap(rest);
+			break;
+
+		case "key":
+		{
+			KeyCode key = Enum.Parse<KeyCode>(rest, true);
+			Input.SetKeyDown(key);
+			PlayerLoop.Step(FrameTime);
+			Input.SetKeyUp(key);
 			PlayerLoop.Step(FrameTime);
 			break;
 		}
@@ -153,7 +178,7 @@ public static class Program
 		return found.gameObject;
 	}
 
-	// The object at PATH, which a player sees: a press on a hidden object reaches nothing.
+	// The object at PATH, which a player sees and can touch: a press on a hidden object reaches nothing.
 	static GameObject FindShown(string path)
 	{
 		GameObject go = FindPath(path);
@@ -161,14 +186,63 @@ public static class Program
 			throw new Exception("no object at " + path);
 		if (!go.activeInHierarchy)
 			throw new Exception("not shown: " + path);
+		// A button that the page turned off (its collider disabled) takes no touch.
+		Collider collider = go.GetComponent<Collider>();
+		if (null != collider && !collider.enabled)
+			throw new Exception("not pressable: " + path);
 		return go;
 	}
 
-	// Prints the shown interfaces and, under each, its active labels, sprites and toggles.
+	// A touch on the world, through the camera that shows it: "tap PATH" on an object, "tap X Z" on that point
+	// of the ground; a last word "hold SECONDS" keeps the finger there (on the object, as it moves).
+	static void Tap(string rest)
+	{
+		string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		float hold = 0f;
+		if (words.Length > 2 && words[words.Length - 2] == "hold")
+		{
+			hold = float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture);
+			Array.Resize(ref words, words.Length - 2);
+		}
+
+		GameObject target = null;
+		float x, z;
+		if (words.Length != 2 || !float.TryParse(words[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+			|| !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
+		{
+			target = FindShown(string.Join(" ", words));
+			x = z = 0f;
+		}
+		Vector3 point = new Vector3(x, 0f, z);
+
+		Camera camera = CameraManager._Get._CurrentCamera;
+		if (null == camera)
+			throw new Exception("no world camera");
+
+		Input.SetMouseButtonDown(0);
+		for (float t = 0f; ; t += FrameTime)
+		{
+			// An object is touched where it is seen: the middle of its collider.
+			if (null != target)
+				point = null != target.GetComponent<Collider>() ? target.GetComponent<Collider>().bounds.center : target.transform.position;
+			Input.SetMousePosition(camera.WorldToScreenPoint(point));
+			PlayerLoop.Step(FrameTime);
+			if (t + FrameTime > hold)
+				break;
+		}
+		Input.SetMouseButtonUp(0);
+		PlayerLoop.Step(FrameTime);
+	}
+
+	// Prints the shown interfaces and, under each, its active labels, sprites and toggles; then what OnGUI drew.
 	static void Show()
 	{
 		foreach (GameObject root in PlayerLoop.Roots)
 			ShowNode(root.transform, 0);
+		if (GUI.Drawn.Count > 0)
+			Console.WriteLine("[OnGUI]");
+		foreach (string text in GUI.Drawn)
+			Console.WriteLine("  \"" + text + "\"");
 	}
 
 	static void ShowNode(Transform node, int depth)

@@ -44,7 +44,7 @@ namespace UnityEngine
 		}
 
 		// One frame: Start, FixedUpdate (at fixedDeltaTime steps of scaled time), engine updates, Update, Invoke,
-		// coroutines, LateUpdate, end-of-frame yields, destroys due.
+		// coroutines, LateUpdate, OnGUI, end-of-frame yields, destroys due.
 		public static void Step(float deltaTime)
 		{
 			Time.Advance(deltaTime);
@@ -89,6 +89,11 @@ namespace UnityEngine
 
 			foreach (MonoBehaviour mb in scripts)
 				if (mb.m_Started && mb.m_EnabledState && mb) Messages.Call(mb, "LateUpdate");
+
+			GUI.BeginPass();
+			foreach (MonoBehaviour mb in scripts)
+				if (mb.m_Started && mb.m_EnabledState && mb) Messages.Call(mb, "OnGUI");
+			GUI.EndPass();
 
 			ResumeCoroutines(Coroutine.Phase.EndOfFrame);
 			RunDestroys();

@@ -39,7 +39,7 @@ namespace Game.Tests
 			CoreContext._Get._CurrentLevelID = CoreContext._Get._PrevLevelID = 0x0101;
 
 			// Theme 1, its first level, then the prebattle page with the battle team.
-			game.Send(GameFixture.Lobby, "OnEnterDungeon");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/DungeonButton", "OnClick");
 			game.Wait(1f);
 			game.Send(Dungeon + "/Tab1", "OnClick");
 			game.Wait(1f);
@@ -91,7 +91,7 @@ namespace Game.Tests
 			Assert.Equal("Launch", Application.loadedLevelName);
 			Assert.True(game.WaitFor(() => !game.Find(Dungeon + "/ScrollView/Grid/01").GetComponent<DungeonItem>().lockObject.activeSelf), "level 2 still locked");
 			CoreContext._Get._CurrentLevelID = CoreContext._Get._PrevLevelID = progress;
-			game.Send(Dungeon, "OnReturnToLobby");
+			game.Send(Dungeon + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
 			Assert.Empty(game.TakeErrors());
 		}
@@ -101,7 +101,7 @@ namespace Game.Tests
 		{
 			game.TakeErrors();
 			game.ToLobby();
-			game.Send(GameFixture.Lobby, "OnEnterDungeon");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/DungeonButton", "OnClick");
 			game.Wait(1f);
 			game.Send(Dungeon + "/Tab1", "OnClick");
 			game.Wait(1f);
@@ -128,7 +128,7 @@ namespace Game.Tests
 
 			game.Send(Summary + "/Buttons/Submit", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Dungeon)), "no dungeon list after the battle");
-			game.Send(Dungeon, "OnReturnToLobby");
+			game.Send(Dungeon + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
 			Assert.Empty(game.TakeErrors());
 		}

@@ -37,7 +37,7 @@ namespace Game.Tests
 			uint joins = user._Records._JionRNum[1];
 
 			// The challenges, the boss (open after dungeon 1-9), its page, then Start on the prebattle page.
-			game.Send(GameFixture.Lobby, "OnPVP");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/PVPButton", "OnClick");
 			game.Wait(1f);
 			game.Send(Selection + "/Boss", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(PrePVP)), "no boss page");
@@ -73,7 +73,7 @@ namespace Game.Tests
 			game.Send(Summary + "/Buttons/Submit", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(PrePVP)), "no boss page after the battle");
 			Assert.Equal("Launch", Application.loadedLevelName);
-			game.Send(PrePVP, "OnReturnToLobby");
+			game.Send(PrePVP + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
 			Assert.Empty(game.TakeErrors());
 		}

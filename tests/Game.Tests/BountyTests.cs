@@ -43,15 +43,15 @@ namespace Game.Tests
 					HashParameters.Build("command", "@gm m m " + (int)MONEY_TYPE.MT_DAO + " 10"));
 				Assert.True(game.WaitFor(() => user.GetMoney(MONEY_TYPE.MT_DAO) == 10u));
 			}
-			game.Send(GameFixture.Lobby, "OnBountyHunter");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/BountyHunterButton", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Bounty)), "no bounty hunter");
-			game.Send(Bounty, "OnEquipment");
+			game.Send(Bounty + "/Equipment/Enabled", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Bounty + "/BountyMissionWindow")), "no mission");
 			Assert.Equal(BOUNTY_TASK_TYPE.KILL_CHEST, hunters.GetTaskType(BOUNTY_HUNTERS.EQUIPMENT));
 			uint silver = user.GetMoney(MONEY_TYPE.MT_SLIVER);
 
 			// Its level (the row with the bounty mark): the theme's tab, the row, the prebattle page.
-			game.Send(Bounty + "/BountyMissionWindow", "OnTryMission");
+			game.Send(Bounty + "/BountyMissionWindow/Try", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Dungeon)), "no dungeon list");
 			LevelData level = DataManager._Get.GetLevelData(hunters.GetStage(BOUNTY_HUNTERS.EQUIPMENT));
 			game.Send(Dungeon + "/Tab" + level.levelTheme, "OnClick");
@@ -67,19 +67,13 @@ namespace Game.Tests
 			Assert.True(LevelManager._Controller is BountyHunterDungeonController);
 
 			// Auto play fights the enemies; it seeks no chest, so then the player turns it off and
-			// holds a finger on the chest until the hero goes for it.
+			// taps the chest (the hero goes for it).
 			if (!CoreContext._Get._AutoPlay)
 				game.Send(Level + "/Auto", "OnClick");
 			Assert.True(game.WaitFor(() => System.Array.TrueForAll(Object.FindObjectsOfType<Actor>(), a => !a.IsEnemy() || a.IsDead()), 120f), "enemies left");
 			game.Send(Level + "/Auto", "OnClick");
 			Chest chest = Object.FindObjectOfType<Chest>();
-			Input.SetMouseButtonDown(0);
-			for (int i = 0; i < 300 && chest != LevelManager._Controller.GetControlledPlayer()._Target; i++)
-			{
-				Input.SetMousePosition(CameraManager._Get._CurrentCamera.WorldToScreenPoint(chest.GetPosition() + Vector3.up * 0.5f));
-				game.Wait(GameFixture.FrameTime);
-			}
-			Input.SetMouseButtonUp(0);
+			game.Tap(game.PathOf(chest.gameObject));
 			Assert.Same(chest, LevelManager._Controller.GetControlledPlayer()._Target);
 
 			// Opened: the mission is done, its reward paid, its window pauses the fight until Continue.
@@ -103,7 +97,7 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => summary.PVEObj.activeSelf), "no dungeon summary");
 			game.Send(Summary + "/Buttons/Submit", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Dungeon)), "no dungeon list after the battle");
-			game.Send(Dungeon, "OnReturnToLobby");
+			game.Send(Dungeon + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
 			// The dropped reward of silver has no icon: its empty atlas is let pass.
 			Assert.All(game.TakeErrors(), e => Assert.Contains("Cannot load GUI/Atlas/", e));

@@ -33,7 +33,7 @@ namespace Game.Tests
 					item = each;
 			}
 			Assert.NotNull(item);
-			UICamera.Notify(item.gameObject, "OnSelectItem", null);
+			game.Send(item.gameObject, "OnSelectItem");
 			game.Wait(0.5f);
 		}
 
@@ -46,7 +46,7 @@ namespace Game.Tests
 			TSingleton<ChatManager>._Get.SendChatMessage("@gm m m 1 50000");
 			game.Wait(1f);
 			game.TakeErrors();
-			game.Send(GameFixture.Lobby, "OnEmbattle");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/TeamButton", "OnClick");
 			game.Wait(2f);
 		}
 
@@ -99,7 +99,7 @@ namespace Game.Tests
 			game.ToLobby();
 			game.Wait(2f);
 			game.TakeErrors();
-			game.Send(GameFixture.Lobby, "OnEmbattle");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/TeamButton", "OnClick");
 			game.Wait(2f);
 			SelectHero(Embattle + "/ScrollView/Grid", 18u);
 			game.Send(Embattle + "/CharacterWindow/Enhance", "OnClick");

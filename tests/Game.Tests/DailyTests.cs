@@ -50,7 +50,7 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => game.IsShown(row)), "no notice row");
 			Assert.Contains(game.Find(row).GetComponentsInChildren<UILabel>(), l => l.text.Contains("offline"));
 
-			game.Send(Notice, "OnClose");
+			game.Send(Notice + "/Content/Close", "OnClick");
 			game.Wait(1f);
 			Assert.False(InterfaceManager.IsInterfaceShown<NoticeInterface>());
 			Assert.True(InterfaceManager.IsInterfaceShown<LobbyInterface>());
@@ -82,7 +82,7 @@ namespace Game.Tests
 			{
 				uint gold = User.GetMoney(MONEY_TYPE.MT_GOLD);
 				Assert.True(game.IsShown(Lobby + "/SignInWindow/Day1/Resign"));
-				game.Send(Lobby + "/SignInWindow/Day1", "OnResign");
+				game.Send(Lobby + "/SignInWindow/Day1/Resign", "OnClick");
 				game.Send(Message + "/ConfirmButton", "OnClick");
 				game.Wait(1f);
 				if (gold >= 10)
@@ -93,7 +93,7 @@ namespace Game.Tests
 				else
 				{
 					Assert.True(InterfaceManager.IsInterfaceShown<ShopInterface>());
-					game.Send("_InterfaceManager/ShopInterface(Clone)", "OnReturnToLobby");
+					game.Send("_InterfaceManager/ShopInterface(Clone)" + "/Back", "OnClick");
 					Assert.True(game.WaitFor(() => game.IsShown(Lobby)), "not back in the lobby");
 				}
 			}

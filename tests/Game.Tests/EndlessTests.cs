@@ -36,7 +36,7 @@ namespace Game.Tests
 			int joins = user._Records._JionRNum[0];
 
 			// The endless mode (dungeon 1-4 passed), its page, then the prebattle page's Start.
-			game.Send(GameFixture.Lobby, "OnPVP");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/PVPButton", "OnClick");
 			game.Wait(1f);
 			game.Send(Selection + "/Survivior", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(PrePVP + "/EndlessInfo")), "no endless page");
@@ -70,7 +70,7 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => game.IsShown(PrePVP)), "no endless page after the battle");
 			Assert.Equal("Launch", Application.loadedLevelName);
 			game.Wait(1f);
-			game.Send(PrePVP, "OnReturnToLobby");
+			game.Send(PrePVP + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
 			Assert.Empty(game.TakeErrors());
 		}

@@ -20,13 +20,13 @@ namespace Game.Tests
 			this.game = game;
 		}
 
-		/// <summary>Opens a lobby page by its handler; the lobby's own errors on leaving it are not this page's.</summary>
-		void Open(string handler, string page)
+		/// <summary>Opens a lobby page by its button; the lobby's own errors on leaving it are not this page's.</summary>
+		void Open(string button, string page)
 		{
 			game.ToLobby();
 			game.Wait(1f);
 			game.TakeErrors();
-			game.Send(GameFixture.Lobby, handler);
+			game.Send(GameFixture.Lobby + "/MySelfMenu/" + button, "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown("_InterfaceManager/" + page + "(Clone)")), "no " + page);
 			game.Wait(0.5f);
 			// The lobby's own errors when it is left (a coroutine on the hidden lobby) are not this page's.
@@ -47,10 +47,10 @@ namespace Game.Tests
 		[Fact]
 		public void ChargeRebateIsReceivedOnce()
 		{
-			Open("OnActivity", "ActivityInterface");
+			Open("ActivityButton", "ActivityInterface");
 			// Weekly and new-player gifts, then the four activities the offline server opens.
 			Assert.Equal(6, game.Find("_InterfaceManager/ActivityInterface(Clone)/ScrollView/Grid").GetComponentsInChildren<ActivityGridItem>().Length);
-			UICamera.Notify(Item("_InterfaceManager/ActivityInterface(Clone)/ScrollView/Grid", i => i.index == 4).gameObject, "OnSelectItem", null);
+			game.Send(Item("_InterfaceManager/ActivityInterface(Clone)/ScrollView/Grid", i => i.index == 4).gameObject, "OnSelectItem");
 			string page = "_InterfaceManager/ActivityChargeConsumeInterface(Clone)";
 			Assert.True(game.WaitFor(() => game.IsShown(page)));
 			game.Wait(0.5f);
@@ -60,17 +60,17 @@ namespace Game.Tests
 
 			// The offline player charged 60 diamonds: the first tier gives 20000 diamonds, once.
 			uint gold = User.GetMoney(MONEY_TYPE.MT_GOLD);
-			UICamera.Notify(first.transform.Find("Receive").gameObject, "OnClick", null);
+			game.Send(first.transform.Find("Receive").gameObject, "OnClick");
 			Assert.True(game.WaitFor(() => 0 != (User._Records._RPrizeStep & 1)));
 			Assert.Equal(gold + 20000, User.GetMoney(MONEY_TYPE.MT_GOLD));
-			UICamera.Notify(first.transform.Find("Receive").gameObject, "OnClick", null);
+			game.Send(first.transform.Find("Receive").gameObject, "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Box)));
 			Assert.Contains(Localization.Localize("MSG_ERROR_HAVEGETPRIZE"), InterfaceManager.GetInterface<MessageInterface>().messageBox.textLabel.text);
 			game.Send(Box + "/OkButton", "OnClick");
 			game.Wait(1f);
 			Assert.Equal(gold + 20000, User.GetMoney(MONEY_TYPE.MT_GOLD));
 
-			game.Send(page, "OnReturnToLobby");
+			game.Send(page + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			game.Wait(1f);
 			Assert.All(game.TakeErrors(), e => Assert.Contains("Cannot load GUI/Atlas/", e));
@@ -79,8 +79,8 @@ namespace Game.Tests
 		[Fact]
 		public void CDKeyIsTakenOnce()
 		{
-			Open("OnActivity", "ActivityInterface");
-			UICamera.Notify(Item("_InterfaceManager/ActivityInterface(Clone)/ScrollView/Grid", i => i.index == 1).gameObject, "OnSelectItem", null);
+			Open("ActivityButton", "ActivityInterface");
+			game.Send(Item("_InterfaceManager/ActivityInterface(Clone)/ScrollView/Grid", i => i.index == 1).gameObject, "OnSelectItem");
 			string page = "_InterfaceManager/ActivityNewPlayerInterface(Clone)";
 			Assert.True(game.WaitFor(() => game.IsShown(page)));
 			game.Wait(0.5f);
@@ -100,7 +100,7 @@ namespace Game.Tests
 			game.Send(page + "/Error/Ok", "OnClick");
 			Assert.True(game.IsShown(page + "/Input"));
 
-			game.Send(page, "OnReturnToLobby");
+			game.Send(page + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			game.Wait(1f);
 			Assert.All(game.TakeErrors(), e => Assert.Contains("Cannot load GUI/Atlas/", e));
@@ -109,7 +109,7 @@ namespace Game.Tests
 		[Fact]
 		public void HeroFragmentsAreExchangedAndAHeroPreviewed()
 		{
-			Open("OnIllustration", "IllustrationInterface");
+			Open("IllustrationButton", "IllustrationInterface");
 			string page = "_InterfaceManager/IllustrationInterface(Clone)";
 			IllustrationInterface illustration = InterfaceManager.GetInterface<IllustrationInterface>();
 			string grid = page + "/ScrollView/Grid";
@@ -120,22 +120,22 @@ namespace Game.Tests
 			Assert.True(hero("guanyu").GetComponent<IllustrationGridItem>().progressLabel.gameObject.activeSelf);
 			Assert.True(hero("guanyu").GetComponent<IllustrationGridItem>().maskObject.activeSelf);
 			Assert.False(User.ContainsOrHadHero(18));
-			UICamera.Notify(hero("guanyu").gameObject, "OnSelectItem", null);
+			game.Send(hero("guanyu").gameObject, "OnSelectItem");
 			Assert.True(game.WaitFor(() => User.ContainsOrHadHero(18)));
 			game.Wait(1f);
 			// The grid is redrawn: Guan Yu is no longer masked.
 			Assert.False(hero("guanyu").GetComponent<IllustrationGridItem>().maskObject.activeSelf);
 
 			// A hero without enough fragments is previewed.
-			UICamera.Notify(hero("zhaoyun").gameObject, "OnSelectItem", null);
+			game.Send(hero("zhaoyun").gameObject, "OnSelectItem");
 			Assert.True(game.WaitFor(() => game.IsShown("_InterfaceManager/ItemPreviewInterface(Clone)/HeroPreviewWindow")));
 			Assert.Equal("Zhao Yun", InterfaceManager.GetInterface<ItemPreviewInterface>().heroPreviewWindow.nameLabel.text);
 			game.Wait(0.5f);
-			game.Send("_InterfaceManager/ItemPreviewInterface(Clone)/HeroPreviewWindow", "OnClose");
+			game.Send("_InterfaceManager/ItemPreviewInterface(Clone)/HeroPreviewWindow/Close", "OnClick");
 			game.Wait(0.5f);
 			Assert.False(InterfaceManager.IsInterfaceShown<ItemPreviewInterface>());
 
-			game.Send(page, "OnReturnToLobby");
+			game.Send(page + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			game.Wait(1f);
 			Assert.All(game.TakeErrors(), e => Assert.Contains("Cannot load GUI/Atlas/", e));
@@ -144,27 +144,27 @@ namespace Game.Tests
 		[Fact]
 		public void DailyKnivesBuyAMissionAndBlackMarketGoods()
 		{
-			Open("OnBountyHunter", "BountyHunterInterface");
+			Open("BountyHunterButton", "BountyHunterInterface");
 			string page = "_InterfaceManager/BountyHunterInterface(Clone)";
 			BountyHunterInterface bounty = InterfaceManager.GetInterface<BountyHunterInterface>();
 			uint knives = User.GetMoney(MONEY_TYPE.MT_DAO);
 
-			game.Send(page, "OnReceiveDao");
+			game.Send(page + "/DailyBountyButton", "OnClick");
 			Assert.True(game.WaitFor(() => User.GetMoney(MONEY_TYPE.MT_DAO) == knives + 24));
 			Assert.False(User._BountyHunters._DailyBountyEnabled);
 
 			// A mission for 5 knives: its reward shows in the mission window.
-			game.Send(page, "OnEquipment");
+			game.Send(page + "/Equipment/Enabled", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(page + "/BountyMissionWindow")));
 			Assert.True(User._BountyHunters.IsBountyMissionAccepted(BOUNTY_HUNTERS.EQUIPMENT));
 			Assert.Equal(knives + 19, User.GetMoney(MONEY_TYPE.MT_DAO));
 			Assert.NotEqual("", bounty.bountyMissionWindow.GetComponent<BountyMissionWindow>().itemDescLabel.text);
 
 			// Sun Ce from the black market for 20 knives.
-			game.Send(page, "OnBlackMarket");
+			game.Send(page + "/BlackMarketeer/Enabled", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(page + "/BlackMarketWindow")));
 			game.Send(page + "/BlackMarketWindow/Goods1", "OnClick");
-			game.Send(page + "/BlackMarketWindow", "OnBuyBlackMarketGoods");
+			game.Send(page + "/BlackMarketWindow/Buy", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Box)));
 			Assert.Equal(Localization.Localize("UI_MSG_PAY_SUCCEED"), InterfaceManager.GetInterface<MessageInterface>().messageBox.textLabel.text);
 			Assert.True(User.ContainsOrHadHero(58));
@@ -172,7 +172,7 @@ namespace Game.Tests
 			game.Wait(1f);
 			Assert.Equal("x" + (knives - 1), bounty.daoLabel.text);
 
-			game.Send(page, "OnReturnToLobby");
+			game.Send(page + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			game.Wait(1f);
 			Assert.All(game.TakeErrors(), e => Assert.Contains("Cannot load GUI/Atlas/", e));

@@ -73,6 +73,49 @@ namespace Game.Tests
 			Program.Execute("send " + path + " " + message);
 		}
 
+		/// <summary>
+		/// The path by which a player names a shown object: each name with its place among the
+		/// shown objects of that name ("Grid/ShopItemGridItem(Clone)[3]").
+		/// </summary>
+		public string PathOf(GameObject go)
+		{
+			Assert.True(go.activeInHierarchy, "not shown: " + go.name);
+			string path = null;
+			for (Transform t = go.transform; null != t; t = t.parent)
+			{
+				List<Transform> siblings = new List<Transform>();
+				if (null != t.parent)
+					for (int i = 0; i < t.parent.childCount; i++)
+						siblings.Add(t.parent.GetChild(i));
+				else
+					foreach (GameObject root in PlayerLoop.Roots)
+						siblings.Add(root.transform);
+				int nth = 0;
+				foreach (Transform each in siblings)
+				{
+					if (each.name != t.name || !each.gameObject.activeInHierarchy)
+						continue;
+					nth++;
+					if (each == t)
+						break;
+				}
+				path = t.name + "[" + nth + "]" + (null == path ? "" : "/" + path);
+			}
+			return path;
+		}
+
+		/// <summary>An input event to a shown object, by the path a player names it with.</summary>
+		public void Send(GameObject go, string message)
+		{
+			Send(PathOf(go), message);
+		}
+
+		/// <summary>A touch on the world (the player's "tap"): an object's path or a point "X Z", maybe "hold SECONDS".</summary>
+		public void Tap(string what)
+		{
+			Program.Execute("tap " + what);
+		}
+
 		/// <summary>Text typed into a UIInput and submitted (the player's "type").</summary>
 		public void Type(string path, string text)
 		{
@@ -104,14 +147,14 @@ namespace Game.Tests
 				Send(Title + "/LoginWindow/PromptWindow/Ok", "OnClick");
 				string row = Title + "/ServerSelectionWindow/ScrollView/Grid/ServerGridItem(Clone)";
 				Assert.True(WaitFor(() => IsShown(row)), "no server list");
-				Send(row, "OnSelectServer");
+				Send(row, "OnClick");
 				Assert.True(WaitFor(() => IsShown("_InterfaceManager/NoticeInterface(Clone)") || null != PushedPage()), "no lobby");
 				InterfacePage page = PushedPage();
 				if (null == page)
 					return;
 				// The page's own requests and the page switch hold input back for a moment.
 				Wait(1f);
-				Send("_InterfaceManager/" + page.name, "OnReturnToLobby");
+				Send("_InterfaceManager/" + page.name + "/Back", "OnClick");
 				Wait(1f);
 			}
 			Assert.Fail("no lobby notice");

@@ -30,11 +30,11 @@ namespace Game.Tests
 		/// <summary>Sun Ce (three stars) into the team's third slot, or out of it again.</summary>
 		void SetThirdHero(bool on)
 		{
-			game.Send(GameFixture.Lobby, "OnEmbattle");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/TeamButton", "OnClick");
 			game.Wait(2f);
 			foreach (CharacterGridItem item in game.Find(Embattle + "/ScrollView/Grid").GetComponentsInChildren<CharacterGridItem>())
 				if (null != item.characterData && item.characterData._UniqueID == 58u)
-					UICamera.Notify(item.gameObject, "OnSelectItem", null);
+					game.Send(item.gameObject, "OnSelectItem");
 			game.Wait(1f);
 			if (on)
 			{
@@ -64,7 +64,7 @@ namespace Game.Tests
 			int streak = user._Records._PNCWNum;
 
 			// The newcomer mode, its rank list, the prebattle page with the team's bonuses, then in.
-			game.Send(GameFixture.Lobby, "OnPVP");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/PVPButton", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Selection)));
 			game.Wait(1f);
 			game.Send(Selection + "/NewPlayer", "OnClick");
@@ -96,7 +96,7 @@ namespace Game.Tests
 			game.Send(Summary + "/Buttons/Submit", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(PrePVP)), "no challenge page after the match");
 			Assert.Equal("Launch", Application.loadedLevelName);
-			game.Send(PrePVP, "OnReturnToLobby");
+			game.Send(PrePVP + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
 			SetThirdHero(false);
 			Assert.Equal(0u, user._MyTeams._BattleTeam.GetTeamMember(2));

@@ -44,7 +44,7 @@ namespace Game.Tests
 			UserData user = FriendManager._Get.userData;
 
 			// The modes, each with the player's score once the offline server told the ranks.
-			game.Send(GameFixture.Lobby, "OnPVP");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/PVPButton", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Selection) && Text(game, Selection + "/Survivior/Score") != ""));
 			Assert.Equal(user.GetMoney(MONEY_TYPE.MT_SURVIVE).ToString(), Text(game, Selection + "/Survivior/Score"));
 			Assert.Equal(user.GetMoney(MONEY_TYPE.MT_WORLDBOSS).ToString(), Text(game, Selection + "/Boss/Score"));
@@ -71,23 +71,23 @@ namespace Game.Tests
 			Assert.Equal(friends, game.Find(PrePVP + "/ScrollView/Grid").GetComponent<UIGridEx>()._TotalItemCount);
 
 			// The reward list of the endless ranking, from the prize table.
-			game.Send(PrePVP, "OnViewRewardList");
+			game.Send(PrePVP + "/ViewRewardList", "OnClick");
 			game.Send(PrePVP + "/ChallengeRewardWindow/RankTab", "OnClick");
 			game.Wait(1f);
 			PrizeData[] prizes = TSingleton<DataManager>._Get.GetPrizeDataFromCategory(PRIZE_TYPE.RANK, PRIZE_RANK_TYPE.ENDLESS);
 			UIGridEx rankGrid = game.Find(PrePVP + "/ChallengeRewardWindow/ScrollView/RankGrid").GetComponent<UIGridEx>();
 			Assert.Equal(prizes.Length, rankGrid._TotalItemCount);
 			Assert.Equal("zuanshi1", game.Find(PrePVP + "/ChallengeRewardWindow/ScrollView/RankGrid/ChallengeRankRewardsGridItem(Clone)/Reward1/Sprite").GetComponent<UISprite>().spriteName);
-			game.Send(PrePVP + "/ChallengeRewardWindow", "OnClose");
-			game.Send(PrePVP, "OnReturnToLobby");
+			game.Send(PrePVP + "/ChallengeRewardWindow/Close", "OnClick");
+			game.Send(PrePVP + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 
 			// Level 1-1's fastest clears: the fastest first with the gold badge, the player's own row apart.
-			game.Send(GameFixture.Lobby, "OnEnterDungeon");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/DungeonButton", "OnClick");
 			game.Wait(1f);
 			game.Send(Dungeons + "/Tab1", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Dungeons + "/ScrollView/Grid/00")));
-			game.Send(Dungeons + "/ScrollView/Grid/00", "OnDungeonRank");
+			game.Send(Dungeons + "/ScrollView/Grid/00/Rank", "OnClick");
 			string grid = Dungeons + "/DungeonRankWindow/ScrollView/Grid";
 			Assert.True(game.WaitFor(() => game.IsShown(grid + "/DungeonRankGridItem(Clone)")));
 			Transform fastest = game.Find(grid).transform.GetChild(0), second = game.Find(grid).transform.GetChild(1);
@@ -95,8 +95,8 @@ namespace Game.Tests
 			Assert.StartsWith("projectSG", fastest.Find("Name").GetComponent<UILabel>().text);
 			Assert.True(string.CompareOrdinal(fastest.Find("Time").GetComponent<UILabel>().text, second.Find("Time").GetComponent<UILabel>().text) <= 0);
 			Assert.Equal(user.roleName, Text(game, Dungeons + "/DungeonRankWindow/MyRank/DungeonRankGridItem(Clone)/Name"));
-			game.Send(Dungeons + "/DungeonRankWindow", "OnClose");
-			game.Send(Dungeons, "OnReturnToLobby");
+			game.Send(Dungeons + "/DungeonRankWindow/Close", "OnClick");
+			game.Send(Dungeons + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			Assert.Empty(game.TakeErrors());
 		}
@@ -109,7 +109,7 @@ namespace Game.Tests
 			UserData user = FriendManager._Get.userData;
 
 			// Chat opens only in battle: level 1-1, without a friend.
-			game.Send(GameFixture.Lobby, "OnEnterDungeon");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/DungeonButton", "OnClick");
 			game.Wait(1f);
 			game.Send(Dungeons + "/Tab1", "OnClick");
 			game.Wait(1f);
@@ -119,7 +119,7 @@ namespace Game.Tests
 			game.Wait(1f);
 			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Level)));
-			game.Send(Level, "OnLevelChat");
+			game.Send(Level + "/Chat", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Chat)));
 			// The chat connection to the login reply's chat server (no chat server runs here) is
 			// not this job's: its failure, logged on the connect's own thread, is let pass.
@@ -136,10 +136,11 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => user.GetMoney(MONEY_TYPE.MT_HONOR) == 4321u));
 			Assert.Equal("", game.Find(Chat + "/Input").GetComponent<UIInput>().value);
 
-			game.Send(Level, "OnLevelChat");
-			game.Send(Level, "OnExitGame");
+			game.Send(Level + "/Chat", "OnClick");
+			game.Send(Level + "/Pause", "OnClick");
+			game.Send(Level + "/PauseWindow/Exit", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Dungeons), 20f));
-			game.Send(Dungeons, "OnReturnToLobby");
+			game.Send(Dungeons + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			Assert.Empty(game.TakeErrors());
 		}

@@ -39,7 +39,7 @@ namespace Game.Tests
 			TSingleton<ChatManager>._Get.SendChatMessage("@gm m m 1 20000");
 			game.Wait(1f);
 
-			game.Send(GameFixture.Lobby, "OnShop");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/ShopButton", "OnClick");
 			game.Wait(1f);
 			game.Send(Shop + "/Tabs/Item", "OnClick");
 			game.Wait(1f);
@@ -121,7 +121,7 @@ namespace Game.Tests
 		/// <summary>The row's buy button (as UICamera delivers it), then the message box's confirm.</summary>
 		void Buy(ShopGridIem item)
 		{
-			UICamera.Notify(item.buyButton, "OnClick", null);
+			game.Send(item.buyButton, "OnClick");
 			game.Wait(0.5f);
 			game.Send(Confirm, "OnClick");
 			game.Wait(1f);

@@ -45,7 +45,7 @@ namespace Game.Tests
 		/// <summary>A button of a grid's first shown row, clicked as the player's "send" does.</summary>
 		void Click(string grid, string button)
 		{
-			UICamera.Notify(Row(grid).transform.Find(button).gameObject, "OnClick", null);
+			game.Send(Row(grid).transform.Find(button).gameObject, "OnClick");
 			game.Wait(GameFixture.FrameTime);
 		}
 
@@ -180,7 +180,7 @@ namespace Game.Tests
 			game.Send(GameFixture.Title + "/LoginWindow/PromptWindow/Ok", "OnClick");
 			string server = GameFixture.Title + "/ServerSelectionWindow/ScrollView/Grid/ServerGridItem(Clone)";
 			Assert.True(game.WaitFor(() => game.IsShown(server)));
-			game.Send(server, "OnSelectServer");
+			game.Send(server, "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Friends)));
 			game.Wait(1f);
 			game.Send(Friends + "/Back", "OnClick");

@@ -39,7 +39,7 @@ namespace Game.Tests
 			TSingleton<ChatManager>._Get.SendChatMessage("@gm m m 2 500");
 			game.Wait(1f);
 			game.TakeErrors();
-			game.Send(GameFixture.Lobby, "OnEmbattle");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/TeamButton", "OnClick");
 			game.Wait(2f);
 			Assert.True(game.IsShown(Embattle));
 		}
@@ -53,14 +53,17 @@ namespace Game.Tests
 			Assert.False(game.IsShown(Embattle));
 		}
 
-		/// <summary>The first grid row under PATH that matches, as the player taps it.</summary>
-		T Tap<T>(string grid, Func<T, bool> match, string message) where T : Component
+		/// <summary>The first grid row under PATH that matches, as the player taps it (or its button BUTTON).</summary>
+		T Tap<T>(string grid, Func<T, bool> match, string button = null) where T : Component
 		{
 			foreach (T each in game.Find(grid).GetComponentsInChildren<T>())
 			{
 				if (match(each))
 				{
-					UICamera.Notify(each.gameObject, message, null);
+					if (null == button)
+						game.Send(each.gameObject, "OnSelectItem");
+					else
+						game.Send(each.transform.Find(button).gameObject, "OnClick");
 					game.Wait(1f);
 					return each;
 				}
@@ -71,7 +74,7 @@ namespace Game.Tests
 
 		void SelectHero(uint uniqueId)
 		{
-			Tap<CharacterGridItem>(Grid, item => null != item.characterData && item.characterData._UniqueID == uniqueId, "OnSelectItem");
+			Tap<CharacterGridItem>(Grid, item => null != item.characterData && item.characterData._UniqueID == uniqueId);
 		}
 
 		string Text(string path)
@@ -118,13 +121,13 @@ namespace Game.Tests
 			game.Type(Embattle + "/TeamName", "Tigers");
 			game.Wait(1f);
 			Assert.Equal("Tigers", User._MyTeams.GetTeam(0)._Name);
-			game.Send(Embattle, "OnAddTeam");
+			game.Send(Embattle + "/AddTeam", "OnClick");
 			game.Send(Confirm, "OnClick");
 			game.Wait(1f);
 			Assert.Equal(2, User._MyTeams.Count);
 			Assert.Equal(1, User._MyTeams._BattleTeam._Index);
 			Assert.Equal(User._MyTeams.GetTeam(0).GetTeamMember(0), User._MyTeams._BattleTeam.GetTeamMember(0));
-			Tap<CharacterGridItem>(Grid, item => item.clickEmptyObject.activeSelf, "OnClickEmpty");
+			Tap<CharacterGridItem>(Grid, item => item.clickEmptyObject.activeSelf, "ClickEmpty");
 			game.Send(Confirm, "OnClick");
 			game.Wait(1f);
 			Assert.Equal("7/35", Text(Embattle + "/OwnHeros"));
@@ -146,9 +149,9 @@ namespace Game.Tests
 			Assert.Equal(1, User._MyTeams._BattleTeam._Index);
 
 			// The first team again.
-			game.Send(GameFixture.Lobby, "OnEmbattle");
+			game.Send(GameFixture.Lobby + "/MySelfMenu/TeamButton", "OnClick");
 			game.Wait(2f);
-			game.Send(Embattle, "OnPrevTeam");
+			game.Send(Embattle + "/PrevTeam", "OnClick");
 			Assert.Equal("Tigers", game.Find(Embattle + "/TeamName").GetComponent<UIInput>().value);
 			CloseTeamPage();
 			Assert.Equal(0, User._MyTeams._BattleTeam._Index);
@@ -199,7 +202,7 @@ namespace Game.Tests
 			Assert.Equal(6, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
 
 			// The Iron Sword worn by Guan Yu: off the list, on the hero.
-			Tap<EquipmentGridItem>(rows, item => item.equipmentNameLabel.text == "Iron Sword", "OnSelectItem");
+			Tap<EquipmentGridItem>(rows, item => item.equipmentNameLabel.text == "Iron Sword");
 			HeroDataBase guanYu = User._MyHeros.GetCharacter(18u);
 			Assert.Equal(1u, User._MyEquipments.GetEquipment(guanYu._Equipments[0])._ID);
 			Assert.Equal("tiejian", game.Find(w + "/Equipments/Equipment1").GetComponent<UISprite>().spriteName);
@@ -208,7 +211,7 @@ namespace Game.Tests
 			Assert.Equal(5u, User._MyEquipments._Count);
 
 			// The Bronze Ring sold, and the bag 5 larger for 50 gold.
-			Tap<EquipmentGridItem>(rows, item => item.equipmentNameLabel.text == "Bronze Ring", "OnRemoveItem");
+			Tap<EquipmentGridItem>(rows, item => item.equipmentNameLabel.text == "Bronze Ring", "Sell");
 			game.Send(Confirm, "OnClick");
 			game.Wait(1f);
 			Assert.Equal(4, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
@@ -222,7 +225,7 @@ namespace Game.Tests
 			// The 20 Green Dragon Blade fragments exchanged for the blade.
 			game.Send(w + "/FragmentsTab", "OnClick");
 			game.Wait(1f);
-			Tap<EquipmentGridItem>(rows, item => item.attLabel.text == "20/20", "OnSelectItem");
+			Tap<EquipmentGridItem>(rows, item => item.attLabel.text == "20/20");
 			Assert.Equal(0, User._MyFragments._EquipFragmentsCount);
 			game.Send(w + "/EquipmentsTab", "OnClick");
 			game.Wait(1f);
