@@ -8,7 +8,7 @@ namespace Game.Tests
 	/// <summary>
 	/// The dungeon battle: from the lobby's dungeon list through the prebattle page, the level's
 	/// scene and the fight (auto play) to the result, the reward boxes, the summary and back to the
-	/// lobby; and the level failed when the controlled hero falls.
+	/// lobby; the level failed when the controlled hero falls; the debug window and tap-to-move.
 	/// </summary>
 	[Collection("Game")]
 	public class BattleTests
@@ -128,6 +128,47 @@ namespace Game.Tests
 
 			game.Send(Summary + "/Buttons/Submit", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Dungeon)), "no dungeon list after the battle");
+			game.Send(Dungeon + "/Back", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
+			Assert.Empty(game.TakeErrors());
+		}
+
+		[Fact]
+		public void TheDebugWindowShowsTheLevelAndATapOnTheGroundWalksTheHero()
+		{
+			// A fresh guest, with its raid keys.
+			game.ToLogin();
+			game.ToLobby();
+			game.TakeErrors();
+			game.Send(GameFixture.Lobby + "/MySelfMenu/DungeonButton", "OnClick");
+			game.Wait(1f);
+			game.Send(Dungeon + "/Tab1", "OnClick");
+			game.Wait(1f);
+			game.Send(Dungeon + "/ScrollView/Grid/00", "OnSelectItem");
+			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)), "no prebattle page");
+			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
+			game.Wait(1f);
+			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Level) && LevelManager._IsLevelControlEnable), "no battle");
+			if (CoreContext._Get._AutoPlay)
+				game.Send(Level + "/Auto", "OnClick");
+
+			// The game runs in DEBUG_INTERNAL: Space shows the level and its monster groups, beside the frame rate.
+			Program.Execute("key Space");
+			Assert.Contains("LevelID:1, LevelName:Yellow Turbans, ", GUI.Drawn);
+			Assert.Contains("GroupID:G_1_1", GUI.Drawn);
+			Assert.Contains("FPS:30.0", GUI.Drawn);
+			Program.Execute("key Space");
+			Assert.DoesNotContain("GroupID:G_1_1", GUI.Drawn);
+
+			// A tap on the ground behind the heroes: the controlled hero walks there.
+			Actor hero = LevelManager._Controller.GetControlledPlayer();
+			game.Tap("-3 -4");
+			Assert.True(game.WaitFor(() => Vector3.Distance(hero.GetPosition(), new Vector3(-3f, 0f, -4f)) < 0.5f, 5f), "the hero stays at " + hero.GetPosition());
+
+			game.Send(Level + "/Pause", "OnClick");
+			game.Send(Level + "/PauseWindow/Exit", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Dungeon), 20f), "no dungeon list after the battle");
 			game.Send(Dungeon + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
 			Assert.Empty(game.TakeErrors());

@@ -9,7 +9,8 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The game, started once per test process as the player stand-in starts it: the start scene's
-	/// object with AppManager (its settings) and Launch, on the engine stand-in's loop. Tests move it
+	/// object with AppManager (its settings, in the DEBUG_INTERNAL mode) and Launch, on the engine
+	/// stand-in's loop. Tests move it
 	/// with the waits and messages a player sends. GlobalMonoSingleton's static "existed" outlives
 	/// the objects, so the game cannot start twice in one process: every test that needs the game
 	/// is in the collection "Game", and ToLogin/ToLobby reach a screen from wherever the game is.
@@ -31,7 +32,7 @@ namespace Game.Tests
 			Console.SetOut(log);
 			PlayerLoop.DataRoot = AppContext.BaseDirectory;
 
-			Program.Start();
+			Program.Start("mode=DEBUG_INTERNAL");
 			PlayerLoop.Step(FrameTime);
 			StartErrors = log.Take();
 		}
