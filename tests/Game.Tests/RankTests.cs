@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Game.Context;
+using Game.Context.Chat;
 using Game.Context.Friend;
 using Game.Data;
 using Game.Extension;
@@ -119,16 +120,16 @@ namespace Game.Tests
 			game.Wait(1f);
 			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Level)));
-			game.Send(Level, "OnLevelChat");
+			game.Send(Level + "/Chat", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Chat)));
-			// The chat connection to the login reply's chat server (no chat server runs here) is
-			// not this job's: its failure, logged on the connect's own thread, is let pass.
+			// The chat connection to the login reply's chat server is not this job's: made where a
+			// chat server runs, else its failure, logged on the connect's own thread, is let pass.
 			List<string> errors = new List<string>();
 			Assert.True(System.Threading.SpinWait.SpinUntil(() =>
 			{
 				game.Wait(0.1f);
 				errors.AddRange(game.TakeErrors());
-				return errors.Exists(e => e.Contains("refused"));
+				return errors.Exists(e => e.Contains("refused")) || TSingleton<ChatManager>._Get._IsConnected;
 			}, 10000), "no chat connection");
 
 			// "@gm m m <MONEY_TYPE> <count>": the offline server sets that money.
@@ -136,7 +137,7 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => user.GetMoney(MONEY_TYPE.MT_HONOR) == 4321u));
 			Assert.Equal("", game.Find(Chat + "/Input").GetComponent<UIInput>().value);
 
-			game.Send(Level, "OnLevelChat");
+			game.Send(Level + "/Chat", "OnClick");
 			game.Send(Level, "OnExitGame");
 			Assert.True(game.WaitFor(() => game.IsShown(Dungeons), 20f));
 			game.Send(Dungeons, "OnReturnToLobby");

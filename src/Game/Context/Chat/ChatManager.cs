@@ -73,7 +73,14 @@ namespace Game.Context.Chat {
             protocol.messageLength = protocol.message.Length;
             chatInstance.SendMessage(protocol);
         }
-        public void SendSwitchChannel(int channelId) {}
+        public void SendSwitchChannel(int channelId) {
+            Protocol_Chat_Channel protocol = new Protocol_Chat_Channel();
+            protocol.id = 1002;
+            protocol.account = Game.Extension.Utils.GeneralUtils.StringToUtf8Bytes(GlobalMonoSingleton<Game.Context.Friend.FriendManager>._Get.userData.account);
+            protocol.accountLength = protocol.account.Length;
+            protocol.channelId = channelId;
+            chatInstance.SendMessage(protocol);
+        }
         public void AddChatMessage(string chatMessage) {
             // With no separate pure content, the same text is used for both the display and the
             // pure version.
@@ -85,14 +92,17 @@ namespace Game.Context.Chat {
         private void RegisterEventHandle() {
             chatInstance.RegisterConnectEventHandler(ConnectHandler);
             chatInstance.RegisterDisconnectEventHandler(DisconnecHandler);
-            // Only chat messages are registered; the switch-channel and login handlers are never
-            // hooked up here.
+            // 1001 chat message, 1002 channel switch, 1003 chat login.
             chatInstance.RegisterMessageEventHandler(1001, ReceiveChatMessage);
+            chatInstance.RegisterMessageEventHandler(1002, ReceiveSwitchChannel);
+            chatInstance.RegisterMessageEventHandler(1003, ReceiveChatLogin);
         }
         private void UnRegisterEventHandle() {
             chatInstance.UnRegisterConnectEventHandler(ConnectHandler);
             chatInstance.UnRegisterDisconnectEventHandler(DisconnecHandler);
             chatInstance.UnRegisterMessageEventHandler(1001, ReceiveChatMessage);
+            chatInstance.UnRegisterMessageEventHandler(1002, ReceiveSwitchChannel);
+            chatInstance.UnRegisterMessageEventHandler(1003, ReceiveChatLogin);
         }
         public void Open() {
             if (!chatInstance.IsConnected()) {
@@ -100,7 +110,9 @@ namespace Game.Context.Chat {
                 chatInstance.AsyncConnect();
             }
         }
-        public void Close() {}
+        public void Close() {
+            chatInstance.Disconnect();
+        }
         private void ConnectHandler(Connector.NET_CONNECTED_RESULT result) {
             UnityEngine.Debug.Log("# Chat connect completed. Result " + result);
         }
