@@ -571,9 +571,8 @@ public class UIGridEx : UIGrid
 	 */
 	private void OnScroll(object relative)
 	{
-		// Recycling on scroll only applies to NORMAL grids; other types keep every item they
-		// create.
-		if (_GridType != GRID_TYPE.NORMAL)
+		// A fixed page (NORMAL) keeps every item it made; only a scrolling grid recycles them.
+		if (_GridType == GRID_TYPE.NORMAL)
 		{
 			return;
 		}

@@ -60,6 +60,14 @@ namespace Game.Tests
 			Assert.Equal(first.name, Text(game, PrePVP + "/ScrollView/Grid/PVPTargetGridItem(Clone)/Name"));
 			Assert.Equal(string.Format(Localization.Localize("UI_PREPVP_RANK"), 1), Text(game, PrePVP + "/ScrollView/Grid/PVPTargetGridItem(Clone)/Rank"));
 
+			// The player's place: ranks 51 to 100 are loaded and the rows near the 100th are shown.
+			game.Send(PrePVP + "/Location2", "OnClick");
+			Assert.True(game.WaitFor(() => 100 <= FriendManager._Get.GetRankDataCount(RANK_TYPE.ENDLESS, RANK_CATEGORY.WORLD)));
+			game.Wait(1f);
+			Assert.Contains(game.Find(PrePVP + "/ScrollView/Grid").GetComponentsInChildren<PVPTargetGridItem>(), row => row.nameLabel.text == user.roleName);
+			game.Send(PrePVP + "/Location1", "OnClick");
+			game.Wait(1f);
+
 			// The friends' ranking: the player's game friends first, then the player at 100th.
 			game.Send(PrePVP + "/Category2", "OnClick");
 			game.Wait(1f);
