@@ -112,6 +112,8 @@ namespace Game.Tests
 			string friend = Prebattle + "/InviteFriendWindow/ScrollView/Grid/InviteFriendGridItem(Clone)";
 			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(friend)), "no friend to summon");
+			// The friend's hero at its level.
+			Assert.StartsWith("LV1 ", game.Find(friend + "/HeroName").GetComponent<UILabel>().text);
 			game.Send(friend, "OnSelectItem");
 			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Level) && null != LevelManager._Controller.GetControlledPlayer()), "no battle");

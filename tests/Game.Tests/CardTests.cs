@@ -76,8 +76,10 @@ namespace Game.Tests
 			Assert.True(game.IsShown(w + "/House"));
 			game.Send(w + "/House/Submit", "OnClick");
 
-			// The effects play, then the offline server answers: the material is gone, Guan Yu is +1.
+			// The effects play, then the offline server answers: the material is gone, Guan Yu is +1
+			// for the 1000 coins of its first enhance level.
 			Assert.True(game.WaitFor(() => game.IsShown(w + "/Result")));
+			Assert.Equal(49000u, user.GetMoney(MONEY_TYPE.MT_SLIVER));
 			Assert.Equal("1", enhance.currentEnhanceLevelLabel.text);
 			Assert.True(game.IsShown(w + "/Result/Success"));
 			Assert.Equal(1u, user._MyHeros.GetCharacter(18u)._StrengthenLevel);

@@ -130,13 +130,15 @@ namespace Game.Tests
 			Assert.Equal("7/35", Text(Embattle + "/OwnHeros"));
 			Assert.Equal(400u, User.GetMoney(MONEY_TYPE.MT_GOLD));
 
-			// Xu Chu sold.
+			// Xu Chu (two stars) sold for 400 coins.
+			uint silver = User.GetMoney(MONEY_TYPE.MT_SLIVER);
 			SelectHero(45u);
 			game.Send(Embattle + "/CharacterWindow/Discard", "OnClick");
 			game.Send(Confirm, "OnClick");
 			game.Wait(1f);
 			Assert.Null(User._MyHeros.GetCharacter(45u));
 			Assert.Equal("6/35", Text(Embattle + "/OwnHeros"));
+			Assert.Equal(silver + 400, User.GetMoney(MONEY_TYPE.MT_SLIVER));
 
 			// The team bonuses, then back: the server keeps the second team as the battle team.
 			game.Send(Embattle + "/TeamTab", "OnClick");
@@ -196,23 +198,28 @@ namespace Game.Tests
 			string rows = w + "/ScrollView/Grid";
 			Assert.True(game.IsShown(w));
 			Assert.Equal("Guan Yu", Text(w + "/Name"));
-			Assert.Equal(6, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
-
-			// The Iron Sword worn by Guan Yu: off the list, on the hero.
-			Tap<EquipmentGridItem>(rows, item => item.equipmentNameLabel.text == "Iron Sword", "OnSelectItem");
+			// Guan Yu, the first hero, wears the Iron Sword.
 			HeroDataBase guanYu = User._MyHeros.GetCharacter(18u);
 			Assert.Equal(1u, User._MyEquipments.GetEquipment(guanYu._Equipments[0])._ID);
 			Assert.Equal("tiejian", game.Find(w + "/Equipments/Equipment1").GetComponent<UISprite>().spriteName);
-			Assert.True(game.Find(Embattle + "/CharacterWindow/Equipments/Equipment1").activeSelf);
 			Assert.Equal(5, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
-			Assert.Equal(5u, User._MyEquipments._Count);
 
-			// The Bronze Ring sold, and the bag 5 larger for 50 gold.
+			// The Leather Armor worn by Guan Yu: off the list, on the hero.
+			Tap<EquipmentGridItem>(rows, item => item.equipmentNameLabel.text == "Leather Armor", "OnSelectItem");
+			Assert.Equal(2u, User._MyEquipments.GetEquipment(guanYu._Equipments[1])._ID);
+			Assert.Equal("pijia", game.Find(w + "/Equipments/Equipment2").GetComponent<UISprite>().spriteName);
+			Assert.True(game.Find(Embattle + "/CharacterWindow/Equipments/Equipment2").activeSelf);
+			Assert.Equal(4, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
+			Assert.Equal(4u, User._MyEquipments._Count);
+
+			// The Bronze Ring sold for its 900 coins, and the bag 5 larger for 50 gold.
+			uint silver = User.GetMoney(MONEY_TYPE.MT_SLIVER);
 			Tap<EquipmentGridItem>(rows, item => item.equipmentNameLabel.text == "Bronze Ring", "OnRemoveItem");
 			game.Send(Confirm, "OnClick");
 			game.Wait(1f);
-			Assert.Equal(4, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
-			Assert.Equal(4u, User._MyEquipments._Count);
+			Assert.Equal(3, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
+			Assert.Equal(3u, User._MyEquipments._Count);
+			Assert.Equal(silver + 900, User.GetMoney(MONEY_TYPE.MT_SLIVER));
 			game.Send(w + "/BuyMax", "OnClick");
 			game.Send(Confirm, "OnClick");
 			game.Wait(1f);

@@ -339,6 +339,15 @@ namespace Game.Context.DataCommunication
             UserData userData = FriendManager._Get.userData;
             Context.Item.HeroDataBase heroInfo = userData._MyHeros.GetCharacter(heroAUniqueID);
             uint heroCurLevel = heroInfo._StrengthenLevel;
+            // The cost EnhanceWindow shows: the hero's price list at its enhance level, in silver.
+            EnhancePrizeData price = DataManager._Get.GetEnhancePriceData(DataManager._Get.GetEnhanceData(heroInfo._ActorData.RoleEnhanceID).costId);
+            uint cost = price.prizeList[(int)heroCurLevel];
+            if (userData.GetMoney(MONEY_TYPE.MT_SLIVER) < cost)
+            {
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MONEY_SILVER, responseHandler);
+                return;
+            }
+            responseData.Add("CurSilver", userData.GetMoney(MONEY_TYPE.MT_SLIVER) - cost);
             // Success is reported only below the enhance cap. CurSLevl is still sent as the
             // current level + 1 either way.
             bool bLevelUp = (heroCurLevel < Constant._Max_EnhanceLevel);
@@ -942,6 +951,7 @@ namespace Game.Context.DataCommunication
                     heroItem._Owner = FriendManager._Get.userData;
                     heroItem._UniqueID = (uint)(hero + 1);
                     heroItem._ID = heroPid;
+                    heroItem._Exp = 5;
                     data.heroList.Add(heroItem);
                 }
                 offlinePlayers.Add(data.account, data);
@@ -1012,7 +1022,7 @@ namespace Game.Context.DataCommunication
                 Context.Item.HeroDataBase tempData = heros[i];
                 AddColumnValue(heroInfo, "UniqueID", tempData._UniqueID);
                 AddColumnValue(heroInfo, "HeroID", tempData._ID);
-                AddColumnValue(heroInfo, "CurExp", 5);
+                AddColumnValue(heroInfo, "CurExp", tempData._Exp);
                 AddColumnValue(heroInfo, "CurSLevl", 0);
             }
             fillTarget.Add("HeroInfo", heroInfo);
@@ -1044,6 +1054,7 @@ namespace Game.Context.DataCommunication
             AddColumnValue(list, "profile_image_url", offline.profileImage);
             // Every offline player must have at least one hero, because slot 0 is read here.
             AddColumnValue(list, "NearestHero", offline.heroList[0]._ActorData.RolePID);
+            AddColumnValue(list, "HeroLevl", offline.heroList[0]._Level);
             // Produces 0 to 259199 seconds, which is just under three days (3 × 24 × 3600 =
             // 259200).
             AddColumnValue(list, "LastLogin", UnityEngine.Random.Range(0, 259200));
@@ -1114,6 +1125,7 @@ namespace Game.Context.DataCommunication
                 responseData.Add("Account", offline.account);
                 responseData.Add("Name", offline.nick);
                 responseData.Add("NearestHero", offline.heroList[0]._ActorData.RolePID);
+                responseData.Add("HeroLevl", offline.heroList[0]._Level);
             }
             else
                 responseMessage.Add("errorno", (int)HTTP_MSG_ERROR.MSG_ERROR_NOEXIST_PLAYER);
@@ -1327,7 +1339,8 @@ namespace Game.Context.DataCommunication
                     heroNum++;
             }
             responseData.Add("HeroNum", heroNum);
-            // The bag holds every equipment that MSG_GETEQUIPMENTINFO sends.
+            // The bag holds every equipment that MSG_GETEQUIPMENTINFO sends but the one the first
+            // hero wears.
             uint equipmentNum = 0;
             IEnumerator equipments = DataManager._Get.GetEquipEnumerator();
             while (null != equipments && equipments.MoveNext())
@@ -1335,7 +1348,7 @@ namespace Game.Context.DataCommunication
                 if (null != equipments.Current)
                     equipmentNum++;
             }
-            responseData.Add("EquipMentInBagNum", equipmentNum);
+            responseData.Add("EquipMentInBagNum", equipmentNum - 1);
 
             //testdata
             ArrayList teams = new ArrayList();
@@ -1493,12 +1506,21 @@ namespace Game.Context.DataCommunication
             Hashtable equipList = new Hashtable();
             IEnumerator enumerator = DataManager._Get.GetEquipEnumerator();
             // Equipment unique IDs are numbered from 1 in enumeration order. Null entries are
-            // skipped and do not use up a number.
+            // skipped and do not use up a number. Equipment 1 is worn by the first hero that
+            // MSG_GETHEROINFO sends (its unique ID is its RolePID).
             uint idCount = 1;
+            uint firstHeroUID = 0;
+            IEnumerator actors = DataManager._Get.GetActorEnumerator();
+            while (0 == firstHeroUID && null != actors && actors.MoveNext())
+            {
+                if (null != actors.Current && 0 != ((ActorData)actors.Current).visible)
+                    firstHeroUID = ((ActorData)actors.Current).RolePID;
+            }
             while (null != enumerator && enumerator.MoveNext())
             {
                 if (null == enumerator.Current) continue;
                 EquipData data = (EquipData)enumerator.Current;
+                AddColumnValue(equipList, "BUID", 1 == idCount ? firstHeroUID : 0);
                 AddColumnValue(equipList, "UniqueID", idCount++);
                 AddColumnValue(equipList, "EquipMentID", data.id);
                 // Each property is rolled within its status range.
@@ -1528,7 +1550,14 @@ namespace Game.Context.DataCommunication
 
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_DEALITEM_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
-            responseData.Add("ItermUID", HashParameters.Get(messageData, "itemUID", (uint)0));
+            uint itemUID = HashParameters.Get(messageData, "itemUID", (uint)0);
+            responseData.Add("ItermUID", itemUID);
+            // A hero (itemType 0) or an equipment (1) sells for the coins of its sell table row.
+            UserData userData = FriendManager._Get.userData;
+            string sellID = 0 == HashParameters.Get(messageData, "itemType", (byte)0) ?
+                userData._MyHeros.GetCharacter(itemUID)._ActorData.RoleSellID :
+                DataManager._Get.GetEquipData(userData._MyEquipments.GetEquipment(itemUID)._ID).sellPrizeId;
+            AddMoney(responseData, "CurSilver", MONEY_TYPE.MT_SLIVER, DataManager._Get.GetEquipSellData(sellID).prize);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_DEALITEM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
