@@ -1,5 +1,7 @@
 using Game.Context;
+using Game.Context.Chat;
 using Game.Context.Friend;
+using Game.Extension;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +20,7 @@ namespace Game.Tests
 		const string Level = "_InterfaceManager/LevelInterface(Clone)";
 		const string Summary = "_InterfaceManager/LevelSummaryInterface(Clone)";
 		const string Reward = Level + "/ResultWindow/Reward";
+		const string MessageBox = "_InterfaceManager/MessageInterface(Clone)/MessageBox";
 
 		readonly GameFixture game;
 
@@ -49,15 +52,26 @@ namespace Game.Tests
 			// Its level is what earlier cleared battles left.
 			Assert.Matches("^LV[0-9]+ Zhao Yun$", InterfaceManager.GetInterface<PrebattleInterface>().nameLabel.text);
 
-			// The defence one-shot item, then Start: the friend window, and enter without a friend.
+			// The defence one-shot item (200 gold), then Start: the friend window, and enter without
+			// a friend. With 3 gold (the chat's GM command) the server refuses; with 500 it takes 200.
+			TSingleton<ChatManager>._Get.SendChatMessage("@gm m m 2 3");
+			game.Wait(1f);
 			if (!CoreContext._Get.ContainsOneShotItem(ONE_SHOT_ITEM.DEFENSEBUFF))
 				game.Send(Prebattle + "/Normal/OneShot3", "OnClick");
 			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
 			game.Wait(1f);
 			Assert.True(game.IsShown(Prebattle + "/InviteFriendWindow"));
 			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(MessageBox)), "no refusal");
+			Assert.Equal("[ff0000]" + Localization.Localize("MSG_ERROR_MONEY_GOLD") + "[-]", InterfaceManager.GetInterface<MessageInterface>().messageBox.textLabel.text);
+			game.Send(MessageBox + "/OkButton", "OnClick");
+			Assert.Equal(keys, user.GetMoney(MONEY_TYPE.MT_RAIDSKEY));
+			TSingleton<ChatManager>._Get.SendChatMessage("@gm m m 2 500");
+			game.Wait(1f);
+			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Level)), "no battle screen");
 			Assert.Equal(keys - 1, user.GetMoney(MONEY_TYPE.MT_RAIDSKEY));
+			Assert.Equal(300u, user.GetMoney(MONEY_TYPE.MT_GOLD));
 			Assert.True(CoreContext._Get.ContainsOneShotItem(ONE_SHOT_ITEM.DEFENSEBUFF));
 			Assert.Equal("Dungeon01", Application.loadedLevelName);
 			Assert.NotNull(GameObject.Find("PLAYER_162_Zhao Yun"));

@@ -1,3 +1,4 @@
+using Game.Context.Chat;
 using Game.Context.Friend;
 using Game.Context.Mission;
 using Game.Data;
@@ -16,6 +17,9 @@ namespace Game.Tests
 		const string Lobby = GameFixture.Lobby;
 		const string Notice = "_InterfaceManager/NoticeInterface(Clone)";
 		const string Message = "_InterfaceManager/MessageInterface(Clone)/MessageBox";
+		const string Dungeon = "_InterfaceManager/LobbyDungeonInterface(Clone)";
+		const string Prebattle = "_InterfaceManager/PrebattleInterface(Clone)";
+		const string Level = "_InterfaceManager/LevelInterface(Clone)";
 
 		readonly GameFixture game;
 
@@ -76,32 +80,77 @@ namespace Game.Tests
 			EquipData equipment = DataManager._Get.GetEquipData(9);
 			Assert.Equal(equipment.spriteName, game.Find(Lobby + "/LoginRewards/Item1/Sprite1").GetComponent<UISprite>().spriteName);
 
-			// Yesterday was missed: a make-up sign costs 10 gold, and too little gold opens the
-			// shop's diamond tab instead.
+			// Yesterday was missed: a make-up sign costs 10 gold (the chat's GM command gives them)
+			// and pays the day's 5000 coins.
 			if (User._Records.IsSigned(1) == false)
 			{
-				uint gold = User.GetMoney(MONEY_TYPE.MT_GOLD);
+				TSingleton<ChatManager>._Get.SendChatMessage("@gm m m 2 10");
+				game.Wait(1f);
+				uint silver = User.GetMoney(MONEY_TYPE.MT_SLIVER);
 				Assert.True(game.IsShown(Lobby + "/SignInWindow/Day1/Resign"));
-				game.Send(Lobby + "/SignInWindow/Day1", "OnResign");
+				game.Send(Lobby + "/SignInWindow/Day1", "OnClick");
 				game.Send(Message + "/ConfirmButton", "OnClick");
 				game.Wait(1f);
-				if (gold >= 10)
-				{
-					Assert.True(game.IsShown(Lobby + "/SignInWindow/Day1/Complete"));
-					Assert.Equal(gold - 10, User.GetMoney(MONEY_TYPE.MT_GOLD));
-				}
-				else
-				{
-					Assert.True(InterfaceManager.IsInterfaceShown<ShopInterface>());
-					game.Send("_InterfaceManager/ShopInterface(Clone)", "OnReturnToLobby");
-					Assert.True(game.WaitFor(() => game.IsShown(Lobby)), "not back in the lobby");
-				}
+				Assert.True(game.IsShown(Lobby + "/SignInWindow/Day1/Complete"));
+				Assert.Equal(0u, User.GetMoney(MONEY_TYPE.MT_GOLD));
+				Assert.Equal(silver + 5000, User.GetMoney(MONEY_TYPE.MT_SLIVER));
 			}
 
 			if (game.IsShown(Lobby + "/SignInWindow"))
 				game.Send(Lobby + "/SignInWindow/Close", "OnClick");
 			game.Wait(0.5f);
 			Assert.False(game.IsShown(Lobby + "/SignInWindow"));
+			Assert.Empty(game.TakeErrors());
+		}
+
+		[Fact]
+		public void TheDailyRaidIsClaimedAfterADungeon()
+		{
+			game.TakeErrors();
+			game.ToLobby();
+			if (game.IsShown(Lobby + "/SignInWindow"))
+				game.Send(Lobby + "/SignInWindow/Close", "OnClick");
+			// Raid keys, and gold for a one-shot item left chosen (the chat's GM commands).
+			TSingleton<ChatManager>._Get.SendChatMessage("@gm m m 0 5");
+			TSingleton<ChatManager>._Get.SendChatMessage("@gm m m 2 1000");
+			game.Wait(1f);
+
+			// Into level 1-1 and out again by the pause menu.
+			game.Send(Lobby + "/GameModeMenu/DungeonButton", "OnClick");
+			game.Wait(1f);
+			game.Send(Dungeon + "/Tab1", "OnClick");
+			game.Wait(1f);
+			game.Send(Dungeon + "/ScrollView/Grid/00", "OnSelectItem");
+			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)), "no prebattle page");
+			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
+			game.Wait(1f);
+			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Level)), "no battle");
+			game.Send(Level + "/Pause", "OnClick");
+			game.Send(Level + "/PauseWindow/Exit", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Dungeon)), "no dungeon list");
+			game.Send(Dungeon + "/Back", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Lobby)), "no lobby");
+
+			// The daily tab: the raid done, its 2000 coins claimed.
+			game.Send(Lobby + "/MySelfMenu/MissionButton", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Lobby + "/MissionWindow")), "no mission window");
+			game.Send(Lobby + "/MissionWindow/Tab2", "OnClick");
+			string row = Lobby + "/MissionWindow/ScrollView/Grid/MissionGridItem(Clone)";
+			Assert.True(game.WaitFor(() => game.IsShown(row)), "no daily mission");
+			MissionGridItem item = game.Find(row).GetComponent<MissionGridItem>();
+			Assert.Equal("Daily Raid", item.missionNameLabel.text);
+			Assert.True(item.completeObject.activeSelf);
+			uint silver = User.GetMoney(MONEY_TYPE.MT_SLIVER);
+			game.Send(row, "OnSelectItem");
+			Assert.True(game.WaitFor(() => InterfaceManager.IsInterfaceShown<RewardInterface>()), "no reward page");
+			game.Wait(0.5f);
+			Assert.Equal(silver + 2000, User.GetMoney(MONEY_TYPE.MT_SLIVER));
+
+			game.Send("_InterfaceManager/RewardInterface(Clone)/RewardMoneyWindow/Ok", "OnClick");
+			game.Send(Lobby + "/MissionWindow/Close", "OnClick");
+			game.Wait(0.5f);
+			Assert.False(game.IsShown(Lobby + "/MissionWindow"));
 			Assert.Empty(game.TakeErrors());
 		}
 

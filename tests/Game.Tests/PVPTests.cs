@@ -62,6 +62,7 @@ namespace Game.Tests
 			Assert.True(user._MyTeams._BattleTeam.IsFull());
 			int matches = user.GetSpecialEvent(SPECIAL_EVENT.PVPNEW)._EventCount;
 			int streak = user._Records._PNCWNum;
+			uint score = user.GetMoney(MONEY_TYPE.MT_NEW);
 
 			// The newcomer mode, its rank list, the prebattle page with the team's bonuses, then in.
 			game.Send(GameFixture.Lobby, "OnPVP");
@@ -82,12 +83,14 @@ namespace Game.Tests
 			Assert.True(FriendManager._Get.enemyData._MyTeams._BattleTeam.IsFull());
 			Assert.True(game.WaitFor(() => game.IsShown(Summary), 120f), "no summary");
 
-			// The result: won when the opponent's three fell, lost when ours did; the score and the win streak.
+			// The result: won when the opponent's three fell, lost when ours did; the score (a win
+			// scores 10 in the newcomer arena) and the win streak.
 			LevelSummaryInterface summary = InterfaceManager.GetInterface<LevelSummaryInterface>();
 			bool won = LEVEL_END_REASON.LEVEL_CLEAR == (LEVEL_END_REASON)InterfaceManager.RequestVariable<LevelSummaryInterface>("endReason");
 			Assert.Empty(won ? LevelManager._Controller.GetEnemys() : LevelManager._Controller.GetPlayers());
 			Assert.True(summary.PVPObj.activeSelf);
 			Assert.Equal(won ? "shengli" : "shibai", summary.prizeSprite.spriteName);
+			Assert.Equal(score + (won ? 10u : 0u), user.GetMoney(MONEY_TYPE.MT_NEW));
 			Assert.Equal(user.GetMoney(MONEY_TYPE.MT_NEW).ToString(), summary.totalScore.text);
 			Assert.Equal((won ? streak + 1 : 0).ToString(), summary.winCombo.text);
 

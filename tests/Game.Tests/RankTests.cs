@@ -23,6 +23,7 @@ namespace Game.Tests
 		const string Prebattle = "_InterfaceManager/PrebattleInterface(Clone)";
 		const string Level = "_InterfaceManager/LevelInterface(Clone)";
 		const string Chat = "_InterfaceManager/ChatInterface(Clone)";
+		const string Shop = "_InterfaceManager/ShopInterface(Clone)";
 
 		readonly GameFixture game;
 
@@ -105,6 +106,48 @@ namespace Game.Tests
 			Assert.Equal(user.roleName, Text(game, Dungeons + "/DungeonRankWindow/MyRank/DungeonRankGridItem(Clone)/Name"));
 			game.Send(Dungeons + "/DungeonRankWindow", "OnClose");
 			game.Send(Dungeons, "OnReturnToLobby");
+			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
+			Assert.Empty(game.TakeErrors());
+		}
+
+		[Fact]
+		public void TheEndlessRewardIsClaimedOnceAndItsHonorBuysGoods()
+		{
+			game.ToLobby();
+			game.TakeErrors();
+			UserData user = FriendManager._Get.userData;
+			uint silver = user.GetMoney(MONEY_TYPE.MT_SLIVER), gold = user.GetMoney(MONEY_TYPE.MT_GOLD), honor = user.GetMoney(MONEY_TYPE.MT_HONOR);
+
+			// The offline role played the endless mode once yesterday: its reward for the 100th
+			// place (20 diamonds, 300 honor) and the day joined (5000 coins).
+			game.Send(GameFixture.Lobby + "/GameModeMenu/PVPButton", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Selection) && Text(game, Selection + "/Survivior/Score") != ""));
+			game.Send(Selection + "/Survivior", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(PrePVP + "/ReceiveReward")), "no reward to claim");
+			// The page takes no input while its rank requests are answered.
+			game.Wait(1f);
+			game.Send(PrePVP + "/ReceiveReward", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(PrePVP + "/RankRewardWindow")), "no reward window");
+			Assert.Equal("100", Text(game, PrePVP + "/RankRewardWindow/MyRank"));
+			Assert.Equal("x20", Text(game, PrePVP + "/RankRewardWindow/MyRankRewardCount"));
+			Assert.Equal("x5000", Text(game, PrePVP + "/RankRewardWindow/MyJoinRewardCount"));
+			Assert.Equal(silver + 5000, user.GetMoney(MONEY_TYPE.MT_SLIVER));
+			Assert.Equal(gold + 20, user.GetMoney(MONEY_TYPE.MT_GOLD));
+			Assert.Equal(honor + 300, user.GetMoney(MONEY_TYPE.MT_HONOR));
+			game.Send(PrePVP + "/RankRewardWindow/Close", "OnClick");
+			// Claimed once: the claim stays away past its 5-second check.
+			game.Wait(6f);
+			Assert.False(game.IsShown(PrePVP + "/ReceiveReward"));
+
+			// The honor buys a senior level card in the shop's honor tab.
+			uint cards = user.GetMoney(MONEY_TYPE.MT_SENIOR_CARD);
+			game.Send(PrePVP + "/MedalOfHonor", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Shop + "/ScrollView/Grid/ShopItemGridItem(Clone)/Buy")), "no honor goods");
+			game.Send(Shop + "/ScrollView/Grid/ShopItemGridItem(Clone)/Buy", "OnClick");
+			game.Send("_InterfaceManager/MessageInterface(Clone)/MessageBox/ConfirmButton", "OnClick");
+			Assert.True(game.WaitFor(() => user.GetMoney(MONEY_TYPE.MT_SENIOR_CARD) == cards + 1), "no card");
+			Assert.Equal(honor + 200, user.GetMoney(MONEY_TYPE.MT_HONOR));
+			game.Send(Shop + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			Assert.Empty(game.TakeErrors());
 		}

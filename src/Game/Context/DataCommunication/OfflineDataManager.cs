@@ -27,6 +27,7 @@ namespace Game.Context.DataCommunication
         private int enhanceCount;
         private int composeCount;
         private int dungeonClearCount;
+        private int dungeonEnterCount;
         private int endlessCount;
         private int bossCount;
         private int summonCount;
@@ -81,11 +82,23 @@ namespace Game.Context.DataCommunication
         private uint[] bountyTaskResetTimes = new uint[3];
         private uint[] bountyTaskNextIDs = new uint[3];
         /// <summary>
-        /// The server clock at login. The offline role was made at time 0, its first day; this is
-        /// the start of its second day, so its day-1 login reward and a make-up sign are due.
+        /// The challenges joined (by RANK_TYPE) on joinDay and on the day before it, and when each
+        /// ranking's reward can next be claimed. testdata: the role joined each once on its first day.
         /// </summary>
-        private uint serverTime = 24 * 3600;
-        private uint newRoleDate = 0;
+        private byte[] jionRNum = new byte[] { 1, 1, 1, 1 };
+        private byte[] lastJionRNum = new byte[(int)RANK_TYPE.MAX];
+        private uint[] getRPTime = new uint[(int)RANK_TYPE.MAX];
+        private uint joinDay;
+        /// <summary>
+        /// The one-shot item drawn for each SPECIAL_EVENT's next battle.
+        /// </summary>
+        private uint[] randomOneShotItems = new uint[(int)SPECIAL_EVENT.MAX];
+        /// <summary>
+        /// The server clock is the machine's (seconds since 1970). The offline role was made a day
+        /// before this object, so at the first login its day-1 login reward and a make-up sign are due.
+        /// </summary>
+        private uint serverTime { get { return (uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds; } }
+        private uint newRoleDate = (uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds - 24 * 3600;
         /// <summary>
         /// Sign-in records: bit n is day n + 1 since the role was made, as UserRecords reads them.
         /// </summary>
@@ -148,6 +161,8 @@ namespace Game.Context.DataCommunication
             RegisterMsgHandler((int)eMSG.MSG_GETTASKKNIFE_REQ, HandleMsgGetTaskKnife);
             RegisterMsgHandler((int)eMSG.MSG_ENTERCHALLENGE_REQ, HandleMsgEnterChallenge);
             RegisterMsgHandler((int)eMSG.MSG_CHALLENGEOVER_REQ, HandleMsgEndChallenge);
+            RegisterMsgHandler((int)eMSG.MSG_GETRANKREWARD_REQ, HandleMsgGetRankReward);
+            RegisterMsgHandler((int)eMSG.MSG_GETNOTIFY_REQ, HandleMsgGetNotify);
 
             InitGMHandlers();
             InitChat();
@@ -276,12 +291,21 @@ namespace Game.Context.DataCommunication
             ((ArrayList)taskList["State"]).Add((byte)state);
         }
 
+        /// <summary>
+        /// Every mission of the table: the state last sent, else incomplete (the client takes an
+        /// unlisted mission as received).
+        /// </summary>
         private void FillTaskList(Hashtable messageData)
         {
-            GetTaskList(messageData);
-            List<int> missionIds = new List<int>(missionStates.Keys);
-            for (int i = 0; i < missionIds.Count; ++i)
-                AddMissionState(messageData, missionIds[i], missionStates[missionIds[i]]);
+            Hashtable taskList = GetTaskList(messageData);
+            IEnumerator enumerator = DataManager._Get.GetMissionDataEnumerator();
+            while (null != enumerator && enumerator.MoveNext())
+            {
+                MissionData data = (MissionData)enumerator.Current;
+                MISSION_STATE state;
+                ((ArrayList)taskList["TaskID"]).Add(data.ID);
+                ((ArrayList)taskList["State"]).Add(missionStates.TryGetValue(data.ID, out state) ? (byte)state : (byte)MISSION_STATUS.INCOMPLETE);
+            }
         }
         #region Handle messages
 
@@ -324,7 +348,11 @@ namespace Game.Context.DataCommunication
             if (null != handler)
                 GeneralUtils.Invoke(handler, request, responseHandler, false);
             else
+            {
+                // Every request the client reads a reply of has its handler; no other gets here.
+                UnityEngine.Debug.LogError("No offline handler for message " + msgId);
                 GeneralUtils.Invoke(responseHandler, msgId, MiniJSON.jsonEncode(CreateResponseMessage(msgId)), string.Empty, true);
+            }
         }
 
         private void HandleMsgEnhance(Hashtable request, Action<int, string, string> responseHandler)
@@ -470,10 +498,152 @@ namespace Game.Context.DataCommunication
             messageData.Add("RecordList", infos);
         }
 
+        /// <summary>
+        /// A draw for 1000 silver (the price RandomOneShotItem shows) of one of the advanced items
+        /// for the mode's event ("param"); it goes into that mode's next battle without its price.
+        /// </summary>
         private void HandleMsgRandomOneShotItem(Hashtable request, Action<int, string, string> responseHandler)
         {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_RANDOMONESHOTITEM_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            int eventType = HashParameters.Get(messageData, "param", (byte)0);
+            GeneralUtils.Assert(0 <= eventType && eventType < randomOneShotItems.Length);
+            uint silver = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_SLIVER);
+            if (silver < 1000)
+            {
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MONEY_SILVER, responseHandler);
+                return;
+            }
+            List<uint> items = new List<uint>();
+            for (int bit = 0; bit < 32; ++bit)
+            {
+                if (0 != (BattleOneShotItem._Advanced_All & (1u << bit)))
+                    items.Add(1u << bit);
+            }
+            randomOneShotItems[eventType] = items[UnityEngine.Random.Range(0, items.Count)];
+            responseData.Add("BuffType", randomOneShotItems[eventType]);
+            responseData.Add("CurSilver", silver - 1000);
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_RANDOMONESHOTITEM_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// The one-shot items taken into a battle (the request's "param" bits) cost their price in
+        /// gold, except the item drawn for the mode's event and, for an extreme VIP, the auto cast.
+        /// False, with the error sent, when the gold is short; else the new gold is in the reply.
+        /// </summary>
+        private bool ChargeOneShotItems(Hashtable messageData, SPECIAL_EVENT eventType, Hashtable responseMessage, Action<int, string, string> responseHandler)
+        {
+            UserData userData = FriendManager._Get.userData;
+            uint items = HashParameters.Get(messageData, "param", (uint)0);
+            uint cost = 0;
+            for (int bit = 0; bit < 32; ++bit)
+            {
+                uint item = 1u << bit;
+                if (0 == (items & item) || item == randomOneShotItems[(int)eventType] || (ONE_SHOT_ITEM.AUTOCAST == (ONE_SHOT_ITEM)item && userData.IsExtremeVIP()))
+                    continue;
+                cost += (uint)DataManager._Get.GetOneShotItemData(item).prize;
+            }
+            uint gold = userData.GetMoney(MONEY_TYPE.MT_GOLD);
+            if (gold < cost)
+            {
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_MONEY_GOLD, responseHandler);
+                return false;
+            }
+            if (0 < cost)
+                HashParameters.Get(responseMessage, "data", (Hashtable)null).Add("CurGold", gold - cost);
+            randomOneShotItems[(int)eventType] = 0;
+            return true;
+        }
+
+        /// <summary>
+        /// Entering a challenge (challengeType 0 to 3, in RANK_TYPE order) pays its one-shot items
+        /// and counts a join of the day; false, with the error sent, when the gold is short.
+        /// </summary>
+        private bool JoinChallenge(Hashtable request, Hashtable responseMessage, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            int challengeType = HashParameters.Get(messageData, "challengeType", (byte)0);
+            if (!ChargeOneShotItems(messageData, (SPECIAL_EVENT)(challengeType + 1), responseMessage, responseHandler))
+                return false;
+            UpdateJoinDay();
+            ++jionRNum[challengeType];
+            return true;
+        }
+
+        /// <summary>
+        /// On a new day the joins counted become the last day's, the ones the ranking rewards are
+        /// for (none if no day was played in between).
+        /// </summary>
+        private void UpdateJoinDay()
+        {
+            uint today = serverTime.GetDay();
+            if (0 == joinDay)
+                joinDay = newRoleDate.GetDay();
+            if (today == joinDay)
+                return;
+            lastJionRNum = today == joinDay + 1 ? jionRNum : new byte[(int)RANK_TYPE.MAX];
+            jionRNum = new byte[(int)RANK_TYPE.MAX];
+            joinDay = today;
+        }
+
+        /// <summary>
+        /// The reward of a ranking (rankType) for the last day's joins, once a day: the prizes of
+        /// the table whose bounds (condition2 to condition3, 0 for no end) hold the player's rank
+        /// (RANK prizes) or joins (JOIN prizes). Their coins, diamonds and honor go out as the new
+        /// totals, their ids as RPID and JPID, with the rank, the joins and the next claim time.
+        /// </summary>
+        private void HandleMsgGetRankReward(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
+            GeneralUtils.Assert(null != messageData);
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETRANKREWARD_RES);
+            Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            int rankType = HashParameters.Get(messageData, "rankType", (byte)0);
+            GeneralUtils.Assert(0 <= rankType && rankType < (int)RANK_TYPE.MAX);
+            UpdateJoinDay();
+            if (0 == lastJionRNum[rankType] || serverTime < getRPTime[rankType])
+            {
+                SendError(responseMessage, HTTP_MSG_ERROR.MSG_ERROR_HAVEGETPRIZE, responseHandler);
+                return;
+            }
+
+            // The player's place as FillMyRankPos tells it.
+            uint rank = (int)ENDLESS_RENAME.ER_SINGLEWHOLE == rankType ? myRank : (uint)UnityEngine.Random.Range(999, 10000);
+            for (int prizeType = 0; prizeType < (int)PRIZE_TYPE.MAX; ++prizeType)
+            {
+                uint value = (int)PRIZE_TYPE.RANK == prizeType ? rank : lastJionRNum[rankType];
+                ArrayList prizeIDs = new ArrayList();
+                PrizeData[] prizes = DataManager._Get.GetPrizeDataFromCategory((PRIZE_TYPE)prizeType, (PRIZE_RANK_TYPE)rankType);
+                for (int i = 0; null != prizes && i < prizes.Length; ++i)
+                {
+                    if (value < prizes[i].condition2 || (0 != prizes[i].condition3 && value > prizes[i].condition3))
+                        continue;
+                    prizeIDs.Add(prizes[i].id);
+                    AddPrize(responseData, (PRIZE_REWARD)prizes[i].bootyType1, prizes[i].bootyNum1[0]);
+                    AddPrize(responseData, (PRIZE_REWARD)prizes[i].bootyType2, prizes[i].bootyNum2[0]);
+                }
+                responseData.Add((int)PRIZE_TYPE.RANK == prizeType ? "RPID" : "JPID", prizeIDs);
+            }
+            getRPTime[rankType] = GetNextDayTime(serverTime);
+            responseData.Add("MyPostion", rank);
+            responseData.Add("LastJionRNum", lastJionRNum[rankType]);
+            responseData.Add("GetRPTime", getRPTime[rankType]);
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETRANKREWARD_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// A prize's coins, diamonds or honor; its heroes and equipment are not read from the reply.
+        /// </summary>
+        private void AddPrize(Hashtable responseData, PRIZE_REWARD type, int count)
+        {
+            switch (type)
+            {
+                case PRIZE_REWARD.COIN: AddMoney(responseData, "CurSilver", MONEY_TYPE.MT_SLIVER, count); break;
+                case PRIZE_REWARD.DIAMOND: AddMoney(responseData, "CurGold", MONEY_TYPE.MT_GOLD, count); break;
+                case PRIZE_REWARD.HONOR: AddMoney(responseData, "CurHonor", MONEY_TYPE.MT_HONOR, count); break;
+            }
         }
 
         private void HandleMsgEnterBattle(Hashtable request, Action<int, string, string> responseHandler)
@@ -484,14 +654,17 @@ namespace Game.Context.DataCommunication
 
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ENTERSCENE_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            if (!ChargeOneShotItems(messageData, SPECIAL_EVENT.RAIDSKEY, responseMessage, responseHandler))
+                return;
             responseData.Add("SceneID", stageId);
             // get current raidskey
             uint raidsKeyCurrent = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_RAIDSKEY);
             // The unsigned decrement wraps to uint.MaxValue when the key count is already 0.
             raidsKeyCurrent--;
             responseData.Add("CurRaidsKey", raidsKeyCurrent);
-            // The one-shot items the player took go back as the battle's items.
+            // The one-shot items the player took, paid above, go back as the battle's items.
             responseData.Add("Param", HashParameters.Get(messageData, "param", (uint)0));
+            CompleteMissions(MISSION_CONDITION.ENTER_DUNGEON, ++dungeonEnterCount, responseData);
 
             uint roleId = HashParameters.Get(messageData, "roleID", (uint)0);
             OfflinePlayerData playerData = null;
@@ -641,11 +814,13 @@ namespace Game.Context.DataCommunication
         }
 
         /// <summary>
-        /// The client counts the attempt itself; the reply only lets it enter.
+        /// The client counts the attempt itself; the reply lets it enter, its one-shot items paid.
         /// </summary>
         private void HandleMsgEnterEndless(Hashtable request, Action<int, string, string> responseHandler)
         {
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ENTERCHALLENGE_RES);
+            if (!JoinChallenge(request, responseMessage, responseHandler))
+                return;
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENTERCHALLENGE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
@@ -681,6 +856,8 @@ namespace Game.Context.DataCommunication
         {
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ENTERCHALLENGE_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            if (!JoinChallenge(request, responseMessage, responseHandler))
+                return;
             responseData.Add("BossHP", (ushort)0);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENTERCHALLENGE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
@@ -690,25 +867,28 @@ namespace Game.Context.DataCommunication
         {
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ENTERCHALLENGE_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
+            if (!JoinChallenge(request, responseMessage, responseHandler))
+                return;
             FillPVPTarget(responseData);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENTERCHALLENGE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
         /// <summary>
-        /// The score of the match's mode (challengeType 2 newcomer, 3 master) grows by the points
-        /// the client reports.
+        /// The score of the match's mode (challengeType 2 newcomer, 3 master): a win ("bWing")
+        /// scores 10 points in the newcomer arena and 20 in the master's, a loss none.
         /// </summary>
         private void HandleMsgEndPVP(Hashtable request, Action<int, string, string> responseHandler)
         {
             Hashtable messageData = HashParameters.Get(request, "data", (Hashtable)null);
             GeneralUtils.Assert(null != messageData);
             bool newPlayer = 2 == HashParameters.Get(messageData, "challengeType", (byte)0);
+            bool win = HashParameters.Get(messageData, "bWing", false);
 
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_CHALLENGEOVER_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
             AddMoney(responseData, newPlayer ? "CurMoney_New" : "CurMoney_Master", newPlayer ? MONEY_TYPE.MT_NEW : MONEY_TYPE.MT_MASTERS,
-                HashParameters.Get(messageData, "gainPoint", (int)0));
+                win ? (newPlayer ? 10 : 20) : 0);
             CompleteMissions(newPlayer ? MISSION_CONDITION.END_PVP_NEW : MISSION_CONDITION.END_PVP_MASTER, ++pvpCount, responseData);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_CHALLENGEOVER_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
@@ -1187,6 +1367,8 @@ namespace Game.Context.DataCommunication
             responseData.Add("DesPlayer", HashParameters.Get(messageData, "desplayer", string.Empty));
             responseData.Add("LastGiveTime", FriendManager._Get.userData._ClientTime);
             this.giveFriendPoint += 10;
+            // FRIEND_POINT missions count the gives.
+            CompleteMissions(MISSION_CONDITION.FRIEND_POINT, giveFriendPoint / 10, responseData);
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GIVEFRIENDSHIP_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
@@ -1380,7 +1562,8 @@ namespace Game.Context.DataCommunication
             records.Add("Fastest", timeOfLost);
             // The sign-in month starts with the role. The first login of a day signs that day.
             uint today = serverTime.GetDay() - newRoleDate.GetDay();
-            records.Add("FirstLogin", 0 == (signData & (1U << (int)today)));
+            bool firstLogin = 0 == (signData & (1U << (int)today));
+            records.Add("FirstLogin", firstLogin);
             signData |= 1U << (int)today;
             records.Add("RewardListID", 1);
             records.Add("NewRoleDate", newRoleDate);
@@ -1396,6 +1579,11 @@ namespace Game.Context.DataCommunication
             records.Add("RewardTaskLevel", new ArrayList(bountyTaskQualities));
             records.Add("RewardTaskLevelID", new ArrayList(bountyTaskStages));
             records.Add("RewardTaskTimes", new ArrayList(bountyTaskTimes));
+            // The challenges joined and when their ranking rewards can be claimed (PrePVPInterface).
+            UpdateJoinDay();
+            records.Add("JionRNum", new ArrayList(jionRNum));
+            records.Add("LastJionRNum", new ArrayList(lastJionRNum));
+            records.Add("GetRPTime", new ArrayList(getRPTime));
             FillChargeConsume(records);
             responseData.Add("RoleRecord", records);
             responseData.Add("ActIDList", GetOpenedActivities());
@@ -1409,9 +1597,14 @@ namespace Game.Context.DataCommunication
             responseData.Add("chat", chat);
 
             ArrayList money = new ArrayList();
-            // Sends 13 money entries, each set to 3.
+            // Sends 13 money entries, each set to 3, and the signed day's reward on its first login.
             for (int i = 0; i < 13; ++i)
                 money.Add(3);
+            int count;
+            string key;
+            MONEY_TYPE signReward = GetSignReward((int)today, out count, out key);
+            if (firstLogin && MONEY_TYPE.MT_MAX != signReward)
+                money[(int)signReward] = 3 + count;
             responseData.Add("Money", money);
             FillLoginFriends(responseData);
             FillInviteList(responseData);
@@ -1686,8 +1879,9 @@ namespace Game.Context.DataCommunication
         #region Sign-in and login rewards
 
         /// <summary>
-        /// A make-up sign of a past unsigned day (signDay counts from 0). It costs 10 times the
-        /// triangular number of the make-up count in gold, the price SignInItem shows.
+        /// A make-up sign of a past unsigned day (signDay counts from 0), paid with that day's
+        /// reward. It costs 10 times the triangular number of the make-up count in gold, the price
+        /// SignInItem shows.
         /// </summary>
         private void HandleMsgResign(Hashtable request, Action<int, string, string> responseHandler)
         {
@@ -1715,8 +1909,35 @@ namespace Game.Context.DataCommunication
                 responseData.Add("SignData", signData);
                 responseData.Add("ReSignTimes", reSignTimes);
                 responseData.Add("CurGold", gold - cost);
+                int count;
+                string key;
+                MONEY_TYPE reward = GetSignReward(signDay, out count, out key);
+                if (MONEY_TYPE.MT_MAX != reward)
+                    AddMoney(responseData, key, reward, count);
             }
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_SIGNIN_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// The money of a sign-in day's reward (day counts from 0, in the calendar RewardListID 1)
+        /// and its reply key; MT_MAX for a hero or an equipment, which no sign-in reply carries.
+        /// </summary>
+        private MONEY_TYPE GetSignReward(int day, out int count, out string key)
+        {
+            LandRewardData data = DataManager._Get.GetLandRewardData(1);
+            count = (int)data.rewardParam[day];
+            key = null;
+            switch (data.rewardType[day])
+            {
+                case LAND_REWARD_TYPE.COIN: key = "CurSilver"; return MONEY_TYPE.MT_SLIVER;
+                case LAND_REWARD_TYPE.DIAMOND: key = "CurGold"; return MONEY_TYPE.MT_GOLD;
+                case LAND_REWARD_TYPE.RAIDKEY: key = "CurRaidKey"; return MONEY_TYPE.MT_RAIDSKEY;
+                case LAND_REWARD_TYPE.LOWLVCARD: key = "CurLevelCard1"; return MONEY_TYPE.MT_JUNIOR_CARD;
+                case LAND_REWARD_TYPE.MEDIUMLVCARD: key = "CurLevelCard2"; return MONEY_TYPE.MT_MEDIUM_CARD;
+                case LAND_REWARD_TYPE.HIGHLVCARD: key = "CurLevelCard3"; return MONEY_TYPE.MT_SENIOR_CARD;
+                case LAND_REWARD_TYPE.FRIENDPOINT: key = "CurFriend"; return MONEY_TYPE.MT_FRIEND;
+            }
+            return MONEY_TYPE.MT_MAX;
         }
 
         /// <summary>
@@ -1929,6 +2150,16 @@ namespace Game.Context.DataCommunication
             }
             usedCDKeys.Add(key);
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETNEWPLAYERPRESENT_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
+        }
+
+        /// <summary>
+        /// The offline server has no notices to send.
+        /// </summary>
+        private void HandleMsgGetNotify(Hashtable request, Action<int, string, string> responseHandler)
+        {
+            Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_GETNOTIFY_RES);
+            HashParameters.Get(responseMessage, "data", (Hashtable)null).Add("NotifyList", new ArrayList());
+            GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_GETNOTIFY_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
 
         /// <summary>
