@@ -419,6 +419,7 @@ public class GameLayerInterface : Interface
 				InterfaceManager.DispatchEvent("Activate.Content", HashParameters.Build(
 					"title", Localization.Localize("UI_FUNCTIONUNLOCK_TITLE"),
 					"content", Localization.Localize("UI_FUNCTIONUNLOCK_CONTENT" + (i + 1)),
+					"atlas", "CommonAtlas",
 					"onComplete", onComplete));
 				return;
 			}
@@ -473,6 +474,16 @@ public class GameLayerInterface : Interface
 	protected void OnPVP()
 	{
 		InterfaceManager.ToggleInterface<PVPSelectionInterface>(true);
+	}
+
+	protected void OnMail()
+	{
+		InterfaceManager.ToggleInterface<MailInterface>(true);
+	}
+
+	protected void OnSystemConfig()
+	{
+		InterfaceManager.ToggleInterface<SystemConfigInterface>(true);
 	}
 
 	/// <summary>

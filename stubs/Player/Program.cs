@@ -87,6 +87,13 @@ public static class Program
 			string[] parts = rest.Split(new char[] { ' ' }, 2);
 			GameObject field = FindShown(parts[0]);
 			UIInput input = field.GetComponent<UIInput>();
+			// A popup list takes the text as the item picked from its opened list.
+			if (null == input)
+			{
+				field.GetComponent<UIPopupList>().value = parts.Length > 1 ? parts[1] : "";
+				PlayerLoop.Step(FrameTime);
+				break;
+			}
 			input.value = parts.Length > 1 ? parts[1] : "";
 			input.Submit();
 			PlayerLoop.Step(FrameTime);
