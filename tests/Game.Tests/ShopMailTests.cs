@@ -7,8 +7,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The shop, opened by the lobby's OnShop, bought from through the offline server. (The mail page
-	/// has no opener in the code, so it has no test here.)
+	/// The shop, opened by the lobby's OnShop, bought from through the offline server. (Mail comes
+	/// from the game server only: OnlineTests.)
 	/// </summary>
 	[Collection("Game")]
 	public class ShopMailTests
