@@ -13,6 +13,14 @@ public class Heros : System.Collections.Generic.Dictionary<uint,Game.Context.Ite
     /// </summary>
     private int[] requestedHeroPage= new int[]{ -1,-1};
     public Heros() {}
+    /// <summary>
+    /// A cleared list (a new login) is requested again from its first page.
+    /// </summary>
+    public new void Clear() {
+        base.Clear();
+        requestHeroOver = false;
+        requestedHeroPage = new int[] { -1, -1 };
+    }
     public void ReadBaseInfo(System.Collections.Hashtable baseInfo) {
         _Count = HashParameters.Get<uint>(baseInfo, "HeroNum", _Count);
     }

@@ -571,8 +571,9 @@ public class UIGridEx : UIGrid
 	 */
 	private void OnScroll(object relative)
 	{
-		// A fixed page (NORMAL) keeps every item it made; only a scrolling grid recycles them.
-		if (_GridType == GRID_TYPE.NORMAL)
+		// A fixed page (NORMAL) keeps every item it made; only a scrolling grid recycles them, and
+		// an empty one has none to show.
+		if (_GridType == GRID_TYPE.NORMAL || 0 == _TotalItemCount)
 		{
 			return;
 		}

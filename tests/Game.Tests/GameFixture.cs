@@ -123,11 +123,17 @@ namespace Game.Tests
 			Program.Execute("type " + path + " " + text);
 		}
 
-		/// <summary>The login window: after the logos and the patch, or back from the lobby.</summary>
+		/// <summary>The login window: after the logos and the patch, or back from the lobby by the settings' logout.</summary>
 		public void ToLogin()
 		{
 			if (IsShown(Lobby))
-				Send(Lobby, "OnReturnToTitle");
+			{
+				Send(Lobby + "/MySelfMenu/ConfigButton", "OnClick");
+				Assert.True(WaitFor(() => IsShown("_InterfaceManager/SystemConfigInterface(Clone)")), "no settings");
+				Send("_InterfaceManager/SystemConfigInterface(Clone)/Logout", "OnClick");
+				// The title starts over from its logos.
+				Wait(1f);
+			}
 			Assert.True(WaitFor(() => IsShown(Title + "/LoginWindow/AccountWindow")), "no login window");
 		}
 

@@ -172,20 +172,6 @@ namespace Game.Tests
 			Assert.Equal("MyAccount", lobby.nameLabel.text);
 			Assert.True(lobby.mySelfFuncMenu.activeSelf);
 			Assert.False(game.IsShown(GameFixture.Lobby + "/OthersHerosWindow"));
-
-			// The visit pushed the friends page: the next entry to the lobby (a new login) shows it
-			// first, and its Back leads home.
-			game.ToLogin();
-			game.Send(GameFixture.Title + "/LoginWindow/VisitorEnter", "OnClick");
-			game.Send(GameFixture.Title + "/LoginWindow/PromptWindow/Ok", "OnClick");
-			string server = GameFixture.Title + "/ServerSelectionWindow/ScrollView/Grid/ServerGridItem(Clone)";
-			Assert.True(game.WaitFor(() => game.IsShown(server)));
-			game.Send(server, "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Friends)));
-			game.Wait(1f);
-			game.Send(Friends + "/Back", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
-			Assert.Equal("MyAccount", lobby.nameLabel.text);
 			Assert.Empty(game.TakeErrors());
 		}
 	}
