@@ -42,10 +42,13 @@ public static class Program
 		return 0;
 	}
 
-	// The start scene: one object with AppManager (its serialized settings filled for this machine) and Launch.
+	// The start scene: the app's activity, one object with AppManager (its serialized settings filled for this machine) and Launch.
 	// ARGS may set the mode and the platform: "mode=DEBUG_INTERNAL", "platform=FGwan".
 	public static void Start(params string[] args)
 	{
+		// The device starts the app's activity, the FGwan SDK plugin's (stubs/FGwanPlugin).
+		com.unity3d.player.UnityPlayer.currentActivity = new FGwanActivity();
+
 		GameObject scene = new GameObject("Launch");
 		scene.SetActive(false);
 
