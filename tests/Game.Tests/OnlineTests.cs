@@ -5,8 +5,12 @@ using System.IO;
 using System.Net.Http;
 using System.Text;
 using Game.Context;
+using Game.Context.DataCommunication;
+using Game.Context.Friend;
 using Game.Context.Mail;
 using Game.Data;
+using Game.Extension.Utils;
+using Game.Net.HTTP;
 using UnityEngine;
 using Xunit;
 
@@ -150,6 +154,69 @@ namespace Game.Tests
 			Assert.Equal((silver + 500).ToString(), money.silverLabel.text);
 			Assert.Empty(game.TakeErrors());
 			Logout();
+			Assert.DoesNotContain("Exception: ", serverLog.ToString());
+		}
+
+		[Fact]
+		public void TheFGwanPluginSignsInToTheGameLoginAndAPaymentAnswersUnpaid()
+		{
+			const string Shop = "_InterfaceManager/ShopInterface(Clone)";
+			game.ToLogin();
+			game.TakeErrors();
+			// The FGwan platform's SDK, as PlatformManager creates it for that setting (the game runs on
+			// the INTERNAL one); the login window, shown again by the server list's Back, signs in through
+			// the plugin.
+			PlatformManager._Get.Init(PLATFORM_PROVIDER.FGwan);
+			try
+			{
+				game.Send(GameFixture.Title + "/LoginWindow/VisitorEnter", "OnClick");
+				game.Send(GameFixture.Title + "/LoginWindow/PromptWindow/Ok", "OnClick");
+				Assert.True(game.WaitFor(() => game.IsShown(Row)), "no server list");
+				game.Send(GameFixture.Title + "/ServerSelectionWindow/Back", "OnClick");
+				UserData user = FriendManager._Get.userData;
+				Assert.True(game.WaitFor(() => PLATFORM_PROVIDER.FGwan == user._PlatformUserData._Platform && game.IsShown(Row)), "no FGwan sign-in");
+				Assert.NotEmpty(user.appId);
+
+				// The plugin's account has a role that played its tutorial through: the game login
+				// (plat 1, that account) reaches its lobby.
+				string account = user._PlatformUserData._UserId;
+				Post(account, 11, "name", "Payer");
+				Post(account, 42, "guid", (int)TUTORIAL_ID.MASTER);
+				game.Send(Row, "OnSelectServer");
+				Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
+				Assert.Equal("Payer", InterfaceManager.GetInterface<LobbyInterface>().nameLabel.text);
+
+				// 60 diamonds for real money: unpaid, so no refresh of the payment is asked of the server.
+				game.Send(GameFixture.Lobby + "/MySelfMenu/ShopButton", "OnClick");
+				Assert.True(game.WaitFor(() => game.IsShown(Shop)), "no shop");
+				game.Send(Shop + "/Tabs/Diamond", "OnClick");
+				game.Send(Shop + "/ScrollView/Grid/ShopItemGridItem(Clone)[3]/Buy", "OnClick");
+				game.Wait(1f);
+				HttpMessageHandlers.Handlers refresh;
+				Assert.False(HttpMessageHandlers.GetHandlers(MessageIDDefine.TCPT_MONTHCARDSTATE_CG, out refresh), "a payment went through");
+				// Paid (the test's own switch): the refresh is asked.
+				FGwanActivity.Paid = true;
+				game.Send(Shop + "/ScrollView/Grid/ShopItemGridItem(Clone)[3]/Buy", "OnClick");
+				Assert.True(game.WaitFor(() => HttpMessageHandlers.GetHandlers(MessageIDDefine.TCPT_MONTHCARDSTATE_CG, out refresh)), "no refresh");
+
+				// The settings' logout through the plugin, back to the title, which signs in again.
+				game.Send(Shop + "/Back", "OnClick");
+				Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
+				game.Send(GameFixture.Lobby + "/MySelfMenu/ConfigButton", "OnClick");
+				Assert.True(game.WaitFor(() => InterfaceManager.IsInterfaceShown<SystemConfigInterface>()), "no settings");
+				game.Send("_InterfaceManager/SystemConfigInterface(Clone)/Logout", "OnClick");
+				Assert.True(game.WaitFor(() => game.IsShown(Row)), "no title");
+				Assert.Empty(game.TakeErrors());
+			}
+			finally
+			{
+				FGwanActivity.Paid = false;
+				UnityUtils.Destroy(PlatformManager._SDK.gameObject);
+				PlatformManager._Get.Init(PLATFORM_PROVIDER.INTERNAL);
+			}
+			// Back to the account login of the INTERNAL platform.
+			game.Send(GameFixture.Title + "/ServerSelectionWindow/Back", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Title + "/LoginWindow/AccountWindow")), "no account login");
 			Assert.DoesNotContain("Exception: ", serverLog.ToString());
 		}
 
