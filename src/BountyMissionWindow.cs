@@ -33,6 +33,9 @@ public class BountyMissionWindow : InterfaceWindow
 		// 3.
 		bountyType = parameters.Get<BOUNTY_HUNTERS>("type", BOUNTY_HUNTERS.MAX);
 		GeneralUtils.Assert((int)bountyType > 0 && (int)bountyType < 4);
+		// Another mission asked for while the window is up is drawn at once.
+		if (IsActive())
+			OnShowInterface();
 	}
 
 	public override void OnShowInterface()

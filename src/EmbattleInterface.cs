@@ -540,7 +540,7 @@ public class EmbattleInterface : InterfacePage, IGuideObject
 
 		item.userData = character;
 
-		item._OnSelect = OnSelectCharacter;
+		item._OnSelect = (null == character) ? null : new Action<object>(OnSelectCharacter);
 		
 		CharacterGridItem characterItem = item.GetComponent<CharacterGridItem>();
 
@@ -550,7 +550,7 @@ public class EmbattleInterface : InterfacePage, IGuideObject
 		
 		characterItem.SetCharacter(character);
 		
-		// Only the null sentinel cell gets the expand handler.
+		// Only the null sentinel cell gets the expand handler, and no selection.
 		if(null == character)
 		{
 			characterItem._OnClickEmpty = OnExpandCharacterLimit;

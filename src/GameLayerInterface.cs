@@ -264,11 +264,13 @@ public class GameLayerInterface : Interface
 
 	#region Heroes and equipments
 	/// <summary>
-	/// A character grid item made from the shared prefab and placed on the pivot.
+	/// A character grid item made from the shared prefab and placed on the pivot, outside a grid:
+	/// without the grid row part, a tap reaches only the item's own handler.
 	/// </summary>
 	protected CharacterGridItem CreateCharacterGridItem(Transform pivot)
 	{
 		CharacterGridItem item = UnityUtils.LoadGenerate<CharacterGridItem>("GUI/Widget/CharacterGridItem");
+		DestroyImmediate(item.GetComponent<UIGridItem>());
 		item.transform.parent = pivot;
 		UnityUtils.NormalizeLocalNode(item.transform);
 		return item;
@@ -298,7 +300,7 @@ public class GameLayerInterface : Interface
 	}
 
 	/// <summary>
-	/// Copies the heroes of at least minLevel into result.
+	/// Copies the heroes of at least minLevel that no team holds into result.
 	/// </summary>
 	public static void CopyCharacters(List<HeroDataBase> source, List<HeroDataBase> result, int minLevel)
 	{
@@ -306,7 +308,7 @@ public class GameLayerInterface : Interface
 
 		for (int i = 0; i < source.Count; ++i)
 		{
-			if (null != source[i] && source[i]._Level >= minLevel)
+			if (null != source[i] && source[i]._Level >= minLevel && !source[i]._Owner._MyTeams.InTeam(source[i]._UniqueID))
 			{
 				result.Add(source[i]);
 			}
@@ -314,14 +316,12 @@ public class GameLayerInterface : Interface
 	}
 
 	/// <summary>
-	/// The compose materials for target: heroes of at least minLevel with its profession and star
-	/// level.
+	/// The compose materials for target: the heroes of at least minLevel but target.
 	/// </summary>
 	public static void CopyCharacters(HeroDataBase target, List<HeroDataBase> source, List<HeroDataBase> result, int minLevel)
 	{
 		CopyCharacters(source, result, minLevel);
-		result.RemoveAll((hero) => hero._ActorData.Professinal != target._ActorData.Professinal
-		                 || hero._ActorData.RoleQuality != target._ActorData.RoleQuality);
+		result.Remove(target);
 	}
 
 	/// <summary>
@@ -512,6 +512,22 @@ public class GameLayerInterface : Interface
 
 		commandFrame = Time.frameCount;
 		OnReturnToLobbyFromOtherScenes();
+	}
+	#endregion
+
+	#region Tips
+	/// <summary>
+	/// A click on an enabled TipsSource shows its tip through the page that holds it; the
+	/// innermost interface around the source takes it, so it shows once.
+	/// </summary>
+	public override bool HandleNotifyEvent(GameObject go, string funcName, object obj)
+	{
+		TipsSource tips = ("OnClick" == funcName && null != go) ? go.GetComponent<TipsSource>() : null;
+		if (null != tips && tips.enabled && this == NGUITools.FindInParents<Interface>(go))
+		{
+			NGUITools.FindInParents<InterfacePage>(go).ShowTips(tips, go.transform);
+		}
+		return base.HandleNotifyEvent(go, funcName, obj);
 	}
 	#endregion
 }

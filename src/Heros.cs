@@ -47,7 +47,7 @@ public class Heros : System.Collections.Generic.Dictionary<uint,Game.Context.Ite
     }
     /// <summary>
     /// A unique id of 0 for the new character means removal only. The new hero starts with 0 exp
-    /// and is added through the owner.
+    /// and is added through the owner to the total.
     /// </summary>
     public void ReplaceCharacter(uint characterUniquedId,uint newCharacterUniqueId,uint newCharacterId) {
         RemoveCharacter(characterUniquedId);
@@ -59,7 +59,7 @@ public class Heros : System.Collections.Generic.Dictionary<uint,Game.Context.Ite
         hero._ID = newCharacterId;
         hero._UniqueID = newCharacterUniqueId;
         hero._Exp = 0u;
-        _Owner.AddCharacter(newCharacterUniqueId, hero, true);
+        _Owner.AddCharacter(newCharacterUniqueId, hero, false);
     }
     /// <summary>
     /// AddCharacter raises the total count; SyncCharacter stores a hero the server has already

@@ -126,11 +126,12 @@ public class IllustrationInterface : InterfacePage {
                     Hashtable hashtable = HashParameters.Get<Hashtable>(message, "data", null);
                     if (hashtable != null) {
                         userData.ReadOneHeroInfo(hashtable);
-                        // The refresh is delayed by one step so the grid redraws after
-                        // ReadOneHeroInfo has updated the owned state.
+                        // The refresh is delayed by one step so the grid and the owned count redraw
+                        // after ReadOneHeroInfo has updated the owned state.
                         this.DelayAction(new System.Action(delegate
                         {
                             this.itemGrid.RefreshGridItems();
+                            this.UpdateSelectedInfo((int)actorData.category);
                         }), 1);
                     }
                 })

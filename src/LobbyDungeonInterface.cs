@@ -396,6 +396,10 @@ public class LobbyDungeonInterface : InterfacePage, IGuideObject
         uint levelID = parameters.Get<uint>("levelID", 0);
         if (levelID == 0)
             return;
+        // The dungeon's theme is opened in place of the one chosen on show.
+        themeTabs[requestedTheme - 1].ForceInit(false);
+        requestedTheme = TSingleton<DataManager>._Get.GetLevelData(levelID).levelTheme;
+        themeTabs[requestedTheme - 1].SetSelected(true);
     }
 
     /// <summary>

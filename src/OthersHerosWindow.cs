@@ -63,6 +63,8 @@ public class OthersHerosWindow : InterfaceWindow
 		characterData = (CharacterData)InterfaceManager.RequestVariable<LobbyInterface>(
 			"character", null);
 		GeneralUtils.Assert(null != characterData);
+		// Tab 0 is cleared without firing, so selecting it below builds this player's list.
+		tabSortCharacters[0].ForceInit(false);
 
 		// Only the local user's heroes are fetched from the server before the list is built; for
 		// anyone else the list is built straight from the data already held.

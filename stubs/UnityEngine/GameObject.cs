@@ -227,7 +227,9 @@ namespace UnityEngine
 		{
 			c.m_GameObject = this;
 			m_Components.Add(c);
-			if (sendMessages && m_ActiveState && c is MonoBehaviour mb) mb.Activate();
+			// An object already active in the tree, whose activation a parent's Awake is still passing
+			// on, wakes now, as in Unity.
+			if (sendMessages && c is MonoBehaviour mb) { if (m_ActiveState) mb.Activate(); else RefreshActive(); }
 		}
 
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();

@@ -155,5 +155,48 @@ namespace Game.Tests
 			BackToLobby("ComposeWindow");
 			Assert.Empty(game.TakeErrors());
 		}
+
+		[Fact]
+		public void TwoCardsOfAnyRecipeComposeIntoOneHero()
+		{
+			ToLobbyWithSilver();
+			// A veteran Sun Ce and a Xu Chu of level 7 or more, of another profession and fewer stars,
+			// which the rechange table pairs into Zhao Yun.
+			UserData user = FriendManager._Get.userData;
+			user._MyHeros.GetCharacter(58u)._Exp = 100000u;
+			user._MyHeros.GetCharacter(58u)._StrengthenLevel = 5u;
+			user._MyHeros.GetCharacter(45u)._Exp = 100000u;
+			uint heroes = user._MyHeros._Count;
+			SelectHero(Embattle + "/ScrollView/Grid", 58u);
+			game.Send(Embattle + "/CharacterWindow/Compose", "OnClick");
+			string w = Embattle + "/ComposeWindow";
+			SelectHero(w + "/Main/ScrollView/Grid", 45u);
+			game.Send(w + "/Main/Compose", "OnClick");
+			game.Send(w + "/House/Submit", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(w + "/Result")));
+			Assert.Equal(162u, user._MyHeros.GetCharacter(58u)._ID);
+
+			// Two cards went in, one came out: the team page counts one hero less, as many as it lists.
+			Assert.Equal(heroes - 1, user._MyHeros._Count);
+			Assert.Equal(user._MyHeros.Count + "/" + user._MaxHerosCount, game.Find(Embattle + "/OwnHeros").GetComponent<UILabel>().text);
+			game.Send(w + "/Result/Accept", "OnClick");
+			game.Wait(0.5f);
+			BackToLobby("ComposeWindow");
+			Assert.Empty(game.TakeErrors());
+		}
+
+		[Fact]
+		public void HeroesOfATeamAreNoMaterial()
+		{
+			ToLobbyWithSilver();
+			UserData user = FriendManager._Get.userData;
+			SelectHero(Embattle + "/ScrollView/Grid", 18u);
+			game.Send(Embattle + "/CharacterWindow/Enhance", "OnClick");
+			CharacterGridItem[] materials = game.Find(Embattle + "/EnhanceWindow/Main/ScrollView/Grid").GetComponentsInChildren<CharacterGridItem>();
+			Assert.NotEmpty(materials);
+			Assert.All(materials, item => Assert.False(user._MyTeams.InTeam(item.characterData._UniqueID)));
+			BackToLobby("EnhanceWindow");
+			Assert.Empty(game.TakeErrors());
+		}
 	}
 }

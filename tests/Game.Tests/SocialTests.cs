@@ -134,6 +134,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASecondVisitListsTheSecondPlayersHeroes()
+		{
+			game.TakeErrors();
+			OpenFriends();
+			// Two players asking to be friends, visited in turn: each time the list holds the visited
+			// player's heroes.
+			for (int n = 1; n <= 2; ++n)
+			{
+				game.Send(Requests + "/GFRequestGridItem(Clone)[" + n + "]/Visit", "OnClick");
+				Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby + "/OthersMenu")));
+				game.Wait(0.5f);
+				game.Send(GameFixture.Lobby + "/OthersMenu/OthersHerosButton", "OnClick");
+				Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby + "/OthersHerosWindow")));
+				game.Wait(0.5f);
+				CharacterData visited = (CharacterData)InterfaceManager.RequestVariable<LobbyInterface>("character", null);
+				CharacterGridItem[] rows = game.Find(GameFixture.Lobby + "/OthersHerosWindow/ScrollView/Grid").GetComponentsInChildren<CharacterGridItem>();
+				Assert.Equal(visited._MyHeros.Count, rows.Length);
+				Assert.All(rows, row => Assert.Same(visited, row.characterData._Owner));
+				game.Send(GameFixture.Lobby + "/OthersHerosWindow/Close", "OnClick");
+				game.Send(GameFixture.Lobby + "/OthersMenu/ReturnButton", "OnClick");
+				game.Wait(1f);
+				game.Send(GameFixture.Lobby + "/MySelfMenu/FriendButton", "OnClick");
+				Assert.True(game.WaitFor(() => null != Row(Requests)));
+				game.Wait(1f);
+			}
+			game.Send(Friends + "/Back", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
+			Assert.Empty(game.TakeErrors());
+		}
+
+		[Fact]
 		public void VisitAFriendsLobbyAndViewTheirHeroes()
 		{
 			game.TakeErrors();
