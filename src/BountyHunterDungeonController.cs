@@ -145,6 +145,18 @@ public class BountyHunterDungeonController : DungeonController
 	}
 	
 	/// <summary>
+	/// The boss takes every enemy with it; a bounty monster among them dies as a bounty monster.
+	/// </summary>
+	public override void KillAllEnemy()
+	{
+		foreach (Actor ac in this.bountyMonsters.ToArray())
+		{
+			this.KillEnemy(ac);
+		}
+		base.KillAllEnemy();
+	}
+	
+	/// <summary>
 	/// Gets the preload list.
 	/// </summary>
 	/// <returns>
@@ -289,8 +301,7 @@ public class BountyHunterDungeonController : DungeonController
 		string iconSprite = string.Empty;
 		string name = string.Empty;
 		// The param meaning depends on the reward type. For fragments, param2 is the id and param1
-		// the amount shown. For a whole hero or equipment, param1 is the id. Other types drop an
-		// item with empty icon and name.
+		// the amount shown. For a whole hero or equipment, param1 is the id; for silver, the amount.
 		switch (rewardData.rewardType)
 		{
 			case MISSION_REWARD.HERO_FRAG:
@@ -332,6 +343,14 @@ public class BountyHunterDungeonController : DungeonController
 				iconSprite = equipData.spriteName;
 				name = string.Format(Localization.Localize("UI_BOUNTY_EQUIP_FRAG"), 
 					equipData.name, rewardData.param1);
+				break;
+			}
+			
+			case MISSION_REWARD.GOLD:
+			{
+				iconAtlas = "CommonAtlas";
+				iconSprite = "jinbi1";
+				name = string.Format("{0}x{1}", Localization.Localize("UI_COMMON_SILVER"), rewardData.param1);
 				break;
 			}
 		}

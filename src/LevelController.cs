@@ -86,8 +86,9 @@ public class LevelController : MonoExtension
 		Actor assistantActor = GetAssistantPlayer();
 		DestroyActor(assistantActor);
 
-		GeneralUtils.Destroy<List<Actor>>(ref mineActors);
-		GeneralUtils.Destroy<List<Actor>>(ref enemyActors);
+		// Emptied, not dropped: actors still running this frame ask for them.
+		mineActors.Clear();
+		enemyActors.Clear();
 
 		if (null != destinationEfx)
 		{

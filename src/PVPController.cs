@@ -179,11 +179,10 @@ public class PVPController : LevelController
 	protected override void DoUpdate ()
 	{
 		lastTime = timeLimitSeconds - totalTime;
-		// When time runs out the state goes straight to SUMMARY. Neither result hook runs, so no
-		// win or lose screen appears.
+		// When time runs out the match is lost.
 		if(lastTime <= 0.0f)
 		{
-            levelState = LEVEL_STATE.SUMMARY;		
+            levelState = LEVEL_STATE.FAILED;		
 		}
 		else
 		{

@@ -52,6 +52,35 @@ namespace Game.Tests
 			game.Wait(1f);
 		}
 
+		/// <summary>The newcomer mode, its rank list, the prebattle page with the team's bonuses, then in.</summary>
+		void EnterNewcomerMatch()
+		{
+			game.Send(GameFixture.Lobby + "/MySelfMenu/PVPButton", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Selection)));
+			game.Wait(1f);
+			game.Send(Selection + "/NewPlayer", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(PrePVP + "/ScrollView/Grid/PVPTargetGridItem(Clone)")), "no rank list");
+			game.Send(PrePVP + "/EnterBattle", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Prebattle + "/PVP/Slot3/PVPInfoSlot(Clone)")), "no prebattle page");
+			Assert.Equal("Sun Ce", game.Find(Prebattle + "/PVP/Slot3/PVPInfoSlot(Clone)/Name").GetComponent<UILabel>().text);
+			game.Send(Prebattle + "/EnterChallenge/Start", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(Arena)), "no arena");
+		}
+
+		/// <summary>After the leave-battle reply, back to the challenge's page, then the lobby; the team as it was.</summary>
+		void LeaveSummary()
+		{
+			game.Wait(1f);
+			game.Send(Summary + "/Buttons/Submit", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(PrePVP)), "no challenge page after the match");
+			Assert.Equal("Launch", Application.loadedLevelName);
+			game.Send(PrePVP + "/Back", "OnClick");
+			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
+			SetThirdHero(false);
+			Assert.Equal(0u, FriendManager._Get.userData._MyTeams._BattleTeam.GetTeamMember(2));
+			Assert.Empty(game.TakeErrors());
+		}
+
 		[Fact]
 		public void ANewcomerMatchIsFoughtToItsEndAndTheSummaryLeadsBackToTheLobby()
 		{
@@ -64,19 +93,9 @@ namespace Game.Tests
 			int streak = user._Records._PNCWNum;
 			uint score = user.GetMoney(MONEY_TYPE.MT_NEW);
 
-			// The newcomer mode, its rank list, the prebattle page with the team's bonuses, then in.
-			game.Send(GameFixture.Lobby + "/MySelfMenu/PVPButton", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Selection)));
-			game.Wait(1f);
-			game.Send(Selection + "/NewPlayer", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(PrePVP + "/ScrollView/Grid/PVPTargetGridItem(Clone)")), "no rank list");
-			game.Send(PrePVP + "/EnterBattle", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Prebattle + "/PVP/Slot3/PVPInfoSlot(Clone)")), "no prebattle page");
-			Assert.Equal("Sun Ce", game.Find(Prebattle + "/PVP/Slot3/PVPInfoSlot(Clone)/Name").GetComponent<UILabel>().text);
-			game.Send(Prebattle + "/EnterChallenge/Start", "OnClick");
+			EnterNewcomerMatch();
 
 			// The arena: the opponent the offline server chose, three against three on auto play.
-			Assert.True(game.WaitFor(() => game.IsShown(Arena)), "no arena");
 			Assert.Equal("Map_T_CQ_pvp", Application.loadedLevelName);
 			Assert.Equal(matches - 1, user.GetSpecialEvent(SPECIAL_EVENT.PVPNEW)._EventCount);
 			Assert.Equal(FriendManager._Get.enemyData.roleName, game.Find(Arena + "/CounterName").GetComponent<UILabel>().text);
@@ -94,16 +113,27 @@ namespace Game.Tests
 			Assert.Equal(user.GetMoney(MONEY_TYPE.MT_NEW).ToString(), summary.totalScore.text);
 			Assert.Equal((won ? streak + 1 : 0).ToString(), summary.winCombo.text);
 
-			// After the leave-battle reply, back to the challenge's page, then the lobby; the team as it was.
-			game.Wait(1f);
-			game.Send(Summary + "/Buttons/Submit", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(PrePVP)), "no challenge page after the match");
-			Assert.Equal("Launch", Application.loadedLevelName);
-			game.Send(PrePVP + "/Back", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
-			SetThirdHero(false);
-			Assert.Equal(0u, user._MyTeams._BattleTeam.GetTeamMember(2));
-			Assert.Empty(game.TakeErrors());
+			LeaveSummary();
+		}
+
+		[Fact]
+		public void AMatchThatRunsOutOfTimeIsLost()
+		{
+			game.ToLobby();
+			game.TakeErrors();
+			SetThirdHero(true);
+			EnterNewcomerMatch();
+			Assert.True(game.WaitFor(() => LevelManager._IsLevelControlEnable), "no match");
+
+			// The match's five minutes run out (its clock set there: no fight in a test lasts as long)
+			// with both teams standing: it is lost, and reported.
+			LevelManager._Controller.totalTime = 300f;
+			Assert.True(game.WaitFor(() => game.IsShown(Summary), 30f), "no summary");
+			Assert.Equal(LEVEL_END_REASON.LEVEL_FAILED, (LEVEL_END_REASON)InterfaceManager.RequestVariable<LevelSummaryInterface>("endReason"));
+			LevelSummaryInterface summary = InterfaceManager.GetInterface<LevelSummaryInterface>();
+			Assert.Equal("shibai", summary.prizeSprite.spriteName);
+			Assert.Equal("0", summary.winCombo.text);
+			LeaveSummary();
 		}
 	}
 }
