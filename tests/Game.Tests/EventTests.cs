@@ -20,7 +20,7 @@ namespace Game.Tests
 			this.game = game;
 		}
 
-		/// <summary>Opens a lobby page by its button; the lobby's own errors on leaving it are not this page's.</summary>
+		/// <summary>Opens a lobby page by its button.</summary>
 		void Open(string button, string page)
 		{
 			game.ToLobby();
@@ -29,8 +29,7 @@ namespace Game.Tests
 			game.Send(GameFixture.Lobby + "/MySelfMenu/" + button, "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown("_InterfaceManager/" + page + "(Clone)")), "no " + page);
 			game.Wait(0.5f);
-			// The lobby's own errors when it is left (a coroutine on the hidden lobby) are not this page's.
-			Assert.All(game.TakeErrors(), e => Assert.Contains("'LobbyInterface(Clone)' is inactive", e));
+			Assert.Empty(game.TakeErrors());
 		}
 
 		/// <summary>The grid items under PATH, by their index, as a player picks one of the same name.</summary>
@@ -73,7 +72,7 @@ namespace Game.Tests
 			game.Send(page + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			game.Wait(1f);
-			Assert.All(game.TakeErrors(), e => Assert.Contains("Cannot load GUI/Atlas/", e));
+			Assert.Empty(game.TakeErrors());
 		}
 
 		[Fact]
@@ -103,7 +102,7 @@ namespace Game.Tests
 			game.Send(page + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			game.Wait(1f);
-			Assert.All(game.TakeErrors(), e => Assert.Contains("Cannot load GUI/Atlas/", e));
+			Assert.Empty(game.TakeErrors());
 		}
 
 		[Fact]
@@ -138,7 +137,7 @@ namespace Game.Tests
 			game.Send(page + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			game.Wait(1f);
-			Assert.All(game.TakeErrors(), e => Assert.Contains("Cannot load GUI/Atlas/", e));
+			Assert.Empty(game.TakeErrors());
 		}
 
 		[Fact]
@@ -175,7 +174,7 @@ namespace Game.Tests
 			game.Send(page + "/Back", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)));
 			game.Wait(1f);
-			Assert.All(game.TakeErrors(), e => Assert.Contains("Cannot load GUI/Atlas/", e));
+			Assert.Empty(game.TakeErrors());
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Game.Context;
 using Game.Context.Chat;
 using Game.Context.Friend;
@@ -171,24 +170,25 @@ namespace Game.Tests
 			game.Wait(1f);
 			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Level)));
-			game.Send(Level + "/Chat", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Chat)));
-			// The chat connection to the login reply's chat server is not this job's: made where a
-			// chat server runs, else its failure, logged on the connect's own thread, is let pass.
-			List<string> errors = new List<string>();
-			Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+			// The chat page connects to the login reply's chat server (the stand-in, for this test).
+			ChatServer.Server server = new ChatServer.Server();
+			server.Start();
+			try
 			{
-				game.Wait(0.1f);
-				errors.AddRange(game.TakeErrors());
-				return errors.Exists(e => e.Contains("refused")) || TSingleton<ChatManager>._Get._IsConnected;
-			}, 10000), "no chat connection");
+				game.Send(Level + "/Chat", "OnClick");
+				Assert.True(game.WaitFor(() => game.IsShown(Chat) && TSingleton<ChatManager>._Get._IsConnected), "no chat connection");
 
-			// "@gm m m <MONEY_TYPE> <count>": the offline server sets that money.
-			game.Type(Chat + "/Input", "@gm m m " + (int)MONEY_TYPE.MT_HONOR + " 4321");
-			Assert.True(game.WaitFor(() => user.GetMoney(MONEY_TYPE.MT_HONOR) == 4321u));
-			Assert.Equal("", game.Find(Chat + "/Input").GetComponent<UIInput>().value);
-
-			game.Send(Level + "/Chat", "OnClick");
+				// "@gm m m <MONEY_TYPE> <count>": the offline server sets that money.
+				game.Type(Chat + "/Input", "@gm m m " + (int)MONEY_TYPE.MT_HONOR + " 4321");
+				Assert.True(game.WaitFor(() => user.GetMoney(MONEY_TYPE.MT_HONOR) == 4321u));
+				Assert.Equal("", game.Find(Chat + "/Input").GetComponent<UIInput>().value);
+				game.Send(Level + "/Chat", "OnClick");
+				Assert.True(game.WaitFor(() => !TSingleton<ChatManager>._Get._IsConnected));
+			}
+			finally
+			{
+				server.Stop();
+			}
 			game.Send(Level + "/Pause", "OnClick");
 			game.Send(Level + "/PauseWindow/Exit", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Dungeons), 20f));

@@ -246,6 +246,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WornEquipmentAddsItsStatsToTheHero()
+		{
+			OpenTeamPage();
+			// Xu Chu puts on the first piece of the bag whose first stat is attack, Sun Ce the first
+			// of defence: that stat rises by the piece's, the other stays.
+			foreach (string[] wear in new[] { new[] { "45", "Attack +", "Att", "Def" }, new[] { "58", "Defence +", "Def", "Att" } })
+			{
+				SelectHero(uint.Parse(wear[0]));
+				Func<string, int> shown = stat => int.Parse(Text(Embattle + "/CharacterWindow/" + stat).Replace("[ffffff]", "").Replace("[-]", ""));
+				int up = shown(wear[2]), same = shown(wear[3]);
+				game.Send(Embattle + "/CharacterWindow/Equipment", "OnClick");
+				game.Wait(1f);
+				EquipmentGridItem piece = Array.Find(game.Find(Embattle + "/EquipmentWindow/ScrollView/Grid").GetComponentsInChildren<EquipmentGridItem>(), item => item.attLabel.text.StartsWith(wear[1]));
+				int value = int.Parse(piece.attLabel.text.Substring(wear[1].Length).Split('/')[0]);
+				game.Send(piece.gameObject, "OnSelectItem");
+				game.Wait(1f);
+				Assert.Equal(up + value, shown(wear[2]));
+				Assert.Equal(same, shown(wear[3]));
+				game.Send(Embattle + "/EquipmentWindow/Close", "OnClick");
+				game.Send(Embattle + "/CharacterWindow/Close", "OnClick");
+				game.Wait(1f);
+			}
+			CloseTeamPage();
+			Assert.Empty(game.TakeErrors());
+		}
+
+		[Fact]
 		public void AHeroLevelsUpWithLevelUpCards()
 		{
 			OpenTeamPage();
