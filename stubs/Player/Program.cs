@@ -203,8 +203,8 @@ public static class Program
 		return go;
 	}
 
-	// A touch on the world, through the camera that shows it: "tap PATH" on an object, "tap X Z" on that point
-	// of the ground; a last word "hold SECONDS" keeps the finger there (on the object, as it moves).
+	// A touch on the world, through the camera that shows it: "tap PATH" (or an object's name) on an object, "tap X Z"
+	// on that point of the ground; a last word "hold SECONDS" keeps the finger there (on the object, as it moves).
 	static void Tap(string rest)
 	{
 		string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -220,7 +220,9 @@ public static class Program
 		if (words.Length != 2 || !float.TryParse(words[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
 			|| !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
 		{
-			target = FindShown(string.Join(" ", words));
+			// A world object may be named alone, wherever it stands (as GameObject.Find finds it).
+			string path = string.Join(" ", words);
+			target = null == FindPath(path) && null != GameObject.Find(path) ? GameObject.Find(path) : FindShown(path);
 			x = z = 0f;
 		}
 		Vector3 point = new Vector3(x, 0f, z);

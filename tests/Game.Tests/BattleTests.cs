@@ -115,12 +115,7 @@ namespace Game.Tests
 		{
 			game.TakeErrors();
 			game.ToLobby();
-			game.Send(GameFixture.Lobby + "/MySelfMenu/DungeonButton", "OnClick");
-			game.Wait(1f);
-			game.Send(Dungeon + "/Tab1", "OnClick");
-			game.Wait(1f);
-			game.Send(Dungeon + "/ScrollView/Grid/00", "OnSelectItem");
-			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)), "no prebattle page");
+			game.ToPrebattle(1, 0);
 
 			// The friend picked in the friend window, then summoned in the battle.
 			string friend = Prebattle + "/InviteFriendWindow/ScrollView/Grid/InviteFriendGridItem(Clone)";
@@ -156,16 +151,8 @@ namespace Game.Tests
 			game.ToLogin();
 			game.ToLobby();
 			game.TakeErrors();
-			game.Send(GameFixture.Lobby + "/MySelfMenu/DungeonButton", "OnClick");
-			game.Wait(1f);
-			game.Send(Dungeon + "/Tab1", "OnClick");
-			game.Wait(1f);
-			game.Send(Dungeon + "/ScrollView/Grid/00", "OnSelectItem");
-			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)), "no prebattle page");
-			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
-			game.Wait(1f);
-			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Level) && LevelManager._IsLevelControlEnable), "no battle");
+			game.ToPrebattle(1, 0);
+			game.EnterWithoutFriend();
 			if (CoreContext._Get._AutoPlay)
 				game.Send(Level + "/Auto", "OnClick");
 

@@ -54,10 +54,7 @@ namespace Game.Tests
 			Assert.True(game.IsShown(row + "/Bounty/Sprite"));
 			game.Send(row, "OnSelectItem");
 			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)), "no prebattle page");
-			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
-			game.Wait(1f);
-			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Level) && LevelManager._IsLevelControlEnable), "no battle");
+			game.EnterWithoutFriend();
 			Assert.True(LevelManager._Controller is BountyHunterDungeonController);
 			return level;
 		}

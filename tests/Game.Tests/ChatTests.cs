@@ -41,16 +41,8 @@ namespace Game.Tests
 		{
 			game.ToLobby();
 			game.TakeErrors();
-			game.Send(GameFixture.Lobby + "/MySelfMenu/DungeonButton", "OnClick");
-			game.Wait(1f);
-			game.Send("_InterfaceManager/LobbyDungeonInterface(Clone)/Tab1", "OnClick");
-			game.Wait(1f);
-			game.Send("_InterfaceManager/LobbyDungeonInterface(Clone)/ScrollView/Grid/00", "OnSelectItem");
-			Assert.True(game.WaitFor(() => game.IsShown("_InterfaceManager/PrebattleInterface(Clone)")));
-			game.Send("_InterfaceManager/PrebattleInterface(Clone)/EnterDungeon/Start", "OnClick");
-			game.Wait(1f);
-			game.Send("_InterfaceManager/PrebattleInterface(Clone)/InviteFriendWindow/Enter", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Level)));
+			game.ToPrebattle(1, 0);
+			game.EnterWithoutFriend();
 			game.Send(Level + "/Pause", "OnClick");
 
 			ChatServer.Server server = new ChatServer.Server();

@@ -116,16 +116,8 @@ namespace Game.Tests
 			game.Wait(1f);
 
 			// Into level 1-1 and out again by the pause menu.
-			game.Send(Lobby + "/MySelfMenu/DungeonButton", "OnClick");
-			game.Wait(1f);
-			game.Send(Dungeon + "/Tab1", "OnClick");
-			game.Wait(1f);
-			game.Send(Dungeon + "/ScrollView/Grid/00", "OnSelectItem");
-			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)), "no prebattle page");
-			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
-			game.Wait(1f);
-			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Level)), "no battle");
+			game.ToPrebattle(1, 0);
+			game.EnterWithoutFriend();
 			game.Send(Level + "/Pause", "OnClick");
 			game.Send(Level + "/PauseWindow/Exit", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Dungeon)), "no dungeon list");

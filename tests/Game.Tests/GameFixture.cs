@@ -111,6 +111,26 @@ namespace Game.Tests
 			Send(PathOf(go), message);
 		}
 
+		/// <summary>The prebattle page of level ROW (from 0) of THEME, by the lobby's dungeon button and the list's tab.</summary>
+		public void ToPrebattle(int theme, int row)
+		{
+			Send(Lobby + "/MySelfMenu/DungeonButton", "OnClick");
+			Wait(1f);
+			Send("_InterfaceManager/LobbyDungeonInterface(Clone)/Tab" + theme, "OnClick");
+			Wait(1f);
+			Send("_InterfaceManager/LobbyDungeonInterface(Clone)/ScrollView/Grid/" + row.ToString("00"), "OnSelectItem");
+			Assert.True(WaitFor(() => IsShown("_InterfaceManager/PrebattleInterface(Clone)")), "no prebattle page");
+		}
+
+		/// <summary>From the prebattle page into the dungeon level without a friend, until the player controls it.</summary>
+		public void EnterWithoutFriend()
+		{
+			Send("_InterfaceManager/PrebattleInterface(Clone)/EnterDungeon/Start", "OnClick");
+			Wait(1f);
+			Send("_InterfaceManager/PrebattleInterface(Clone)/InviteFriendWindow/Enter", "OnClick");
+			Assert.True(WaitFor(() => IsShown("_InterfaceManager/LevelInterface(Clone)") && LevelManager._IsLevelControlEnable), "no battle");
+		}
+
 		/// <summary>A touch on the world (the player's "tap"): an object's path or a point "X Z", maybe "hold SECONDS".</summary>
 		public void Tap(string what)
 		{

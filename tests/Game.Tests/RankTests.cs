@@ -160,16 +160,8 @@ namespace Game.Tests
 			UserData user = FriendManager._Get.userData;
 
 			// Chat opens only in battle: level 1-1, without a friend.
-			game.Send(GameFixture.Lobby + "/MySelfMenu/DungeonButton", "OnClick");
-			game.Wait(1f);
-			game.Send(Dungeons + "/Tab1", "OnClick");
-			game.Wait(1f);
-			game.Send(Dungeons + "/ScrollView/Grid/00", "OnSelectItem");
-			Assert.True(game.WaitFor(() => game.IsShown(Prebattle)));
-			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
-			game.Wait(1f);
-			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Level)));
+			game.ToPrebattle(1, 0);
+			game.EnterWithoutFriend();
 			// The chat page connects to the login reply's chat server (the stand-in, for this test).
 			ChatServer.Server server = new ChatServer.Server();
 			server.Start();
