@@ -43,7 +43,7 @@ public class ChallengeRewardGridItem : MonoExtension
 		}
 	}
 
-	private void SetPrizeItemSprite(int index, UISprite sprite, ref PrizeData prizeData)
+	public static void SetPrizeItemSprite(int index, UISprite sprite, ref PrizeData prizeData)
 	{
 		// Index 0 reads the first booty fields and any other index reads the second.
 		PRIZE_REWARD rewardType = (PRIZE_REWARD)(index == 0 ? prizeData.bootyType1 : prizeData.bootyType2);

@@ -43,25 +43,6 @@ public class RankRewardWindow : InterfaceWindow
 
         PrizeData prizeData = TSingleton<DataManager>._Get.GetPrizeData(HashParameters.Get<uint>(prizeIDs, 0, 0));
         GameLayerInterface.SetLabelText(countLabel, string.Format("x{0}", prizeData.bootyNum1[0]));
-        switch ((PRIZE_REWARD)prizeData.bootyType1)
-        {
-            case PRIZE_REWARD.COIN:
-                Interface.ChangeSprite(sprite, "CommonAtlas", "jinbi1");
-                break;
-            case PRIZE_REWARD.DIAMOND:
-                Interface.ChangeSprite(sprite, "CommonAtlas", "zuanshi1");
-                break;
-            case PRIZE_REWARD.HONOR:
-                Interface.ChangeSprite(sprite, "CommonAtlas", "rongyu1");
-                break;
-            case PRIZE_REWARD.EQUIP:
-                EquipData equipData = TSingleton<DataManager>._Get.GetEquipData((uint)prizeData.bootyNum1[0]);
-                Interface.ChangeSprite(sprite, equipData.atlasName, equipData.spriteName);
-                break;
-            case PRIZE_REWARD.HERO:
-                ActorData actorData = TSingleton<DataManager>._Get.GetActorData((uint)prizeData.bootyNum1[0]);
-                Interface.ChangeSprite(sprite, actorData.RoleUIAtlas, actorData.RoleUISprite);
-                break;
-        }
+        ChallengeRewardGridItem.SetPrizeItemSprite(0, sprite, ref prizeData);
     }
 }

@@ -137,10 +137,7 @@ namespace Game.Tests
 				(LEVEL_END_REASON)InterfaceManager.RequestVariable<LevelInterface, LevelResultWindow>("endReason"));
 			Assert.True(game.WaitFor(() => InterfaceManager.GetInterface<LevelSummaryInterface>().PVEObj.activeSelf), "no dungeon summary");
 
-			game.Send(Summary + "/Buttons/Submit", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Dungeon)), "no dungeon list after the battle");
-			game.Send(Dungeon + "/Back", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
+			game.SummaryToLobby();
 			Assert.Empty(game.TakeErrors());
 		}
 

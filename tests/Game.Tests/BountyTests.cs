@@ -69,10 +69,7 @@ namespace Game.Tests
 				(LEVEL_END_REASON)InterfaceManager.RequestVariable<LevelInterface, LevelResultWindow>("endReason"));
 			LevelSummaryInterface summary = InterfaceManager.GetInterface<LevelSummaryInterface>();
 			Assert.True(game.WaitFor(() => summary.PVEObj.activeSelf), "no dungeon summary");
-			game.Send(Summary + "/Buttons/Submit", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Dungeon)), "no dungeon list after the battle");
-			game.Send(Dungeon + "/Back", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
+			game.SummaryToLobby();
 			Assert.Empty(game.TakeErrors());
 		}
 

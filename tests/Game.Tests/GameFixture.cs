@@ -131,6 +131,15 @@ namespace Game.Tests
 			Assert.True(WaitFor(() => IsShown("_InterfaceManager/LevelInterface(Clone)") && LevelManager._IsLevelControlEnable), "no battle");
 		}
 
+		/// <summary>From a dungeon level's summary by its Submit to the dungeon list, and by its Back to the lobby.</summary>
+		public void SummaryToLobby()
+		{
+			Send("_InterfaceManager/LevelSummaryInterface(Clone)/Buttons/Submit", "OnClick");
+			Assert.True(WaitFor(() => IsShown("_InterfaceManager/LobbyDungeonInterface(Clone)")), "no dungeon list after the battle");
+			Send("_InterfaceManager/LobbyDungeonInterface(Clone)/Back", "OnClick");
+			Assert.True(WaitFor(() => IsShown(Lobby)), "no lobby");
+		}
+
 		/// <summary>A touch on the world (the player's "tap"): an object's path or a point "X Z", maybe "hold SECONDS".</summary>
 		public void Tap(string what)
 		{
