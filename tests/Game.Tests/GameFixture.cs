@@ -156,14 +156,20 @@ namespace Game.Tests
 		public void ToLogin()
 		{
 			if (IsShown(Lobby))
-			{
-				Send(Lobby + "/MySelfMenu/ConfigButton", "OnClick");
-				Assert.True(WaitFor(() => IsShown("_InterfaceManager/SystemConfigInterface(Clone)")), "no settings");
-				Send("_InterfaceManager/SystemConfigInterface(Clone)/Logout", "OnClick");
-				// The title starts over from its logos.
-				Wait(1f);
-			}
+				Logout();
 			Assert.True(WaitFor(() => IsShown(Title + "/LoginWindow/AccountWindow")), "no login window");
+		}
+
+		/// <summary>The settings' logout, from the lobby or the settings page already shown.</summary>
+		public void Logout()
+		{
+			const string Settings = "_InterfaceManager/SystemConfigInterface(Clone)";
+			if (!IsShown(Settings))
+				Send(Lobby + "/MySelfMenu/ConfigButton", "OnClick");
+			Assert.True(WaitFor(() => IsShown(Settings)), "no settings");
+			Send(Settings + "/Logout", "OnClick");
+			// The title starts over from its logos.
+			Wait(1f);
 		}
 
 		/// <summary>

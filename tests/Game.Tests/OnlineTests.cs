@@ -202,9 +202,7 @@ namespace Game.Tests
 				// The settings' logout through the plugin, back to the title, which signs in again.
 				game.Send(Shop + "/Back", "OnClick");
 				Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Lobby)), "no lobby");
-				game.Send(GameFixture.Lobby + "/MySelfMenu/ConfigButton", "OnClick");
-				Assert.True(game.WaitFor(() => InterfaceManager.IsInterfaceShown<SystemConfigInterface>()), "no settings");
-				game.Send("_InterfaceManager/SystemConfigInterface(Clone)/Logout", "OnClick");
+				game.Logout();
 				Assert.True(game.WaitFor(() => game.IsShown(Row)), "no title");
 				Assert.Empty(game.TakeErrors());
 			}
@@ -225,10 +223,7 @@ namespace Game.Tests
 		/// </summary>
 		void Logout()
 		{
-			if (!InterfaceManager.IsInterfaceShown<SystemConfigInterface>())
-				game.Send(GameFixture.Lobby + "/MySelfMenu/ConfigButton", "OnClick");
-			Assert.True(game.WaitFor(() => InterfaceManager.IsInterfaceShown<SystemConfigInterface>()), "no settings");
-			game.Send("_InterfaceManager/SystemConfigInterface(Clone)/Logout", "OnClick");
+			game.Logout();
 			Assert.True(game.WaitFor(() => game.IsShown(GameFixture.Title + "/LoginWindow/AccountWindow")), "no account login");
 		}
 
