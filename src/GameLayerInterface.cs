@@ -265,12 +265,13 @@ public class GameLayerInterface : Interface
 	#region Heroes and equipments
 	/// <summary>
 	/// A character grid item made from the shared prefab and placed on the pivot, outside a grid:
-	/// without the grid row part, a tap reaches only the item's own handler.
+	/// without the grid row and scroll parts, a tap reaches only the item's own handler.
 	/// </summary>
 	protected CharacterGridItem CreateCharacterGridItem(Transform pivot)
 	{
 		CharacterGridItem item = UnityUtils.LoadGenerate<CharacterGridItem>("GUI/Widget/CharacterGridItem");
 		DestroyImmediate(item.GetComponent<UIGridItem>());
+		DestroyImmediate(item.GetComponent<UIDragScrollView>());
 		item.transform.parent = pivot;
 		UnityUtils.NormalizeLocalNode(item.transform);
 		return item;

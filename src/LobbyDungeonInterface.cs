@@ -213,10 +213,9 @@ public class LobbyDungeonInterface : InterfacePage, IGuideObject
             requestedTheme = nextTheme;
         }
 
-        // requestedTheme must be between 1 and the tab count or this indexes out of range.
-        themeTabs[requestedTheme - 1].SetSelected(true);
         // A one-shot handler: the first selection also plays unlock animations and the guide, then
-        // the handler is swapped back to plain OnSelectTheme.
+        // the handler is swapped back to plain OnSelectTheme. It is set before the tab is selected,
+        // which on a later show runs it at once.
         themeTabs[requestedTheme - 1]._OnTabSelected = val =>
         {
             OnSelectTheme(val);
@@ -253,6 +252,8 @@ public class LobbyDungeonInterface : InterfacePage, IGuideObject
 
             themeTabs[requestedTheme - 1]._OnTabSelected = OnSelectTheme;
         };
+        // requestedTheme must be between 1 and the tab count or this indexes out of range.
+        themeTabs[requestedTheme - 1].SetSelected(true);
     }
 
     public override void OnHideInterface()

@@ -27,7 +27,8 @@ public static class GameServer
 		"CurMoney_New", "CurMoney_Master", "CurLevelCard1", "CurLevelCard2", "CurLevelCard3", "CurKnife" };
 
 	/// <summary>
-	/// A role: its account and name, its tutorial step, its progress (MaxSceneID) and its money.
+	/// A role: its account and name, its tutorial step, its progress (MaxSceneID), its money and the
+	/// heroes its tutorials gave.
 	/// </summary>
 	sealed class Role
 	{
@@ -36,6 +37,7 @@ public static class GameServer
 		public byte tutorial;
 		public ushort maxScene;
 		public ArrayList money;
+		public Hashtable tutorialHeroes = new Hashtable();
 		/// <summary>The highest mail id the role has been sent in a mail list since its login.</summary>
 		public uint mailListed;
 	}
@@ -137,12 +139,14 @@ public static class GameServer
 			case MessageIDDefine.TCPT_NEWPLAYERGUIDECOMPELETE_CG:
 				if (null == role)
 					return Error(msg, HTTP_MSG_ERROR.MSG_ERROR_LOGIN_NEED);
-				// The step after the completed one (none after the last).
-				role.tutorial = (byte)(HashParameters.Get(data, "guid", 0) + 1);
+				// The step after the completed one (none after the last), and the completed one's reward.
+				int completed = HashParameters.Get(data, "guid", 0);
+				role.tutorial = (byte)(completed + 1);
 				if (role.tutorial >= (byte)TUTORIAL_ID.MAX)
 					role.tutorial = (byte)TUTORIAL_ID.NONE;
 				reply = CreateReply(msg);
 				((Hashtable)reply["data"]).Add("guid", role.tutorial);
+				TutorialReward(role, completed, (Hashtable)reply["data"]);
 				break;
 			case MessageIDDefine.TCPT_GETMAILITEM_CG:
 				if (null == role)
@@ -189,6 +193,30 @@ public static class GameServer
 	}
 
 	/// <summary>
+	/// A tutorial's reward (DataSet_Newbie) with its completion: a hero (type 4) as the client reads one from
+	/// that reply (UniqueID, HeroID), kept with the role; diamonds (type 1, the table's mileage) as the new total.
+	/// </summary>
+	static void TutorialReward(Role role, int tutorialId, Hashtable data)
+	{
+		TutorialRewardData reward = DataManager._Get.GetTutorialRewardData(tutorialId);
+		UserData userData = FriendManager._Get.userData;
+		switch (reward.rewardType)
+		{
+			case 1:
+				data.Add("CurGold", userData.GetMoney(MONEY_TYPE.MT_GOLD) + (uint)reward.param2);
+				break;
+			case 4:
+				uint uniqueID = 0;
+				foreach (uint key in userData._MyHeros.Keys)
+					uniqueID = Math.Max(uniqueID, key);
+				data.Add("UniqueID", uniqueID + 1);
+				data.Add("HeroID", (uint)reward.param1);
+				role.tutorialHeroes[uniqueID + 1] = (uint)reward.param1;
+				break;
+		}
+	}
+
+	/// <summary>
 	/// The offline server's login data for the role: its account, name, tutorial step, progress and
 	/// money. The role's data is then held here as the client holds it; the offline server starts
 	/// over for each login, so what it keeps (missions, sign-in, friends) lasts one login.
@@ -208,22 +236,36 @@ public static class GameServer
 		data["Name"] = role.name;
 		data["CurGuidIndex"] = role.tutorial;
 		data["MaxSceneID"] = role.maxScene;
+		// A new role's money is the offline player's, with a full set of raid keys for its first levels.
 		if (null == role.money)
+		{
 			role.money = HashParameters.Get(data, "Money", (ArrayList)null);
+			role.money[(int)MONEY_TYPE.MT_RAIDSKEY] = Constant._Max_RaidsKey;
+		}
 		data["Money"] = role.money;
 		role.mailListed = 0;
+		Hashtable heroes = (Hashtable)data["HeroInfo"];
+		foreach (DictionaryEntry hero in role.tutorialHeroes)
+		{
+			((ArrayList)heroes["UniqueID"]).Add(hero.Key);
+			((ArrayList)heroes["HeroID"]).Add(hero.Value);
+		}
 
 		FriendManager._Get.OnUserLogin(reply);
 		return reply;
 	}
 
 	/// <summary>
-	/// The role's progress and money as the reply leaves them.
+	/// The role's progress, money and heroes as the reply leaves them, read as the client reads them, so that
+	/// the offline server's next answers start from them.
 	/// </summary>
 	static void Keep(Role role, Hashtable data)
 	{
 		role.maxScene = HashParameters.Get(data, "MaxSceneID", role.maxScene);
+		CoreContext._Get._CurrentLevelID = role.maxScene;
 		UserData userData = FriendManager._Get.userData;
+		userData.ReadOwnedHerosInfo(data, true);
+		userData.ReadOneHeroInfo(data);
 		for (int i = 0; i < MoneyKeys.Length; ++i)
 		{
 			userData.SetMoney((MONEY_TYPE)i, HashParameters.Get(data, MoneyKeys[i], userData.GetMoney((MONEY_TYPE)i)));

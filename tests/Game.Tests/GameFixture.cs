@@ -118,6 +118,8 @@ namespace Game.Tests
 			Wait(1f);
 			Send("_InterfaceManager/LobbyDungeonInterface(Clone)/Tab" + theme, "OnClick");
 			Wait(1f);
+			// A newly opened level's effect, or the page of a newly opened mode, holds the list back for a moment.
+			Assert.True(WaitFor(() => InterfaceManager.CanHandleInput() && !InterfaceManager.IsInterfaceShown<FunctionUnlockInterface>()), "no input");
 			Send("_InterfaceManager/LobbyDungeonInterface(Clone)/ScrollView/Grid/" + row.ToString("00"), "OnSelectItem");
 			Assert.True(WaitFor(() => IsShown("_InterfaceManager/PrebattleInterface(Clone)")), "no prebattle page");
 		}
@@ -131,11 +133,14 @@ namespace Game.Tests
 			Assert.True(WaitFor(() => IsShown("_InterfaceManager/LevelInterface(Clone)") && LevelManager._IsLevelControlEnable), "no battle");
 		}
 
-		/// <summary>From a dungeon level's summary by its Submit to the dungeon list, and by its Back to the lobby.</summary>
+		/// <summary>
+		/// From a dungeon level's summary by its Submit to the dungeon list, and by its Back to the lobby once the
+		/// list takes input (after a newly opened level's effect).
+		/// </summary>
 		public void SummaryToLobby()
 		{
 			Send("_InterfaceManager/LevelSummaryInterface(Clone)/Buttons/Submit", "OnClick");
-			Assert.True(WaitFor(() => IsShown("_InterfaceManager/LobbyDungeonInterface(Clone)")), "no dungeon list after the battle");
+			Assert.True(WaitFor(() => IsShown("_InterfaceManager/LobbyDungeonInterface(Clone)") && InterfaceManager.CanHandleInput()), "no dungeon list after the battle");
 			Send("_InterfaceManager/LobbyDungeonInterface(Clone)/Back", "OnClick");
 			Assert.True(WaitFor(() => IsShown(Lobby)), "no lobby");
 		}

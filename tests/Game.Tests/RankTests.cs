@@ -142,8 +142,9 @@ namespace Game.Tests
 			// The honor buys a senior level card in the shop's honor tab.
 			uint cards = user.GetMoney(MONEY_TYPE.MT_SENIOR_CARD);
 			game.Send(PrePVP + "/MedalOfHonor", "OnClick");
-			Assert.True(game.WaitFor(() => game.IsShown(Shop + "/ScrollView/Grid/ShopItemGridItem(Clone)/Buy")), "no honor goods");
-			game.Send(Shop + "/ScrollView/Grid/ShopItemGridItem(Clone)/Buy", "OnClick");
+			Assert.True(game.WaitFor(() => game.Find(Shop + "/Tabs/Honor").GetComponent<UIToggle>().value
+				&& game.IsShown(Shop + "/ScrollView/Grid/ShopItemGridItem(Clone)/Buy")), "no honor goods");
+			game.Send(System.Array.Find(game.Find(Shop).GetComponentsInChildren<ShopGridIem>(), goods => "Honor Senior Level Card" == goods.nameLabel.text).buyButton, "OnClick");
 			game.Send("_InterfaceManager/MessageInterface(Clone)/MessageBox/ConfirmButton", "OnClick");
 			Assert.True(game.WaitFor(() => user.GetMoney(MONEY_TYPE.MT_SENIOR_CARD) == cards + 1), "no card");
 			Assert.Equal(honor + 200, user.GetMoney(MONEY_TYPE.MT_HONOR));

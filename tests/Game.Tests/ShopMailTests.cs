@@ -41,7 +41,7 @@ namespace Game.Tests
 
 			game.Send(GameFixture.Lobby + "/MySelfMenu/ShopButton", "OnClick");
 			game.Wait(1f);
-			game.Send(Shop + "/Tabs/Item", "OnClick");
+			game.Send(Shop + "/Tabs/Reward", "OnClick");
 			game.Wait(1f);
 			Assert.True(game.IsShown(Shop));
 			ShopGridIem heroDraw = Goods("Hero Draw");
@@ -72,6 +72,8 @@ namespace Game.Tests
 			Assert.Equal(3u, user.GetMoney(MONEY_TYPE.MT_GOLD));
 
 			// A level-up card for 2000 coins; the money bar follows.
+			game.Send(Shop + "/Tabs/Item", "OnClick");
+			game.Wait(1f);
 			uint cards = user.GetMoney(MONEY_TYPE.MT_JUNIOR_CARD);
 			Buy(Goods("Junior Level Card"));
 			Assert.Equal(18000u, user.GetMoney(MONEY_TYPE.MT_SLIVER));
@@ -93,6 +95,8 @@ namespace Game.Tests
 			TSingleton<ChatManager>._Get.SendChatMessage("@gm m m 2 3000");
 			game.Wait(1f);
 			heroes = user._MyHeros.Count;
+			game.Send(Shop + "/Tabs/Reward", "OnClick");
+			game.Wait(1f);
 			Buy(Goods("Ten Hero Draws"));
 			Assert.True(game.WaitFor(() => game.IsShown(Reward + "/RewardHeroWindow/RandomTen/StopTen")));
 			Assert.Equal(heroes + 10, user._MyHeros.Count);

@@ -205,23 +205,23 @@ namespace Game.Tests
 			HeroDataBase guanYu = User._MyHeros.GetCharacter(18u);
 			Assert.Equal(1u, User._MyEquipments.GetEquipment(guanYu._Equipments[0])._ID);
 			Assert.Equal("tiejian", game.Find(w + "/Equipments/Equipment1").GetComponent<UISprite>().spriteName);
-			Assert.Equal(5, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
+			Assert.Equal(6, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
 
 			// The Leather Armor worn by Guan Yu: off the list, on the hero.
 			Tap<EquipmentGridItem>(rows, item => item.equipmentNameLabel.text == "Leather Armor");
 			Assert.Equal(2u, User._MyEquipments.GetEquipment(guanYu._Equipments[1])._ID);
 			Assert.Equal("pijia", game.Find(w + "/Equipments/Equipment2").GetComponent<UISprite>().spriteName);
 			Assert.True(game.Find(Embattle + "/CharacterWindow/Equipments/Equipment2").activeSelf);
-			Assert.Equal(4, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
-			Assert.Equal(4u, User._MyEquipments._Count);
+			Assert.Equal(5, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
+			Assert.Equal(5u, User._MyEquipments._Count);
 
 			// The Bronze Ring sold for its 900 coins, and the bag 5 larger for 50 gold.
 			uint silver = User.GetMoney(MONEY_TYPE.MT_SLIVER);
 			Tap<EquipmentGridItem>(rows, item => item.equipmentNameLabel.text == "Bronze Ring", "Sell");
 			game.Send(Confirm, "OnClick");
 			game.Wait(1f);
-			Assert.Equal(3, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
-			Assert.Equal(3u, User._MyEquipments._Count);
+			Assert.Equal(4, game.Find(rows).GetComponentsInChildren<EquipmentGridItem>().Length);
+			Assert.Equal(4u, User._MyEquipments._Count);
 			Assert.Equal(silver + 900, User.GetMoney(MONEY_TYPE.MT_SLIVER));
 			game.Send(w + "/BuyMax", "OnClick");
 			game.Send(Confirm, "OnClick");

@@ -110,6 +110,11 @@ namespace Game.Context.DataCommunication
         /// The loot of the last cleared level's boxes still to be won, first entry first.
         /// </summary>
         private ArrayList boxLoot;
+        /// <summary>
+        /// The dungeon level entered last (the low byte of its stage) and when, for its end.
+        /// </summary>
+        private uint enteredLevel;
+        private uint enterTime;
 
         public void Init()
         {
@@ -665,21 +670,18 @@ namespace Game.Context.DataCommunication
             // The one-shot items the player took, paid above, go back as the battle's items.
             responseData.Add("Param", HashParameters.Get(messageData, "param", (uint)0));
             CompleteMissions(MISSION_CONDITION.ENTER_DUNGEON, ++dungeonEnterCount, responseData);
+            enteredLevel = stageId & 0xff;
+            enterTime = serverTime;
 
-            uint roleId = HashParameters.Get(messageData, "roleID", (uint)0);
             OfflinePlayerData playerData = null;
-            // Looks up the opponent by role ID. Hero info is attached only when the ID matches a
-            // generated player; otherwise the reply carries just the scene and key count.
-            foreach(KeyValuePair<string, OfflinePlayerData> item in offlinePlayers)
-            {
-                if (item.Value.roleID == roleId)
-                {
-                    playerData = item.Value;
-                    break;
-                }
-            }
+            // Looks up the summoned friend by the account the client sends. Hero info is attached
+            // only for a generated player; the help of anyone else (the tutorial's friend) is not
+            // granted, and the reply carries just the scene and key count.
+            offlinePlayers.TryGetValue(HashParameters.Get(messageData, "desplayer", string.Empty), out playerData);
             if (playerData != null)
                 FillHeroInfo(responseData, playerData.equippedHeros, playerData.heroList);
+            else
+                responseData["Param"] = HashParameters.Get(messageData, "param", (uint)0) & ~(uint)ONE_SHOT_ITEM.FRIENDHELP;
 
             GeneralUtils.Invoke(responseHandler, (int)eMSG.MSG_ENTERSCENE_RES, MiniJSON.jsonEncode(responseMessage), string.Empty, true);
         }
@@ -700,7 +702,7 @@ namespace Game.Context.DataCommunication
             Hashtable responseMessage = CreateResponseMessage((int)eMSG.MSG_ENDSCENE_RES);
             Hashtable responseData = HashParameters.Get(responseMessage, "data", (Hashtable)null);
             responseData.Add("CurSilver", moneyCurrent);
-            responseData.Add("UseTime", LevelManager._Controller.GetTotalTime());
+            responseData.Add("UseTime", serverTime - enterTime);
             UserData userData = FriendManager._Get.userData;
             ArrayList userTeamData = new ArrayList();
             for (int i = 0; i < userData._MyTeams._BattleTeam.Count; ++i)
@@ -728,10 +730,10 @@ namespace Game.Context.DataCommunication
             if (LEVEL_END_REASON.LEVEL_CLEAR == clear)
             {
                 ++dungeonClearCount;
-                LevelData next = DataManager._Get.GetLevelData(LevelManager._CurrentId + 1);
+                LevelData next = DataManager._Get.GetLevelData(enteredLevel + 1);
                 if (0 != next.levelId)
                     maxSceneID = Math.Max(maxSceneID, (ushort)((next.levelTheme << 8) | (int)next.levelId));
-                LevelLootData loot = DataManager._Get.GetLevelLootData(LevelManager._CurrentId);
+                LevelLootData loot = DataManager._Get.GetLevelLootData(enteredLevel);
                 boxLoot = new ArrayList();
                 boxLoot.Add(CreateBoxLoot(loot.normalItemId));
                 boxLoot.Add(CreateBoxLoot(loot.seniorItemId));
@@ -995,8 +997,13 @@ namespace Game.Context.DataCommunication
             switch (goods.goodsType)
             {
                 case SHOP_GOODS_TYPE.RANDOM_HERO:
-                case SHOP_GOODS_TYPE.TUTORIAL_HERO:
                     FillRandomHeros(goods, userData, responseData);
+                    break;
+                case SHOP_GOODS_TYPE.TUTORIAL_HERO:
+                    // One of the two heroes the goods name (DataManager.IsHeroFromTutorialShop), as
+                    // the one known hero the reward window shows without a shuffle.
+                    responseData.Add("UniqueID", GetMaxUniqueID(userData._MyHeros.Keys) + 1);
+                    responseData.Add("HeroID", 0 == UnityEngine.Random.Range(0, 2) ? goods.condition1 : goods.condition2);
                     break;
                 case SHOP_GOODS_TYPE.RANDOM_EQUIPMENT:
                     FillRandomEquipment(goods, userData, responseData);
