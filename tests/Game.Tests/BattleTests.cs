@@ -35,7 +35,6 @@ namespace Game.Tests
 			game.TakeErrors();
 			game.ToLobby();
 			UserData user = FriendManager._Get.userData;
-			uint keys = user.GetMoney(MONEY_TYPE.MT_RAIDSKEY);
 			int items = user._MyHeros.Count + user._MyEquipments.Count;
 			// A player who has only level 1 open (the guest login opens every level).
 			ushort progress = CoreContext._Get._CurrentLevelID;
@@ -61,6 +60,8 @@ namespace Game.Tests
 			game.Send(Prebattle + "/EnterDungeon/Start", "OnClick");
 			game.Wait(1f);
 			Assert.True(game.IsShown(Prebattle + "/InviteFriendWindow"));
+			// Read just before: a key comes back every 10 minutes of play.
+			uint keys = user.GetMoney(MONEY_TYPE.MT_RAIDSKEY);
 			game.Send(Prebattle + "/InviteFriendWindow/Enter", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(MessageBox)), "no refusal");
 			Assert.Equal("[ff0000]" + Localization.Localize("MSG_ERROR_MONEY_GOLD") + "[-]", InterfaceManager.GetInterface<MessageInterface>().messageBox.textLabel.text);
