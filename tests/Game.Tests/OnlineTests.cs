@@ -151,12 +151,12 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => "GUIDE_FRIEND_1" == GuideText()), "no friend tutorial");
 			Tutorial("GUIDE_FRIEND_2", "GUIDE_FRIEND_3", "GUIDE_FRIEND_4", "GUIDE_FRIEND_5", "GUIDE_FRIEND_6", "GUIDE_FRIEND_7",
 				"GUIDE_FRIEND_8", "GUIDE_FRIEND_9", "GUIDE_FRIEND_10", "GUIDE_FRIEND_11", "GUIDE_FRIEND_DUNGEON_1",
-				"GUIDE_FRIEND_DUNGEON_2", "GUIDE_FRIEND_DUNGEON_3", "GUIDE_FRIEND_DUNGEON_5", "GUIDE_FRIEND_DUNGEON_6",
-				"GUIDE_FRIEND_DUNGEON_7", "GUIDE_FRIEND_DUNGEON_8");
+				"GUIDE_FRIEND_DUNGEON_2", "GUIDE_FRIEND_DUNGEON_3", "GUIDE_FRIEND_DUNGEON_4", "GUIDE_FRIEND_DUNGEON_5",
+				"GUIDE_FRIEND_DUNGEON_6", "GUIDE_FRIEND_DUNGEON_7");
 			Assert.Equal("GM", CoreContext._Get._SummonFriendData.account);
 			game.Send(Guide + "/Mask", "OnClick");
 			Assert.True(Boxes(), "level 3 was lost");
-			Assert.True(game.WaitFor(() => "GUIDE_FRIEND_DUNGEON_9" == GuideText()), "no summary step");
+			Assert.True(game.WaitFor(() => "GUIDE_FRIEND_DUNGEON_8" == GuideText()), "no summary step");
 
 			// The fourth level's box gives the material hero, enhanced into the first hero; the fifth's
 			// the equipment it wears; then a hero composed.
@@ -166,7 +166,7 @@ namespace Game.Tests
 			Assert.True(user._MyHeros.ContainsCharacterWithConfigId(367));
 			Assert.True(game.WaitFor(() => "GUIDE_ENHANCE_MATERIAL_4" == GuideText()), "no summary step");
 			Tutorial("GUIDE_ENHANCE_1", "GUIDE_ENHANCE_2", "GUIDE_ENHANCE_3", "GUIDE_ENHANCE_4", "GUIDE_ENHANCE_5",
-				"GUIDE_ENHANCE_6", "GUIDE_ENHANCE_11");
+				"GUIDE_ENHANCE_6", "GUIDE_ENHANCE_7");
 			Assert.False(user._MyHeros.ContainsCharacterWithConfigId(367));
 			Tutorial("GUIDE_ENHANCE_DUNGEON_1", "GUIDE_ENHANCE_DUNGEON_2", "GUIDE_ENHANCE_DUNGEON_3");
 			Assert.Equal(1u, Hero(274)._StrengthenLevel);
