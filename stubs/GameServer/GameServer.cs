@@ -206,14 +206,23 @@ public static class GameServer
 				data.Add("CurGold", userData.GetMoney(MONEY_TYPE.MT_GOLD) + (uint)reward.param2);
 				break;
 			case 4:
-				uint uniqueID = 0;
-				foreach (uint key in userData._MyHeros.Keys)
-					uniqueID = Math.Max(uniqueID, key);
-				data.Add("UniqueID", uniqueID + 1);
+				uint uniqueID = NewHeroUniqueID();
+				data.Add("UniqueID", uniqueID);
 				data.Add("HeroID", (uint)reward.param1);
-				role.tutorialHeroes[uniqueID + 1] = (uint)reward.param1;
+				role.tutorialHeroes[uniqueID] = (uint)reward.param1;
 				break;
 		}
+	}
+
+	/// <summary>
+	/// The unique id of a hero the role gets: one past the highest it holds.
+	/// </summary>
+	static uint NewHeroUniqueID()
+	{
+		uint uniqueID = 0;
+		foreach (uint key in FriendManager._Get.userData._MyHeros.Keys)
+			uniqueID = Math.Max(uniqueID, key);
+		return uniqueID + 1;
 	}
 
 	/// <summary>
@@ -390,10 +399,7 @@ public static class GameServer
 				case MAIL_ITEM_TYPE.SPECIFYHERO:
 					if (data.ContainsKey("UniqueID") || 0 == DataManager._Get.GetActorData(param1).RolePID)
 						return null;
-					uint uniqueID = 0;
-					foreach (uint key in userData._MyHeros.Keys)
-						uniqueID = Math.Max(uniqueID, key);
-					data.Add("UniqueID", uniqueID + 1);
+					data.Add("UniqueID", NewHeroUniqueID());
 					data.Add("HeroID", param1);
 					userData.ReadOneHeroInfo(data);
 					break;
