@@ -184,22 +184,21 @@ namespace Game.Tests
 			Tutorial("GUIDE_COMPOSITE_2", "GUIDE_COMPOSITE_4", "GUIDE_COMPOSITE_5", "GUIDE_COMPOSITE_6", "GUIDE_CHALLENGE_3");
 
 			// The challenges: each opens at its level's clear and is entered by the guide.
-			Tutorial("GUIDE_CHALLENGE_4", "GUIDE_CHALLENGE_5", "GUIDE_CHALLENGE_6", "GUIDE_CHALLENGE_8");
-			Challenge();
+			ChallengeTutorial("CHALLENGE");
 			for (int row = 5; row < 7; row++)
 				Clear(1, row, null);
 			Clear(1, 7, "GUIDE_PVP_1");
-			Tutorial("GUIDE_PVP_3", "GUIDE_PVP_4", "GUIDE_PVP_5", "GUIDE_PVP_6", "GUIDE_PVP_8");
-			Challenge();
+			Tutorial("GUIDE_PVP_3");
+			ChallengeTutorial("PVP");
 			Clear(1, 8, null);
 			Clear(1, 9, "GUIDE_BOSS_1");
-			Tutorial("GUIDE_BOSS_3", "GUIDE_BOSS_4", "GUIDE_BOSS_5", "GUIDE_BOSS_6", "GUIDE_BOSS_8");
-			Challenge();
+			Tutorial("GUIDE_BOSS_3");
+			ChallengeTutorial("BOSS");
 			for (int row = 0; row < 14; row++)
 				Clear(2, row, null);
 			Clear(2, 14, "GUIDE_MASTER_1");
-			Tutorial("GUIDE_MASTER_3", "GUIDE_MASTER_4", "GUIDE_MASTER_5", "GUIDE_MASTER_6", "GUIDE_MASTER_8");
-			Challenge();
+			Tutorial("GUIDE_MASTER_3");
+			ChallengeTutorial("MASTER");
 
 			// No tutorial is left: the lobby's buttons answer, and the next login goes to the lobby.
 			Assert.Equal(TUTORIAL_ID.NONE, CoreContext._Get._TutorialId);
@@ -400,9 +399,13 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>A challenge entered by the guide, fought to its summary, then back to the lobby.</summary>
-		void Challenge()
+		/// <summary>
+		/// A challenge's tutorial from its step in the lobby: the challenge it enters, fought to its summary,
+		/// then back to the lobby.
+		/// </summary>
+		void ChallengeTutorial(string name)
 		{
+			Tutorial("GUIDE_" + name + "_4", "GUIDE_" + name + "_5", "GUIDE_" + name + "_6", "GUIDE_" + name + "_8");
 			game.Wait(0.5f);
 			game.Send(Guide + "/Mask", "OnClick");
 			Assert.True(game.WaitFor(() => game.IsShown(Summary), 300f), "the challenge did not end");
