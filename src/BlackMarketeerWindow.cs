@@ -168,7 +168,7 @@ public class BlackMarketeerWindow : InterfaceWindow
 		DataCommunicationManager._Get.SendBuyBlackMarketGoods(HashParameters.Build("goods", param, "onSuccess", new Action<Hashtable>((message) =>
 			{
 				Hashtable data = HashParameters.Get(message, "data", (Hashtable)null);
-				userData.ReadOwnedHerosInfo(data);
+				userData.ReadOwnedHerosInfo(data, true);
 
 				userData._MyEquipments.ReadEquipmentsFromOthers(data);
 

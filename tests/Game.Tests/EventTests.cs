@@ -147,6 +147,7 @@ namespace Game.Tests
 			string page = "_InterfaceManager/BountyHunterInterface(Clone)";
 			BountyHunterInterface bounty = InterfaceManager.GetInterface<BountyHunterInterface>();
 			uint knives = User.GetMoney(MONEY_TYPE.MT_DAO);
+			uint heroes = User._MyHeros._Count;
 
 			game.Send(page + "/DailyBountyButton", "OnClick");
 			Assert.True(game.WaitFor(() => User.GetMoney(MONEY_TYPE.MT_DAO) == knives + 24));
@@ -167,6 +168,7 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => game.IsShown(Box)));
 			Assert.Equal(Localization.Localize("UI_MSG_PAY_SUCCEED"), InterfaceManager.GetInterface<MessageInterface>().messageBox.textLabel.text);
 			Assert.True(User.ContainsOrHadHero(58));
+			Assert.Equal(heroes + 1, User._MyHeros._Count);
 			game.Send(Box + "/OkButton", "OnClick");
 			game.Wait(1f);
 			Assert.Equal("x" + (knives - 1), bounty.daoLabel.text);
