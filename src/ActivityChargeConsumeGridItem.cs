@@ -103,7 +103,7 @@ public class ActivityChargeConsumeGridItem : MonoExtension
                 Interface.ChangeSprite(rewardItemSprites[index], "CommonAtlas", "yaoshi1");
                 break;
             case ACTIVITY_REWARD_TYPE.RANDOM_HERO:
-                Interface.ChangeSprite(rewardItemSprites[index], "CommonAtlas", "wujiang'");
+                Interface.ChangeSprite(rewardItemSprites[index], "CommonAtlas", "wujiang");
                 // For random and specified items param1 is not a count, so the "x{param1}" text
                 // set above is overwritten with x1.
                 GameLayerInterface.SetLabelText(rewardCountsLabel[index], "x1");
