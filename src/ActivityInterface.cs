@@ -40,6 +40,8 @@ public class ActivityInterface : InterfacePage
 
         // The list is rebuilt on every show: the fixed entries for types 11 to 14 come first, then
         // only the configured activities that are open.
+        if (activities == null)
+            activities = new List<ActivityData>();
         activities.Clear();
         ActivityData[] datas = TSingleton<DataManager>._Get.GetActivityList();
         #region Hide Stub
