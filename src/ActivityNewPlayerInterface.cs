@@ -22,6 +22,7 @@ public class ActivityNewPlayerInterface : InterfacePage
 
         inputCode.defaultText = Localization.Localize("UI_ACTIVITY_NEWPRESENT");
         NGUITools.SetActiveSelf(errorObject, false);
+        NGUITools.SetActiveSelf(inputObject, true);
     }
     #endregion
 
