@@ -360,7 +360,7 @@ public class Actor : Avatar
                     InterfaceManager.DispatchEvent("Activate.DisWarning", p);
 
 					ens[i].SetTarget(target);
-					ens[i].ChangeState(AI_STATE_ID.ATTACK);
+					ens[i].ChangeState(ens[i]._TARGET_AI_STATE);
                 }
             }
         }
@@ -492,12 +492,12 @@ public class Actor : Avatar
         //In training mode, enemy will find target in the minimum group
         int minGroup = 100;
         // In PVE, outside the basic-fight tutorial, only actors in the lowest group number are
-        // eligible. The scan includes dead and inactive actors and indexes entries without a null
-        // check.
+        // eligible. The scan skips dead actors but includes inactive ones and indexes entries
+        // without a null check.
         if (GAME_MODE.DUNGEON == TSingleton<CoreContext>._Get._GameMode && !TSingleton<CoreContext>._Get.IsTutorialPlaying(TUTORIAL_ID.BASE_FIGHT) && allActors.Length > 0)
         {
             for (int i = 0; i < allActors.Length; ++i)
-                if (allActors[i]._Group < minGroup)
+                if (!allActors[i].IsDead() && allActors[i]._Group < minGroup)
                     minGroup = allActors[i]._Group;
         }
 
@@ -762,7 +762,7 @@ public class Actor : Avatar
                 }
 
                 // Refresh HP
-                int damage = Formula.GetDamage(_Attacker._PropertyComponent, _PropertyComponent, hit);
+                int damage = null != _Attacker ? Formula.GetDamage(_Attacker._PropertyComponent, _PropertyComponent, hit) : 0;
                 RefreshHP(damage);
 
                 if (null != _Attacker && !_Attacker.IsDead() && null != _Attacker._BuffComponent)
@@ -1019,9 +1019,8 @@ public class Actor : Avatar
         // lives in the scaled local space, so height 2 at scale 2 gives a local height of 1.
         _Collider.height = _ActorData._ActorData.height / _ActorData._ActorData.scale;
         _Collider.radius = _ActorData._ActorData.radius / _ActorData._ActorData.scale;
-        // The centre divides by scale again after height has already been divided, so it sits at
-        // height / (2 * scale * scale) locally. It lands at half height only when scale is 1.
-        _Collider.center = new Vector3(0.0f, _Collider.height * 0.5f / _ActorData._ActorData.scale, 0.0f);
+        // The centre sits at half the local height.
+        _Collider.center = new Vector3(0.0f, _Collider.height * 0.5f, 0.0f);
 
         _RigidBody = UnityUtils.AddComponent<Rigidbody>(_CachedGameObject, false);
         _RigidBody.useGravity = false;
