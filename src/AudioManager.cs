@@ -32,7 +32,7 @@ public class AudioManager : GlobalMonoSingleton<AudioManager>
 	private AudioSource[] sfxChannels;
 
 	/// <summary>
-	/// Turning music off only mutes a playing channel rather than stopping it, so turning it back
+	/// Turning music off only mutes the channel rather than stopping it, so turning it back
 	/// on restores volume to 1 and resumes the same clip.
 	/// </summary>
 	public bool _EnableBGM
@@ -43,7 +43,7 @@ public class AudioManager : GlobalMonoSingleton<AudioManager>
 			if (GlobalConfigs._BackgroundMusicEnabled && !value)
 			{
 				// closed
-				if (null != bgmChannel && bgmChannel.isPlaying)
+				if (null != bgmChannel)
 				{
 					bgmChannel.volume = 0.0f;
 				}
@@ -82,7 +82,7 @@ public class AudioManager : GlobalMonoSingleton<AudioManager>
 		bgmChannel.priority = 100;
 		bgmChannel.playOnAwake = false;
 		bgmChannel.loop = true;
-		bgmChannel.volume = bgmVolume;
+		bgmChannel.volume = _EnableBGM ? bgmVolume : 0.0f;
 		// The sfx channel count is fixed here, so changing maxSfxChannel after Init would make the
 		// loops below index past the array.
 		sfxChannels = new AudioSource[maxSfxChannel];
