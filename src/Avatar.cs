@@ -36,7 +36,7 @@
               {
                   SetDummyPoint(DUMMY_POINT.LEFT_HAND, nodes[i]);
               }
-              if (nodes[i].name.IsStringEqual("Bip01 R Hand"))
+              if (nodes[i].name.IsStringEqual("Bip01 R Hand") || nodes[i].name.IsStringEqual("Bip001 R Hand"))
               {
                   SetDummyPoint(DUMMY_POINT.RIGHT_HAND, nodes[i]);
               }
