@@ -110,12 +110,12 @@ public class BlackMarketeerWindow : InterfaceWindow
 	{
 		int index = (int)obj;
 		UserData userData = FriendManager._Get.userData;
-		if(userData._BountyHunters._BlackMarketGoods == null) {
+		if(userData._BountyHunters._BlackMarketGoods == null || index >= userData._BountyHunters._BlackMarketGoods.Length) {
 			return;
 		}
 
-		// The index comes from the check box, so the goods array must have at least as many
-		// entries as there are boxes.
+		// The index comes from the check box. Slots beyond the goods array hold no good and are
+		// ignored above.
 		uint goodsId = FriendManager._Get.userData._BountyHunters._BlackMarketGoods[index];
 		BlackMarketData blackMarketData = DataManager._Get.GetBlackMarketData(goodsId);
 
