@@ -325,15 +325,24 @@ public sealed class BuffComponent : ActorComponent
 		case BUFF_TYPE.ATTACK_SPEED:
 			action = BUFF_ACTION.INCREASE;
 
+			float value11 = _Actor._PropertyComponent._AttackSpeed;
+			BuffInfo info3 = buffs[data.buffType];
 			if (active)
 			{
-				float value = _Actor._PropertyComponent._AttackSpeed;
-				_Actor._PropertyComponent._AttackSpeed += value * data.argument.ToFloat() * 0.01f;
+				if (info3.values == null)
+				{
+					info3.values = new object[] { value11 };
+				}
+				_Actor._PropertyComponent._AttackSpeed += value11 * data.argument.ToFloat() * 0.01f;
 			}
 			else
 			{
-				// Removal sets attack speed back to 1.0, not to the value it had before the buff.
-				_Actor._PropertyComponent._AttackSpeed = 1.0f;
+				// Removal subtracts the amount that was added from the cached base value.
+				if (info3.values != null)
+				{
+					value11 = (float)info3.values[0];
+				}
+				_Actor._PropertyComponent._AttackSpeed -= value11 * data.argument.ToFloat() * 0.01f;
 			}
 			break;
 		case BUFF_TYPE.GOD:
@@ -406,6 +415,7 @@ public sealed class BuffComponent : ActorComponent
 		foreach (BuffInfo info in buffs.Values)
 		{
 			_Actor._FxComponent.RemoveFx(info.data.fxid);
+			_Actor._FxComponent.RemoveFx(info.data.fxid2);
 			_Actor._AudioComponent.RemoveSfx(info.data.sfxid);
 		}
 		buffs.Clear();
