@@ -101,6 +101,6 @@ public sealed class CameraManager : GlobalMonoSingleton<CameraManager>
     public static Ray ScreenPointToRay(Vector3 point)
     {
         // With no camera it returns a default ray rather than throwing.
-        return null != CameraManager._Get._CurrentCamera ? CameraManager._Get._CurrentCamera.ScreenPointToRay(point) : Game.Extension.Utils.GeneralUtils.Create<Ray>();
+        return null != CameraManager._Get.currentGameCamera && null != CameraManager._Get._CurrentCamera ? CameraManager._Get._CurrentCamera.ScreenPointToRay(point) : Game.Extension.Utils.GeneralUtils.Create<Ray>();
     }
 }
