@@ -73,7 +73,7 @@ public class ChallengeRewardGridItem : MonoExtension
 			Interface.ChangeSprite(sprite, "CommonAtlas", "zhuangbei");
 			break;
 		case PRIZE_REWARD.RAND_HERO:
-			Interface.ChangeSprite(sprite, "CommonAtlas", "wujiang'");
+			Interface.ChangeSprite(sprite, "CommonAtlas", "wujiang");
 			break;
 		case PRIZE_REWARD.RANK_SUITE:
 			Interface.ChangeSprite(sprite, "CommonAtlas", "zhuangbei");
