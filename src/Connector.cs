@@ -165,6 +165,8 @@ public class Connector : MonoExtension
         if (tcpClient.Connected == true)
         {
             result = NET_CONNECTED_RESULT.CONNECTED;
+            SendConnectResult(result);
+            return result;
         }
 
         bool exceptionCatched = false;
