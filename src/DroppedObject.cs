@@ -27,7 +27,8 @@ public class DroppedObject : ObjectInstance
 
     protected override void  OnStart()
     {
-        rotY = Random.Range(0f, 360f);
+        _CachedTransform.Rotate(Vector3.up, Random.Range(0f, 360f));
+        rotY = 0f;
         state = DROPPED_STATE.INEDIBLE;
         // Rotation runs on a 0.01-second repeat, independent of the frame rate, until release.
         InvokeRepeating("UpdateRotation", 0f, 0.01f);
@@ -49,6 +50,7 @@ public class DroppedObject : ObjectInstance
         {
             delta += Time.deltaTime;
             var pos = Vector3.Lerp(startPosition, destination, delta);
+            _CachedTransform.position = new Vector3(pos.x, GetY(), pos.z);
         }
     }
 
