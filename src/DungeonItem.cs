@@ -106,7 +106,7 @@ public class DungeonItem : MonoExtension {
         // The rank request id packs the theme into the high byte and the low 8 bits of the level
         // id into the low byte. For example, theme 2 and level 5 give 0x0205. A level id above 255
         // loses its upper bits.
-        ushort id = (ushort)((ushort)(this.theme << 8) | (ushort)this.levelID);
+        ushort id = (ushort)((ushort)(this.theme << 8) | (ushort)(this.levelID & 0xFFu));
         InterfaceManager.DispatchEvent("Activate.RankWindow", HashParameters.Build(new object[]
         {
             "ID",
