@@ -155,9 +155,15 @@ public class EmbattleInterface : InterfacePage, IGuideObject
 
                 "onFailed", new Action<Hashtable>((message) =>
                 {
-                    // Restores the local battle team to the one active on open. selectedTeamIndex
-                    // is not reset, so a later hide will send the request again.
-                    Game.Context.Friend.FriendManager._Get.userData._MyTeams.SetBattleTeam(prevTeamIndex);
+                    // Restores the local battle team to the one active on open and shows it again,
+                    // so a later hide sends nothing unless the team is switched once more.
+                    ShowTeam(prevTeamIndex);
+
+                    EventDelegate.Add(teamNameInput.onSubmit, OnSubmitTeamName);
+
+                    tabSortCharacters[0].SetSelected(true);
+
+                    StartCoroutine("UpdateRoutine");
                 })
             ));
         }
