@@ -253,8 +253,9 @@ public class EquipmentWindow : InterfaceWindow, IGuideObject
     }
 
     /// <summary>
-    /// Called when the grid is scrolled to its end. If the server reports extra equipment, the list
-    /// is recopied before the grid grows by that many rows, so the new rows index valid entries.
+    /// Called when the grid is scrolled to its end. If the server reports extra equipment while the
+    /// equipment tab is shown, the list is recopied before the grid grows by that many rows, so the
+    /// new rows index valid entries.
     /// </summary>
     void OnEndOfGridItem(int count)
     {
@@ -265,7 +266,7 @@ public class EquipmentWindow : InterfaceWindow, IGuideObject
         (
             (int extendCount) =>
             {
-                if (extendCount > 0)
+                if (extendCount > 0 && FILTER.EQUIPMENT == this.currentFilter)
                 {
                     CopyEquipments();
                     itemGrid.Extends(extendCount);
