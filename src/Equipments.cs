@@ -38,9 +38,8 @@ public class Equipments : System.Collections.Generic.Dictionary<uint,Game.Contex
         Game.Extension.TSingleton<Game.Context.DataCommunication.DataCommunicationManager>._Get.SendGetEquipmentInfo(HashParameters.Build(new object[] { "lastItemUID", lastItemUID, "onSuccess", onResponse }));
     }
     public Game.Context.Item.EquipmentDataBase ReadOneEquipmentInfo(System.Collections.Hashtable equipmentInfo) {
-        // The unique id is read as ushort here, while ReadEquipmentInfo reads it as uint; ids
-        // above 65535 would not survive this path.
-        uint uniqueId = HashParameters.Get<ushort>(equipmentInfo, "UniqueID", (ushort)0);
+        // The unique id is read as uint here, the same as in ReadEquipmentInfo.
+        uint uniqueId = HashParameters.Get<uint>(equipmentInfo, "UniqueID", 0u);
         if (uniqueId == 0u) {
             return null;
         }
