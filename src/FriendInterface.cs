@@ -257,14 +257,14 @@ public class FriendInterface : InterfacePage, IGuideObject
 	}
 
 	/// <summary>
-	/// Clearing the search box restores the suggestion list; searchedFriend is not reset here, so a
-	/// previous result stays until a new search or a removal.
+	/// Clearing the search box drops the previous search result and restores the suggestion list.
 	/// </summary>
 	private void OnChange()
 	{
 		var name = searchGameFriendsInput.value;
 		if (string.IsNullOrEmpty(name))
 		{
+			searchedFriend.account = string.Empty;
 			UpdateGameFriendsSuggestion();
 		}
 	}

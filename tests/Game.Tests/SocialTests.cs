@@ -81,7 +81,12 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => User._GameFriendsRequestCount == requests - 2));
 			Assert.Null(FriendManager._Get.FindFriend(refused));
 
-			// Search a player by account: the suggestions show just them; ask them to be a friend.
+			// Search a player by account: the suggestions show just them; clearing the box brings the
+			// suggestions back. Found again, they are asked to be a friend.
+			game.Type(Friends + "/Invitation/Search", "projectSG150");
+			Assert.True(game.WaitFor(() => RowName(Suggested) == "projectSG150"));
+			game.Type(Friends + "/Invitation/Search", "");
+			Assert.True(game.WaitFor(() => null != RowName(Suggested) && RowName(Suggested) != "projectSG150"));
 			game.Type(Friends + "/Invitation/Search", "projectSG150");
 			Assert.True(game.WaitFor(() => RowName(Suggested) == "projectSG150"));
 			Click(Suggested, "Request");
