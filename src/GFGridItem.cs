@@ -168,7 +168,7 @@ public class GFGridItem : MonoExtension
 		// Cooldown is the constant minus the difference between the server give time and the
 		// client time; with a missing LastGiveTime the difference is 0 and the full cooldown
 		// applies.
-		friend._FriendPointCoolTime = Constant._FriendPoint_CoolTime - (long)(lastGiveTime - GlobalMonoSingleton<FriendManager>._Get.userData._ClientTime);
+		friend._FriendPointCoolTime = Constant._FriendPoint_CoolTime - ((long)GlobalMonoSingleton<FriendManager>._Get.userData._ClientTime - (long)lastGiveTime);
 
 		InitFriendPointCoolEvent();
 	}	
