@@ -154,9 +154,9 @@ namespace Game.Context
             // Throws if the theme has no levels, since element 0 is read.
             List<LevelData> dataList = DataManager._Get.GetLevelFromTheme((uint)theme);
             uint firstLevelOfTheme = dataList[0].levelId;
-            // Index is relative to the theme's first level; the long cast keeps a negative
-            // difference from wrapping, though the uint subtraction itself can still wrap.
-            return (index < (long)(recordIndex - firstLevelOfTheme));
+            // Index is relative to the theme's first level; subtracting as long keeps a negative
+            // difference from wrapping.
+            return (index < (long)recordIndex - (long)firstLevelOfTheme);
         }
 
         public bool IsDungeonPassed(int theme, int index)
