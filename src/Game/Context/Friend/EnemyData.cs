@@ -90,9 +90,10 @@ namespace Game.Context.Friend
                                 uint equipmentId = HashParameters.Get<uint>(equipmentIds, slotIndex, 0);
                                 if (equipmentId == 0)
                                 {
-                                    // An empty slot still adds unique id 0 but no owner, so the
-                                    // UniqueID and BUID lists differ in length.
+                                    // An empty slot adds unique id 0 and owner 0, so the
+                                    // UniqueID and BUID lists keep the same length.
                                     equipmentUniqueIds.Add(0u);
+                                    ownerIds.Add(0u);
                                 }
                                 else
                                 {
