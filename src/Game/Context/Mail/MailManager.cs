@@ -183,10 +183,14 @@ namespace Game.Context.Mail
                             }
                             int count = ReadMailInfo(data);
 
-                            // If data is missing the flag stays set, blocking later requests.
+                            // Cleared before requestEnd runs, which may ask for the next page.
                             isRequesting = false;
 
                             GeneralUtils.Invoke<int, bool>(ref requestEnd, count, add, true);
+                        }
+                        else
+                        {
+                            isRequesting = false;
                         }
                         return;
                     }),
