@@ -140,14 +140,15 @@ namespace Game.Context.Mission
         }
 
         /// <summary>
-        /// SetMissionStatus may remove entries from inCompleteMissions while this loop indexes it,
-        /// so the mission after a completed one can be skipped in this pass.
+        /// SetMissionStatus may remove entries from inCompleteMissions, so this loop walks a copy
+        /// of the list.
         /// </summary>
         public void CheckMissionStatus(HashParameters parameters)
         {
-            for(int i = 0; i < inCompleteMissions.Count; i++)
+            Mission[] missions = inCompleteMissions.ToArray();
+            for(int i = 0; i < missions.Length; i++)
             {
-                CheckMissionStatus(inCompleteMissions[i], parameters);
+                CheckMissionStatus(missions[i], parameters);
             }
         }
 
