@@ -264,11 +264,11 @@ namespace Game.Context
 						_SuiteEquipStatusData1 = suiteData.suitePartList.Count > 0 ? 
 							TSingleton<DataManager>._Get.GetEquipStatusData(suiteData.statusTypeList[0]) : new EquipStatusData();
 						_SuiteEquipStatusData2 = suiteData.suitePartList.Count > 1 ? 
-							TSingleton<DataManager>._Get.GetEquipStatusData(suiteData.suitePartList[1]) : new EquipStatusData();
+							TSingleton<DataManager>._Get.GetEquipStatusData(suiteData.statusTypeList[1]) : new EquipStatusData();
 						_SuiteEquipStatusData3 = suiteData.suitePartList.Count > 2 ? 
-							TSingleton<DataManager>._Get.GetEquipStatusData(suiteData.suitePartList[2]) : new EquipStatusData();
+							TSingleton<DataManager>._Get.GetEquipStatusData(suiteData.statusTypeList[2]) : new EquipStatusData();
 						_SuiteEquipStatusData4 = suiteData.suitePartList.Count > 3 ? 
-							TSingleton<DataManager>._Get.GetEquipStatusData(suiteData.suitePartList[3]) : new EquipStatusData();
+							TSingleton<DataManager>._Get.GetEquipStatusData(suiteData.statusTypeList[3]) : new EquipStatusData();
 					}
 				}
 			}
