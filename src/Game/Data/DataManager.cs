@@ -1046,7 +1046,7 @@ namespace Game.Data
         {
             var tutorial_shop = GetShopData(51);
 
-            return (tutorial_shop.condition1 == id || tutorial_shop.condition2 == id || tutorial_shop.condition2 == id);
+            return (tutorial_shop.condition1 == id || tutorial_shop.condition2 == id || tutorial_shop.condition3 == id);
         }
 
         public LandRewardData GetLandRewardData(int id)
