@@ -59,7 +59,7 @@ namespace Game.Extension.Utils
             // Each path entry is one level deeper below the previous match. An empty path returns
             // the object's own transform.
             Transform transform = go.transform;
-            for (int i = 0; i < path.Length; i++)
+            for (int i = 0; i < path.Length && null != transform; i++)
             {
                 // FindChild searches direct children only, so every level of the hierarchy must be
                 // spelled out in the path.
@@ -192,7 +192,7 @@ namespace Game.Extension.Utils
             {
                 // The ignoreZ flag keeps the transform's current world z instead of the one passed
                 // in.
-                tsf.position = new Vector3(pos.z, pos.y, ignoreZ ? tsf.position.z : pos.z);
+                tsf.position = new Vector3(pos.x, pos.y, ignoreZ ? tsf.position.z : pos.z);
             }
         }
         public static void SetPositionInLocal(GameObject go, Vector3 pos, bool ignoreZ = false)
