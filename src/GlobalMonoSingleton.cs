@@ -36,9 +36,9 @@ public abstract class GlobalMonoSingleton<T> : MonoExtension where T : MonoBehav
         else {
             existed = true;
 			
-			// If _Get ran before Awake, the singleton is already set and BeforeStart is skipped
+			// If _Get ran before Awake and set another object as the singleton, BeforeStart is skipped
 			// here.
-			if (null != singleton) {
+			if (null != singleton && singleton != this as T) {
 				return;
 			}
 			
