@@ -159,9 +159,8 @@ public class GuideInterface : InterfacePage
                     Vector3 vec3_3 = tutorialStep.targetPoint;
                     if (Vector3.zero != vec3_3)
                     {
-                        vec3_3 = tutorialStep.isInWorld ? Camera.main.WorldToViewportPoint(vec3_3) : vec3_3;
-                        // ShowCircle converts world to viewport again when inWorld is true, so the
-                        // point is converted twice here.
+                        // ShowCircle converts world to viewport itself when inWorld is true, so it
+                        // takes the target point as it is.
                         ShowCircle(tutorialStep.isInWorld, vec3_3);
                     }
                     NGUITools.SetActive(backSprite.gameObject, true);
