@@ -37,7 +37,9 @@ public class ImageGrouper : MonoExtension
 		CheckGroup();
 		
 		// Spacing uses the first sprite's local x scale as the width of every sprite, so
-		// enabledSprites must not be empty here.
+		// there is nothing to lay out when enabledSprites is empty.
+		if(enabledSprites.Count == 0)
+			return;
 		float start = enabledSprites[0].cachedTransform.localScale.x;
 		float size	= enabledSprites[0].cachedTransform.localScale.x * count;
 		
