@@ -103,7 +103,8 @@ public class InterfaceTips : MonoExtension
             this.tipAnchorPoint = tipSource._TipOffsetFromAnchor;
 
             // The anchor flags are tested bit by bit, so combined flags add their offsets
-            // together. Every side, top and bottom included, moves by the half width bounds.x.
+            // together. Left and right move by the half width bounds.x, top and bottom by the half
+            // height bounds.y.
             if ((tipSource._TipAnchor & TIP_ANCHOR.LEFT) != 0)
             {
                 this.tipAnchorPoint += Vector3.left * bounds.x;
@@ -114,11 +115,11 @@ public class InterfaceTips : MonoExtension
             }
             if ((tipSource._TipAnchor & TIP_ANCHOR.TOP) != 0)
             {
-                this.tipAnchorPoint += Vector3.up * bounds.x;
+                this.tipAnchorPoint += Vector3.up * bounds.y;
             }
             if ((tipSource._TipAnchor & TIP_ANCHOR.BOTTOM) != 0)
             {
-                this.tipAnchorPoint += Vector3.down * bounds.x;
+                this.tipAnchorPoint += Vector3.down * bounds.y;
             }
         }
 
