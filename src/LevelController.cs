@@ -79,9 +79,12 @@ public class LevelController : MonoExtension
 			DestroyActor(enemyActors[i]);
 		}
 
-		// The controlled hero is also in mineActors, so DestroyActor can reach it twice. The
-		// second time it releases the role bundle again.
-		DestroyActor(controlledActor);
+		// The controlled hero is usually also in mineActors, so it is destroyed here only when
+		// the loop above did not reach it.
+		if (!mineActors.Contains(controlledActor))
+		{
+			DestroyActor(controlledActor);
+		}
 
 		Actor assistantActor = GetAssistantPlayer();
 		DestroyActor(assistantActor);
@@ -185,11 +188,14 @@ public class LevelController : MonoExtension
 			{
 				attackTargetEfx.SetPosition(target.GetPosition());
 
-				// The marker is attached to the target only when it is first activated. While it
-				// stays active it follows its parent, and later calls just move it.
-				if (!attackTargetEfx.isActived)
+				// The marker is attached to the target when it is first activated or the target
+				// changes. While it stays on the same target it follows its parent.
+				if (!attackTargetEfx.isActived || attackTargetEfx._CachedTransform.parent != target._CachedTransform)
 				{
-					attackTargetEfx.ActiveParticleSystems(true);
+					if (!attackTargetEfx.isActived)
+					{
+						attackTargetEfx.ActiveParticleSystems(true);
+					}
 					attackTargetEfx._CachedTransform.parent = target._CachedTransform;
 					attackTargetEfx._CachedTransform.localPosition = Vector3.zero;
 					attackTargetEfx.SetScale(target._CachedTransform.localScale.x);
@@ -571,6 +577,10 @@ public class LevelController : MonoExtension
 		if (result)
 		{
 			Preload();
+		}
+		else
+		{
+			GlobalMonoSingleton<LevelManager>._Get.EnterLobby();
 		}
 
 	}
