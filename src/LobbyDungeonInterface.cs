@@ -431,14 +431,18 @@ public class LobbyDungeonInterface : InterfacePage, IGuideObject
             //next level of current theme
             if (selectedLevel >= lastLevel)
             {
-                //next theme
-                selectedTheme++;
-                levels = TSingleton<DataManager>._Get.GetLevelFromTheme((uint)selectedTheme);
-                // If the next theme has no levels, the theme is advanced but the level stays
-                // unchanged.
-                if (levels != null && levels.Count > 0)
+                // The last theme has no next theme, so its last level is kept.
+                if (selectedTheme < NUM_OF_THEMES)
                 {
-                    selectedLevel = levels[0].levelId; //next theme first level
+                    //next theme
+                    selectedTheme++;
+                    levels = TSingleton<DataManager>._Get.GetLevelFromTheme((uint)selectedTheme);
+                    // If the next theme has no levels, the theme is advanced but the level stays
+                    // unchanged.
+                    if (levels != null && levels.Count > 0)
+                    {
+                        selectedLevel = levels[0].levelId; //next theme first level
+                    }
                 }
             }
             else
