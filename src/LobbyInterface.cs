@@ -275,14 +275,16 @@ public sealed class LobbyInterface : InterfacePage, IGuideObject
         {
             // The team is drawn only after the player info arrives; until then the viewers keep
             // whatever they showed before.
+            var requestedCharacter = character;
             TSingleton<DataCommunicationManager>._Get.SendAskPlayerInfo(HashParameters.Build("param", 2
                                                                                                , "account", character.account
                                                                                                , "onSuccess", new System.Action<System.Collections.Hashtable>((message) =>
                                                                                                                                                               {
                 var characterInfo = HashParameters.Get(message, "data", (System.Collections.Hashtable)null);
                 GeneralUtils.Assert(characterInfo != null);
-                character.ReadTeamHerosInfo(characterInfo);
-                UpdateCharactersInternal();
+                requestedCharacter.ReadTeamHerosInfo(characterInfo);
+                if (character == requestedCharacter)
+                    UpdateCharactersInternal();
             })));
         }
         else
