@@ -103,7 +103,7 @@ public class MailGridItem : MonoExtension
                 GameLayerInterface.SetLabelText(mailDescLabel, string.Format(Localization.Localize("UI_MAIL_SYS_SPEEQUIP"), equipdata.quality, equipdata.name));
                 break;
             case MAIL_ITEM_TYPE.RANDHERO:
-                Interface.ChangeSprite(mailItemSprite, "CommonAtlas", "wujiang'");
+                Interface.ChangeSprite(mailItemSprite, "CommonAtlas", "wujiang");
                 // param1 and param2 form a range; when they are equal a single value is shown, for
                 // example 3, and otherwise "3~5".
                 GameLayerInterface.SetLabelText(mailDescLabel, string.Format(Localization.Localize("UI_MAIL_SYS_RANDHERO"), mail.param1 == mail.param2 ? mail.param1.ToString() : mail.param1.ToString() + "~" + mail.param2.ToString()));
