@@ -100,7 +100,7 @@ public class MissionGridItem : MonoExtension
                 NGUITools.SetActiveSelf(missionRewardLabel.cachedGameObject, false);
                 break;
             case MISSION_REWARD.RAND_HERO:
-                Interface.ChangeSprite(missionRewardSprite, "CommonAtlas", "wujiang'");
+                Interface.ChangeSprite(missionRewardSprite, "CommonAtlas", "wujiang");
                 NGUITools.SetActiveSelf(missionRewardLabel.cachedGameObject, false);
                 break;
         }
