@@ -151,6 +151,9 @@ public class MissionWindow : InterfaceWindow, IGuideObject
     TSingleton<DataCommunicationManager>._Get.SendGetMissionRewards(HashParameters.Build((object) "missionIDs", (object) this.rewardTargetMissionIDs, (object) "onSuccess", (object) new System.Action<Hashtable>((System.Action<Hashtable>) (message =>
     {
       Hashtable source1 = HashParameters.Get<Hashtable>(message, "data", (Hashtable) null);
+      UserData userData = GlobalMonoSingleton<FriendManager>._Get.userData;
+      userData._MyEquipments.ReadOneEquipmentInfo(source1);
+      userData.ReadOneHeroInfo(source1);
       ArrayList source2 = HashParameters.Get<ArrayList>(source1, "TaskIDList", (ArrayList) null);
       if (source2 != null)
       {
