@@ -111,7 +111,7 @@ public class MixLabel : MonoExtension
             if (text.IndexOf("\n") == 0)
             {
                 prevWidget = null;
-                text = text.Substring(3);
+                text = text.Substring(1);
                 spriteStart = text.IndexOf(spritePrefix);
                 spriteEnd = text.IndexOf(spriteSuffix);
                 // The next line starts below the tallest widget seen so far. prevMaxHeight is
