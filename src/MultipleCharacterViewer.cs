@@ -42,6 +42,11 @@ public class MultipleCharacterViewer : UITexture
         UnityUtils.Destroy(renderTexture);
         renderTexture = null;
         ReleaseCharacters();
+        if (null != rttCamera)
+        {
+            UnityUtils.Destroy(rttCamera.gameObject);
+            rttCamera = null;
+        }
     }
 
     protected override void OnInit()
@@ -132,8 +137,15 @@ public class MultipleCharacterViewer : UITexture
         // Copied into a local because a lambda cannot capture a ref parameter.
         var pos = offset;
         var acData = TSingleton<DataManager>._Get.GetActorData(viewData.currentId);
+        var id = viewData.currentId;
         TSingleton<ObjectManager>._Get.CreateDynamicAvatar(viewData.currentId, (Avatar avatar) =>
         {
+            if (null != avatar && (id != viewData.currentId || null != viewData.avatar))
+            {
+                UnityUtils.Destroy(avatar._CachedGameObject);
+                AssetManager.Release(acData.RoleBundleName);
+                return;
+            }
             HandleAvatarCreated(this, avatar, ref acData, viewData, ref pos); 
         }, Constant._LayerBit_GUI);
     }
