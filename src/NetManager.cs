@@ -249,8 +249,9 @@ public class NetManager : GlobalMonoSingleton<NetManager>
             using (WWW www = currentRequest.Execute())
             {
                 float prevProcess = www.progress;
+                string timeoutError = null;
                 // The loop ends when the request finishes, reports an error, or stalls past the
-                // limit. After a stall, isDone is false, so nothing below handles the request.
+                // limit. A stall is handled below in the same way as a failed request.
                 while (!www.isDone && string.IsNullOrEmpty(www.error))
                 {
                     if(www.progress > prevProcess)
@@ -265,6 +266,7 @@ public class NetManager : GlobalMonoSingleton<NetManager>
                         {
                             string msg = string.Format("HTTP request timeout, IsDone:{0}", www.isDone);
                             Debug.LogWarning(msg);
+                            timeoutError = msg;
                             break;
                         }
                     }
@@ -274,10 +276,10 @@ public class NetManager : GlobalMonoSingleton<NetManager>
 
                 try
                 {
-                    if (www.isDone)
+                    if (www.isDone || null != timeoutError)
                     {
                         TimeSpan span = DateTime.Now - startTime;
-                        if (!string.IsNullOrEmpty(www.error))
+                        if (null != timeoutError || !string.IsNullOrEmpty(www.error))
                         {
                             // A failed request is cloned and put at the back of the queue, up to
                             // maxHttpRequestCount attempts. Requests queued after it are sent
@@ -294,7 +296,7 @@ public class NetManager : GlobalMonoSingleton<NetManager>
                                 Debug.Log("# HTTP failed, time cost:" + span.TotalSeconds);
                                 // The caller's callback runs before the error popup. Confirming
                                 // the popup leaves the level and returns to the LAUNCH state.
-                                currentRequest.DoCompleted(www.text, www.error);
+                                currentRequest.DoCompleted(null != timeoutError ? string.Empty : www.text, timeoutError ?? www.error);
                                 if (InterfaceManager.IsInterfaceShown<GuideInterface>())
                                 {
                                     InterfaceManager.CloseInterface<GuideInterface>();
