@@ -122,10 +122,10 @@ public class PVPController : LevelController
 			// rotation.
 			Quaternion euler = i < 3 ? Quaternion.Euler(new Vector3(0, 180, 0)) : bornPointNode.transform.rotation;
 			
-			// Parents and layers are swapped between the sides. Our heroes go under the enemy
-			// root, and enemy heroes are put on the enemy layer but under the player root. Which
+			// Parents and layers follow the side. Our heroes go under the player root on the
+			// player layer, and enemy heroes under the enemy root on the enemy layer. Which
 			// list an actor joins still follows the index.
-			Transform parentNode = i < 3 ? enemyRootNode : playerRootNode;
+			Transform parentNode = i < 3 ? playerRootNode : enemyRootNode;
 			int layer = i < 3 ? Constant._LayerBit_Player : Constant._LayerBit_Enemy;
 
 			Actor actor = CreateActor(dataBase._ActorData.RolePID, position, euler, parentNode, Constant._Tag_Player, layer);
