@@ -30,6 +30,7 @@ public sealed class PatchManager : MonoSingleton<PatchManager>
     public void StartPatch()
     {
         _CurrentIndex = 0;
+        _TotalCount = 0;
 
         StopCoroutine("VersionChecking");
         StartCoroutine("VersionChecking");
