@@ -338,7 +338,7 @@ public class PrePVPInterface : InterfacePage, IGuideObject
       int rankNumber = page * Game.Context.Constant._Max_Rank_PerPage + 1;
       FriendManager._Get.CheckRankList(this.currentRankType, this.currentRankCategory, rankNumber, delegate(int val) {
         this.itemGrid._LockScroll = false;
-        this.UpdateRankList(0);
+        this.itemGrid.RefreshGridItems();
       });
     } else {
       BaseRankData rankData = FriendManager._Get.GetRankData(index, this.currentRankType, this.currentRankCategory);
@@ -656,7 +656,7 @@ public class RewardSlot : MonoExtension
         break;
       case PRIZE_REWARD.RAND_HERO:
         NGUITools.SetActiveSelf(this.starLabel.cachedGameObject, true);
-        Interface.ChangeSprite(this.itemSprite, "CommonAtlas", "wujiang'");
+        Interface.ChangeSprite(this.itemSprite, "CommonAtlas", "wujiang");
         if (list[1] == list[2])
         {
           str = string.Format(Localization.Localize("UI_PREPVP_REWARD_STAR_SPEC"), list[1]);
