@@ -58,6 +58,7 @@ public class ProgressBar : MonoExtension
 			slider.value = 0f;
 			this.totalTime = totalTime;
 			completedCallback = callback;
+			isDone = true;
 			// Starting again resets elapsed time, so the bar fills from 0.
 			startTime = Time.time;
 			NGUITools.SetActive(gameObject, true);
