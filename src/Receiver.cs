@@ -85,7 +85,14 @@ public class Receiver : MonoExtension
                         GeneralUtils.Copy(receiveDatas, beginPoint, messageDatas, (uint)(0), (uint)(messageLength));
                         // messageDatas is reused for every message. Handlers must copy out any
                         // data they keep after they return.
-                        eventDispatcher.DoMessageEvent(protocol.id, ref messageDatas, messageLength);
+                        try
+                        {
+                            eventDispatcher.DoMessageEvent(protocol.id, ref messageDatas, messageLength);
+                        }
+                        catch(System.Exception ex)
+                        {
+                            Debug.LogError(ex.Message + "\n" + ex.StackTrace);
+                        }
                         beginPoint = beginPoint + protocol.length;
                         receivedBytes -= protocol.length;
                     }
