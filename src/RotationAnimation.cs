@@ -37,7 +37,7 @@ public class RotationAnimation : MonoExtension
             rotationAngle = -360f;
         }
         // For example, 90 degrees per second gives 4 seconds per full turn.
-        var durationTime = 360f / _RotationAnglePerSecond;
+        var durationTime = 360f / Mathf.Abs(_RotationAnglePerSecond);
         iTween.ValueTo(_CachedGameObject, iTween.Hash("from", 0f, "to", rotationAngle, "time", durationTime, "loopType", "loop", "onupdate", "UpdateRotation", "ignoretimescale", _IgnoreTimeScale));
     }
 
