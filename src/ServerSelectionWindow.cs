@@ -252,10 +252,15 @@ public class ServerSelectionWindow : InterfaceWindow
 		NGUITools.SetActiveSelf(lastServerGrid._CachedGameObject, lastServerID != -1);
 		if (lastServerID != -1)
 		{
-			// If the saved id is missing from the list, Find returns null and SetServer receives
-			// null.
-			var lastServerData = serverList.Find((obj) => { return obj.id == lastServerID; });
-			lastServerGrid.SetServer(ref lastServerData);
+			// If the saved id is missing from the list, the last server row is hidden.
+			var lastServerIndex = serverList.FindIndex((obj) => { return obj.id == lastServerID; });
+			if (lastServerIndex >= 0)
+			{
+				var lastServerData = serverList[lastServerIndex];
+				lastServerGrid.SetServer(ref lastServerData);
+			}
+			else
+				NGUITools.SetActiveSelf(lastServerGrid._CachedGameObject, false);
 		}
 	}
 

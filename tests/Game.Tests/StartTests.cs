@@ -42,6 +42,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASavedServerTheListNoLongerHoldsShowsNoLastServer()
+		{
+			game.TakeErrors();
+			game.ToLogin();
+			GlobalConfigs._LastServerID = 99;
+			game.Send(GameFixture.Title + "/LoginWindow/VisitorEnter", "OnClick");
+			game.Send(GameFixture.Title + "/LoginWindow/PromptWindow/Ok", "OnClick");
+			string row = GameFixture.Title + "/ServerSelectionWindow/ScrollView/Grid/ServerGridItem(Clone)";
+			Assert.True(game.WaitFor(() => game.IsShown(row)), "no server list");
+			Assert.False(game.IsShown(GameFixture.Title + "/ServerSelectionWindow/LastServer"));
+			game.Send(GameFixture.Title + "/ServerSelectionWindow/Back", "OnClick");
+
+			// The list's row still enters, and is the last server from then on.
+			game.ToLobby();
+			Assert.Equal(1, GlobalConfigs._LastServerID);
+			Assert.Empty(game.TakeErrors());
+		}
+
+		[Fact]
 		public void AnEmptyAccountIsRefused()
 		{
 			game.ToLogin();
