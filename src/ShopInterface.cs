@@ -295,8 +295,8 @@ public class ShopInterface : InterfacePage, IGuideObject
     }
 
     /// <summary>
-    /// Keeps only the one golden-hand entry whose condition2 equals the player's current buy count;
-    /// all other goods pass through.
+    /// Keeps only the one golden-hand entry whose condition2 equals the player's current buy count,
+    /// or the one with the highest condition2 once the count passes it; all other goods pass through.
     /// </summary>
     ShopData[] FilterOutShopItems(ShopData[] shopItems)
     {
@@ -307,7 +307,9 @@ public class ShopInterface : InterfacePage, IGuideObject
         for (int i = 0; i < shopItems.Length; i++)
         {
             if (shopItems[i].goodsType == SHOP_GOODS_TYPE.GOLDEN_HAND &&
-                shopItems[i].condition2 != userData._GoldenHand._BuyCount)
+                shopItems[i].condition2 != userData._GoldenHand._BuyCount &&
+                !(userData._GoldenHand._BuyCount > lastGoldenHandShopData.condition2 &&
+                  shopItems[i].id == lastGoldenHandShopData.id))
                 continue;
 
             result.Add(shopItems[i]);
