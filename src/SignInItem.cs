@@ -114,7 +114,7 @@ public class SignInItem : MonoExtension
                 break;
 
             case LAND_REWARD_TYPE.HERO:
-                NGUITools.SetActiveSelf(qualitySprite.cachedGameObject, false);
+                NGUITools.SetActiveSelf(qualitySprite.cachedGameObject, true);
 
                 ActorData actorData = TSingleton<DataManager>._Get.GetActorData(param);
 
