@@ -37,6 +37,7 @@ public class SlidesShow : MonoExtension
     {
         if (skipOnClick)
         {
+            StopCoroutine("ShowObjects");
             currentIndex = -1;
             GeneralUtils.Invoke(_OnFinished, false);
         }
