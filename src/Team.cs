@@ -263,6 +263,8 @@ public class Team : List<uint>
 
         FormationBonusData[] starLevelBonus = DataManager._Get.GetFormationBonusDataByType(FORMATION_BONUS_TYPE.STAR_LEVEL);
         FormationBonusData[] professionalBonus = DataManager._Get.GetFormationBonusDataByType(FORMATION_BONUS_TYPE.PROFESSIONAL);
+        _StarLevelBonus = default(FormationBonusData);
+        _ProfessionalBonus = default(FormationBonusData);
         // The first table entry whose count equals condition2 exactly wins, so table order
         // matters. For example, three heroes of quality 5 match an entry with condition1 5 and
         // condition2 3, but not one with condition2 2.
