@@ -34,9 +34,8 @@ public abstract class TextureScreenEffect : ScreenEffectBase
         if (null == texture) {
             defaultPrefabInstance = UnityUtils.LoadGenerate<GameObject>("GUI/Effect/_Def_Texture_Fade");
             defaultPrefabInstance.transform.parent = _CachedTransform;
-            // This picks any UITexture in the scene, not necessarily the one inside the loaded
-            // prefab.
-            texture = FindObjectOfType(typeof(UITexture)) as UITexture;
+            // This picks the UITexture inside the loaded prefab.
+            texture = defaultPrefabInstance.GetComponentInChildren<UITexture>();
             
             // If nothing, use default texture.
             var solidColor = new Texture2D(2, 2, TextureFormat.ARGB32, false);
