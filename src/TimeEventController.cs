@@ -97,10 +97,11 @@ public sealed class TimeEventController : GlobalMonoSingleton<TimeEventControlle
                     GeneralUtils.Destroy(ref cachedValue);
 
                     //remove event from waiting list
+                    LinkedListNode<TimeEvent> nextEvt = cachedEvt.Next;
                     RemoveNode(list, cachedEvt);
-                    // A removed node no longer links to the next one, so scanning starts again
-                    // from the head.
-                    cachedEvt = list.First;
+                    // A removed node no longer links to the next one, so the scan continues
+                    // from the node saved before removal.
+                    cachedEvt = nextEvt;
                     continue;
                 }
                 else
