@@ -191,7 +191,7 @@ public class ToolsetInterface : InterfacePage
         {
             Vector3 offset  = parameter.Get<Vector3>("offset", Vector3.zero);
             // The point is in viewport coordinates of the UI camera, 0 to 1 on each axis.
-            this.labelStyle1._CachedTransform.position = this.rootUICamera.cachedCamera.ViewportToWorldPoint(point);
+            this.labelStyle1._CachedTransform.position = this.rootUICamera.cachedCamera.ViewportToWorldPoint(point + offset);
         }
 
         this.labelStyle1.SetText(parameter.Get<string>("text", string.Empty));
