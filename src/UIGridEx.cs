@@ -151,9 +151,9 @@ public class UIGridEx : UIGrid
 	{
 		float height = 0.0f;
 
-		for (int i = 0; i < activatedGridItems.Count; ++i)
+		foreach (UIGridItem item in activatedGridItems.Values)
 		{
-			UIWidget w = activatedGridItems[i].GetComponent<UIWidget>();
+			UIWidget w = item.GetComponent<UIWidget>();
 			GeneralUtils.Assert(null != w);
 			height += w.height + _ItemGaps.y;
 		}
@@ -490,8 +490,8 @@ public class UIGridEx : UIGrid
 
 		// Get screen item count.
 		screenItemCount = _Movement == UIScrollView.Movement.Vertical ?
-			Mathf.FloorToInt((mPanel.baseClipRegion.w - mPanel.baseClipRegion.y) / cellHeight) :
-			Mathf.FloorToInt((mPanel.baseClipRegion.z - mPanel.baseClipRegion.x) / cellWidth);
+			Mathf.FloorToInt(mPanel.baseClipRegion.w / cellHeight) :
+			Mathf.FloorToInt(mPanel.baseClipRegion.z / cellWidth);
 
 		int actualScreenItemCount = screenItemCount;
 		screenItemCount += _ExtraItemCount;
@@ -767,7 +767,7 @@ public class UIGridEx : UIGrid
 	{
 		UIGridItem item = null;
 		
-		if (canInstantiate)
+		if (canInstantiate || cachedGridItems.Count <= 0)
 		{
 			if (cachedGridItems.Count > 0 && active)
 			{
@@ -785,8 +785,8 @@ public class UIGridEx : UIGrid
 		}
 		else
 		{
-			// Without instantiation the pool must hold an item; scrolling relies on Create having
-			// made enough.
+			// Without instantiation the pool holds an item here; an empty pool is handled by the
+			// instantiating branch above.
 			GeneralUtils.Assert(cachedGridItems.Count > 0);
 			item = cachedGridItems[0];
 			cachedGridItems.RemoveAt(0);
