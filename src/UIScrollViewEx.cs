@@ -137,7 +137,7 @@ public class UIScrollViewEx : UIScrollView {
         float invScaleX = 1f / mTrans.localScale.x;
         float invScaleY = 1f / mTrans.localScale.y;
         Vector4 region = cachedClipRegion;
-        for (int i = 0; i < mTrans.childCount; i++) {
+        for (int i = 0; i < mTrans.childCount && i < childrenCachedPosition.Length; i++) {
 
             // Get the child and its original data
             Transform child = mTrans.GetChild(i);
