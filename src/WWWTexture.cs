@@ -12,10 +12,17 @@ public class WWWTexture : MonoExtension
         // The texture is reference counted: AddRef on load, and the matching DecRef on release.
         AssetManager.LoadDynamicTexture(URL, (DownloadableTexture result) =>
         {
+            if (null != result)
+            {
+                result.AddRef();
+            }
+            if (null != cachedTexture)
+            {
+                cachedTexture.DecRef();
+            }
             cachedTexture = result;
             if (null != cachedTexture)
             {
-                cachedTexture.AddRef();
                 targetTexture.mainTexture = cachedTexture._CachedObject as Texture2D;
             }
         });
