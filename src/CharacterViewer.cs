@@ -56,6 +56,11 @@ public class CharacterViewer : UITexture
         renderTexture = null;
 
         ReleaseCharacter();
+        if (null != rttCamera)
+        {
+            UnityUtils.Destroy(rttCamera.gameObject);
+            rttCamera = null;
+        }
     }
 
     private void OnPrepareHide()
@@ -162,9 +167,18 @@ public class CharacterViewer : UITexture
         ReleaseCharacter();
 
         ActorData acData = DataManager._Get.GetActorData(viewData.currentId);
+        uint id = viewData.currentId;
         ObjectManager._Get.CreateDynamicAvatar(viewData.currentId,
             (Avatar avatar) =>
             {
+                // An avatar for an id that is no longer shown, or for a slot already filled, is
+                // dropped with its bundle reference.
+                if (null != avatar && (id != viewData.currentId || null != viewData.avatar))
+                {
+                    UnityUtils.Destroy(avatar._CachedGameObject);
+                    AssetManager.Release(acData.RoleBundleName);
+                    return;
+                }
                 if (null != avatar)
                     HandleAvatarCreated(this, avatar, ref acData);
             },
