@@ -40,7 +40,7 @@ public class MissionWindow : InterfaceWindow, IGuideObject
     {
       // Each tab's position is its category, so the tab order in the scene must match the
       // MISSION_CATEGORY values.
-      this.missionTabs[index].userData = (object) (MISSION_CATEGORY) index;
+      this.missionTabs[index].userData = (MISSION_CATEGORY) index;
       this.missionTabs[index]._OnTabSelected = new System.Action<object>(this.OnSelectMission);
     }
   }
@@ -59,11 +59,11 @@ public class MissionWindow : InterfaceWindow, IGuideObject
     this.containsSpecialReward = false;
     this.RefreshMissionNew();
     if (this.delayCategory)
-      this.DelayAction((System.Action) (() =>
+      this.DelayAction(() =>
       {
         this.missionTabs[(int) this.delayedCategory].SetSelected(true);
         this.CheckGuide();
-      }), 1);
+      }, 1);
     else
       this.CheckGuide();
   }
@@ -73,24 +73,24 @@ public class MissionWindow : InterfaceWindow, IGuideObject
     base.OnHideInterface();
     if (!InterfaceManager.IsInterfaceLoaded<GuideInterface>())
       return;
-    InterfaceManager.GetInterface<GuideInterface>().RemoveGuideListener((IGuideObject) this);
+    InterfaceManager.GetInterface<GuideInterface>().RemoveGuideListener(this);
   }
 
   public void RefreshMissionNew()
   {
     // Four categories are assumed here; missionNewObjects needs at least four entries or this
     // throws.
-    for (int index = 0; (long) index < 4L; ++index)
+    for (int index = 0; index < (int) MISSION_CATEGORY.MAX; ++index)
       NGUITools.SetActiveSelf(this.missionNewObjects[index], TSingleton<MissionManager>._Get.HasRewardsNotReceived((MISSION_CATEGORY) index));
   }
 
   private void UpdateReceiveRewardButton()
   {
-    bool flag = TSingleton<MissionManager>._Get.HasRewardsNotReceived(this.currentCategory);
+    bool hasRewards = TSingleton<MissionManager>._Get.HasRewardsNotReceived(this.currentCategory);
     // The button is greyed out and its collider turned off together, so a grey button can never be
     // clicked.
-    this.receiveAllRewardsSprite.color = !flag ? Color.gray : Color.white;
-    ((UnityEngine.Collider) this.receiveAllRewardsCollider).enabled = flag;
+    this.receiveAllRewardsSprite.color = !hasRewards ? Color.gray : Color.white;
+    this.receiveAllRewardsCollider.enabled = hasRewards;
   }
 
   private void OnSelectMission(object val)
@@ -116,8 +116,8 @@ public class MissionWindow : InterfaceWindow, IGuideObject
     Mission currentMission = this.currentMissions[item.index];
     GeneralUtils.Assert(null != currentMission);
     item._OnSelect = new System.Action<object>(this.OnMissionReward);
-    item.userData = (object) currentMission;
-    ((UnityEngine.Component) item).GetComponent<MissionGridItem>().SetMissionItem(currentMission);
+    item.userData = currentMission;
+    item.GetComponent<MissionGridItem>().SetMissionItem(currentMission);
   }
 
   private void OnMissionReward(object val)
@@ -138,7 +138,7 @@ public class MissionWindow : InterfaceWindow, IGuideObject
       // earlier claim out of the request.
       this.rewardTargetMissionIDs.Clear();
       this.rewardTargetMissionIDs.Add(mission._Data.ID);
-      TSingleton<DataCommunicationManager>._Get.SendGetMissionRewards(HashParameters.Build((object) "missionIDs", (object) this.rewardTargetMissionIDs, (object) "onSuccess", (object) new System.Action<Hashtable>(this.ReceiveMissionReward)));
+      TSingleton<DataCommunicationManager>._Get.SendGetMissionRewards(HashParameters.Build("missionIDs", this.rewardTargetMissionIDs, "onSuccess", new System.Action<Hashtable>(this.ReceiveMissionReward)));
     }
   }
 
@@ -148,21 +148,21 @@ public class MissionWindow : InterfaceWindow, IGuideObject
     // The flag is kept until the reply arrives; only ReceiveMissionReward reads it, so the
     // claim-all reply below never shows the notify box.
     this.containsSpecialReward = TSingleton<MissionManager>._Get.GetAllRewardsByMissionCategory(this.currentCategory, this.rewardTargetMissionIDs);
-    TSingleton<DataCommunicationManager>._Get.SendGetMissionRewards(HashParameters.Build((object) "missionIDs", (object) this.rewardTargetMissionIDs, (object) "onSuccess", (object) new System.Action<Hashtable>((System.Action<Hashtable>) (message =>
+    TSingleton<DataCommunicationManager>._Get.SendGetMissionRewards(HashParameters.Build("missionIDs", this.rewardTargetMissionIDs, "onSuccess", new System.Action<Hashtable>(message =>
     {
-      Hashtable source1 = HashParameters.Get<Hashtable>(message, "data", (Hashtable) null);
+      Hashtable data = HashParameters.Get<Hashtable>(message, "data", null);
       UserData userData = GlobalMonoSingleton<FriendManager>._Get.userData;
-      userData._MyEquipments.ReadOneEquipmentInfo(source1);
-      userData.ReadOneHeroInfo(source1);
-      ArrayList source2 = HashParameters.Get<ArrayList>(source1, "TaskIDList", (ArrayList) null);
-      if (source2 != null)
+      userData._MyEquipments.ReadOneEquipmentInfo(data);
+      userData.ReadOneHeroInfo(data);
+      ArrayList taskIDList = HashParameters.Get<ArrayList>(data, "TaskIDList", null);
+      if (taskIDList != null)
       {
         this.rewardTargetMissionIDs.Clear();
-        for (int index = 0; index < source2.Count; ++index)
+        for (int index = 0; index < taskIDList.Count; ++index)
         {
-          int num = HashParameters.Get<int>(source2, index, 0);
-          if (num != 0)
-            this.rewardTargetMissionIDs.Add(num);
+          int taskID = HashParameters.Get<int>(taskIDList, index, 0);
+          if (taskID != 0)
+            this.rewardTargetMissionIDs.Add(taskID);
         }
         TSingleton<MissionManager>._Get.SetMissionRewardReceived(this.rewardTargetMissionIDs);
       }
@@ -173,10 +173,10 @@ public class MissionWindow : InterfaceWindow, IGuideObject
       // During the mission tutorial, this reply moves the guide on to its next step.
       if (!TSingleton<CoreContext>._Get.IsTutorialPlaying(TUTORIAL_ID.MISSION))
         return;
-      GuideInterface _interface = InterfaceManager.GetInterface<GuideInterface>();
-      _interface.MoveToFront();
-      _interface.ShowNextGuide();
-    }))));
+      GuideInterface guide = InterfaceManager.GetInterface<GuideInterface>();
+      guide.MoveToFront();
+      guide.ShowNextGuide();
+    })));
   }
 
   /// <summary>
@@ -185,24 +185,24 @@ public class MissionWindow : InterfaceWindow, IGuideObject
   /// </summary>
   private void ReceiveMissionReward(Hashtable message)
   {
-    Hashtable source1 = HashParameters.Get<Hashtable>(message, "data", (Hashtable) null);
+    Hashtable data = HashParameters.Get<Hashtable>(message, "data", null);
     // Without a data table nothing is shown and the list is not refreshed.
-    if (source1 == null)
+    if (data == null)
       return;
     InterfaceManager.ShowInterface<RewardInterface>(true);
-    InterfaceManager.DispatchEvent("Activate.Reward", HashParameters.Build((object) "content", (object) source1));
+    InterfaceManager.DispatchEvent("Activate.Reward", HashParameters.Build("content", data));
     UserData userData = GlobalMonoSingleton<FriendManager>._Get.userData;
-    userData._MyEquipments.ReadOneEquipmentInfo(source1);
-    userData.ReadOneHeroInfo(source1);
-    ArrayList source2 = HashParameters.Get<ArrayList>(source1, "TaskIDList", (ArrayList) null);
-    if (source2 != null)
+    userData._MyEquipments.ReadOneEquipmentInfo(data);
+    userData.ReadOneHeroInfo(data);
+    ArrayList taskIDList = HashParameters.Get<ArrayList>(data, "TaskIDList", null);
+    if (taskIDList != null)
     {
       this.rewardTargetMissionIDs.Clear();
-      for (int index = 0; index < source2.Count; ++index)
+      for (int index = 0; index < taskIDList.Count; ++index)
       {
-        int num = HashParameters.Get<int>(source2, index, 0);
-        if (num != 0)
-          this.rewardTargetMissionIDs.Add(num);
+        int taskID = HashParameters.Get<int>(taskIDList, index, 0);
+        if (taskID != 0)
+          this.rewardTargetMissionIDs.Add(taskID);
       }
       TSingleton<MissionManager>._Get.SetMissionRewardReceived(this.rewardTargetMissionIDs);
     }
@@ -221,7 +221,7 @@ public class MissionWindow : InterfaceWindow, IGuideObject
       return;
     GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
     guideInterface.MoveToFront();
-    guideInterface.ShowNextGuide((IGuideObject) this);
+    guideInterface.ShowNextGuide(this);
   }
 
   public void DoGuideStepStart(TutorialStep step)
@@ -243,8 +243,7 @@ public class MissionWindow : InterfaceWindow, IGuideObject
     }
     else
     {
-      // Tab index 3 is the one the tutorial treats as the achievement tab.
-      Vector3 position = ((Component) this.missionTabs[3]).transform.position;
+      Vector3 position = this.missionTabs[(int) MISSION_CATEGORY.ACCOMPLISHMENT].transform.position;
       InterfaceManager.GetInterface<GuideInterface>().ShowPointer(false, position);
     }
   }
@@ -259,7 +258,7 @@ public class MissionWindow : InterfaceWindow, IGuideObject
     switch (step.action2)
     {
       case TUTORIAL_ACTION2.CLICK_ACHIEVEMENT_TAB:
-        ((Component) this.missionTabs[3]).gameObject.Call("OnSelectItem");
+        this.missionTabs[(int) MISSION_CATEGORY.ACCOMPLISHMENT].gameObject.Call("OnSelectItem");
         InterfaceManager.GetInterface<GuideInterface>().ShowNextGuide();
         break;
       case TUTORIAL_ACTION2.CLICK_GET_ALL_REWARDS_BUTTON:
