@@ -23,6 +23,6 @@ public class NoticeLinkSource : HyperLinkSource
     if (category < SHOP_ITEM_CATEGORY.REWARD || category >= SHOP_ITEM_CATEGORY.MAX)
       return;
     InterfaceManager.ToggleInterface<ShopInterface>(true);
-    InterfaceManager.DispatchEvent("Activate.Shop", HashParameters.Build((object) "category", (object) category));
+    InterfaceManager.DispatchEvent("Activate.Shop", HashParameters.Build("category", category));
   }
 }

@@ -32,7 +32,7 @@ public class SystemConfigInterface : InterfacePage
     base.BeforeStart();
     for (int index = 0; index < this.tabItems.Count; ++index)
     {
-      this.tabItems[index].userData = (object) (TAB_TYPE) index;
+      this.tabItems[index].userData = (TAB_TYPE) index;
       this.tabItems[index]._OnTabSelected = new Action<object>(this.OnSelectTab);
     }
   }
@@ -241,11 +241,11 @@ public class SystemConfigInterface : InterfacePage
 
   private void OnLogout()
   {
-    PlatformManager._SDK.Logout((Action<HashParameters>) (param =>
+    PlatformManager._SDK.Logout(param =>
     {
       this.OnReturnToTitle();
-      InterfaceManager.DispatchEvent("Activate.LoginWindow", HashParameters.Build((object) "activateAccountWindow", (object) true));
-    }));
+      InterfaceManager.DispatchEvent("Activate.LoginWindow", HashParameters.Build("activateAccountWindow", true));
+    });
   }
 
   private void OnCopyWeibo()
@@ -254,8 +254,8 @@ public class SystemConfigInterface : InterfacePage
 
   private void RefreshInfo()
   {
-    GameLayerInterface.SetLabelText(this.versionLabel, string.Format(Localization.Localize("UI_CONFIG_VERSION"), (object) GlobalMonoSingleton<AppManager>._Get.GetAppVersion()));
-    GameLayerInterface.SetLabelText(this.weiboLabel, string.Format(Localization.Localize("UI_CONFIG_WEIBO"), (object) "xxxxx@163.com"));
+    GameLayerInterface.SetLabelText(this.versionLabel, string.Format(Localization.Localize("UI_CONFIG_VERSION"), GlobalMonoSingleton<AppManager>._Get.GetAppVersion()));
+    GameLayerInterface.SetLabelText(this.weiboLabel, string.Format(Localization.Localize("UI_CONFIG_WEIBO"), "xxxxx@163.com"));
   }
 
   private void RefreshGameConfigs()

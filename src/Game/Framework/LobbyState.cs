@@ -45,7 +45,7 @@ namespace Game.Framework
             
 			// The variable must be registered before the interface loads so the lobby can read
 			// "character" during setup.
-			InterfaceManager.RegisterVariable<LobbyInterface>("character", (object)GlobalMonoSingleton<FriendManager>._Get.userData);
+			InterfaceManager.RegisterVariable<LobbyInterface>("character", GlobalMonoSingleton<FriendManager>._Get.userData);
 			InterfaceManager.LoadInterface<LobbyInterface>();
 			// Load comes before pop because the interface has to exist before it is pushed onto
 			// the display stack.
