@@ -87,18 +87,18 @@ public class MessageInterface : InterfacePage, IGuideObject
     }
 
     /// <summary>
-    /// The callback returns true to keep the page shown; with no callback the page stays open. Its
-    /// result is negated because ShowInterface takes whether to show.
+    /// The callback returns true to close the page; with no callback the page closes. Its result
+    /// is negated because ShowInterface takes whether to show.
     /// </summary>
     private void HandleEvent(bool result)
     {
-        bool needShow = true;
+        bool needClose = true;
         if (null != this.func)
         {
-            needShow = this.func(result);
+            needClose = this.func(result);
         }
 
-        InterfaceManager.ShowInterface<MessageInterface, TweenScaleShowEffect>(!needShow);
+        InterfaceManager.ShowInterface<MessageInterface, TweenScaleShowEffect>(!needClose);
     }
 
     #region Delegation
