@@ -75,8 +75,8 @@ public class GFGridItem : MonoExtension
 			return;
 		}
 
-		// The first refresh runs right away, so one tick less is scheduled. For example, 12 s
-		// gives ceil(12/5)-1 = 2 more ticks.
+		// The first refresh runs right away, and the timer fires once more than its loop count.
+		// For example, 12 s gives ceil(12/5)-1 = 2 loops: ticks at 5, 10 and 15 s.
 		var loopCount = Mathf.CeilToInt(friend._FriendPointCoolTime / updateInterval) - 1;
 		refreshFriendPointCoolTime = new TimeEvent(
 			updateInterval,

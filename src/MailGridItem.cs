@@ -181,8 +181,9 @@ public class MailGridItem : MonoExtension
             return;
         }
 
-        // The first tick has just been drawn, so one fewer repeat is needed. With 12 seconds left
-        // and a 5-second interval this gives ceil(2.4) - 1 = 2 further ticks.
+        // The first tick has just been drawn, and the timer fires once more than its loop count.
+        // With 12 seconds left and a 5-second interval this gives ceil(2.4) - 1 = 2 loops: ticks at
+        // 5, 10 and 15 seconds.
         int loop = Mathf.CeilToInt(mailItem.remainingTime / updateInterval) - 1;
         mailDestroyEvent = new TimeEvent(updateInterval, RefreshMailDestroyTime, null, loop);
         TimeEventController.RegisterTimeEvent(mailDestroyEvent);
