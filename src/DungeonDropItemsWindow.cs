@@ -42,65 +42,65 @@ public class DungeonDropItemsWindow : InterfaceWindow {
             return;
         }
         Game.Data.LevelLootData levelLootData = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetLevelLootData(this.levelID);
-        Game.Data.BoxLootData boxLootData = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetBoxLootData(levelLootData.normalItemId.ToString());
-        Game.Data.BoxLootData boxLootData2 = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetBoxLootData(levelLootData.seniorItemId.ToString());
-        Game.Data.BoxLootData boxLootData3 = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetBoxLootData(levelLootData.rareItemId.ToString());
-        Game.Data.BoxLootData boxLootData4 = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetBoxLootData(levelLootData.itemIdFirstFinishLevel.ToString());
+        Game.Data.BoxLootData normalBox = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetBoxLootData(levelLootData.normalItemId.ToString());
+        Game.Data.BoxLootData seniorBox = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetBoxLootData(levelLootData.seniorItemId.ToString());
+        Game.Data.BoxLootData rareBox = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetBoxLootData(levelLootData.rareItemId.ToString());
+        Game.Data.BoxLootData firstClearBox = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetBoxLootData(levelLootData.itemIdFirstFinishLevel.ToString());
         // Each box's hero and item lists are reduced to unique ids before they are counted and
         // placed.
-        List<uint> list = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(boxLootData.heroIdList);
-        List<uint> list2 = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(boxLootData.itemIdList);
-        int num = list.Count + list2.Count;
-        List<uint> list3 = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(boxLootData2.heroIdList);
-        List<uint> list4 = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(boxLootData2.itemIdList);
-        int num2 = list3.Count + list4.Count;
-        List<uint> list5 = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(boxLootData3.heroIdList);
-        List<uint> list6 = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(boxLootData3.itemIdList);
-        int num3 = list5.Count + list6.Count;
-        List<uint> list7 = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(boxLootData4.heroIdList);
-        List<uint> list8 = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(boxLootData4.itemIdList);
-        int num4 = list7.Count + list8.Count;
+        List<uint> normalHeroes = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(normalBox.heroIdList);
+        List<uint> normalItems = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(normalBox.itemIdList);
+        int normalCount = normalHeroes.Count + normalItems.Count;
+        List<uint> seniorHeroes = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(seniorBox.heroIdList);
+        List<uint> seniorItems = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(seniorBox.itemIdList);
+        int seniorCount = seniorHeroes.Count + seniorItems.Count;
+        List<uint> rareHeroes = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(rareBox.heroIdList);
+        List<uint> rareItems = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(rareBox.itemIdList);
+        int rareCount = rareHeroes.Count + rareItems.Count;
+        List<uint> firstClearHeroes = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(firstClearBox.heroIdList);
+        List<uint> firstClearItems = (List<uint>)Game.Extension.Utils.GeneralUtils.RemoveListExistedValue<uint>(firstClearBox.itemIdList);
+        int firstClearCount = firstClearHeroes.Count + firstClearItems.Count;
         // Row order, top to bottom, is first-clear, rare, senior, normal. This matches the slot
         // offsets 0, 6, 12 and 18 below.
-        this.heroGrouper.SetEnabledCount(num4);
-        this.equipmentGrouper.SetEnabledCount(num3);
-        this._normalGrouper.SetEnabledCount(num);
-        this._seniorGrouper.SetEnabledCount(num2);
+        this.heroGrouper.SetEnabledCount(firstClearCount);
+        this.equipmentGrouper.SetEnabledCount(rareCount);
+        this._normalGrouper.SetEnabledCount(normalCount);
+        this._seniorGrouper.SetEnabledCount(seniorCount);
         GameLayerInterface.SetThemeSprite(this.themeSprite, this.theme);
         GameLayerInterface.SetLabelText(this.levelLabel, this.levelString);
         int i = 0;
-        int num5 = 0;
-        int num6 = 0;
-        int num7 = 0;
-        int num8 = 0;
+        int firstClearItem = 0;
+        int rareItem = 0;
+        int seniorItem = 0;
+        int normalItem = 0;
         // In each row the heroes come first, then the items take the remaining slots, each row
         // capped at six. For example, with 2 heroes and 5 items the row shows heroes in slots 0-1
         // and items 0-3 in slots 2-5. A slot left with nothing to show keeps its old content, so
         // the grouper counts set above decide which slots are visible.
         while (i < 6) {
-            if (i < list7.Count) {
-                this.dungeonDropItems[i].SetDropItem(list7[i], true);
+            if (i < firstClearHeroes.Count) {
+                this.dungeonDropItems[i].SetDropItem(firstClearHeroes[i], true);
             }
-            else if (num5 < list8.Count) {
-                this.dungeonDropItems[i].SetDropItem(list8[num5++], false);
+            else if (firstClearItem < firstClearItems.Count) {
+                this.dungeonDropItems[i].SetDropItem(firstClearItems[firstClearItem++], false);
             }
-            if (i < list5.Count) {
-                this.dungeonDropItems[i + 6].SetDropItem(list5[i], true);
+            if (i < rareHeroes.Count) {
+                this.dungeonDropItems[i + 6].SetDropItem(rareHeroes[i], true);
             }
-            else if (num6 < list6.Count) {
-                this.dungeonDropItems[i + 6].SetDropItem(list6[num6++], false);
+            else if (rareItem < rareItems.Count) {
+                this.dungeonDropItems[i + 6].SetDropItem(rareItems[rareItem++], false);
             }
-            if (i < list3.Count) {
-                this.dungeonDropItems[i + 12].SetDropItem(list3[i], true);
+            if (i < seniorHeroes.Count) {
+                this.dungeonDropItems[i + 12].SetDropItem(seniorHeroes[i], true);
             }
-            else if (num7 < list4.Count) {
-                this.dungeonDropItems[i + 12].SetDropItem(list4[num7++], false);
+            else if (seniorItem < seniorItems.Count) {
+                this.dungeonDropItems[i + 12].SetDropItem(seniorItems[seniorItem++], false);
             }
-            if (i < list.Count) {
-                this.dungeonDropItems[i + 18].SetDropItem(list[i], true);
+            if (i < normalHeroes.Count) {
+                this.dungeonDropItems[i + 18].SetDropItem(normalHeroes[i], true);
             }
-            else if (num8 < list2.Count) {
-                this.dungeonDropItems[i + 18].SetDropItem(list2[num8++], false);
+            else if (normalItem < normalItems.Count) {
+                this.dungeonDropItems[i + 18].SetDropItem(normalItems[normalItem++], false);
             }
             i++;
         }
