@@ -169,6 +169,8 @@ namespace Game.Context.Mail
                     "onSuccess", new Action<Hashtable>(delegate(Hashtable message)
                     {
                         Hashtable data = HashParameters.Get<Hashtable>(message, "data");
+                        // Cleared before requestEnd runs, which may ask for the next page.
+                        isRequesting = false;
                         if (data != null)
                         {
                             bool add = HashParameters.Get<bool>(data, "Reset");
@@ -183,14 +185,7 @@ namespace Game.Context.Mail
                             }
                             int count = ReadMailInfo(data);
 
-                            // Cleared before requestEnd runs, which may ask for the next page.
-                            isRequesting = false;
-
                             GeneralUtils.Invoke<int, bool>(ref requestEnd, count, add, true);
-                        }
-                        else
-                        {
-                            isRequesting = false;
                         }
                         return;
                     }),
