@@ -28,7 +28,6 @@ public class DroppedObject : ObjectInstance
     protected override void  OnStart()
     {
         _CachedTransform.Rotate(Vector3.up, Random.Range(0f, 360f));
-        rotY = 0f;
         state = DROPPED_STATE.INEDIBLE;
         // Rotation runs on a 0.01-second repeat, independent of the frame rate, until release.
         InvokeRepeating("UpdateRotation", 0f, 0.01f);
