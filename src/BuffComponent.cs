@@ -193,34 +193,34 @@ public sealed class BuffComponent : ActorComponent
 
 			// Argument 20 gives a factor of 0.2; attack 100 rises to 120 and falls back by 20 on
 			// removal.
-			float value1 = data.argument.ToFloat() * 0.01f;
-			float value2 = _Actor._PropertyComponent._AttackSpeed;
-			int value3 = _Actor._PropertyComponent._Attack;
-			float value4 = _Actor._PropertyComponent._MoveSpeed;
+			float violentRate = data.argument.ToFloat() * 0.01f;
+			float violentAttackSpeed = _Actor._PropertyComponent._AttackSpeed;
+			int violentAttack = _Actor._PropertyComponent._Attack;
+			float violentMoveSpeed = _Actor._PropertyComponent._MoveSpeed;
 			BuffInfo buffInfo = buffs[data.buffType];
 			if (active)
 			{
 				if (buffInfo.values == null)
 				{
 					buffInfo.values = new object[] {
-						value2, value3, value4
+						violentAttackSpeed, violentAttack, violentMoveSpeed
 					};
 				}
-				_Actor._PropertyComponent._AttackSpeed += value2 * value1;
-				_Actor._PropertyComponent._Attack += (int)(value3 * value1);
-				_Actor._PropertyComponent._MoveSpeed += value4 * value1;
+				_Actor._PropertyComponent._AttackSpeed += violentAttackSpeed * violentRate;
+				_Actor._PropertyComponent._Attack += (int)(violentAttack * violentRate);
+				_Actor._PropertyComponent._MoveSpeed += violentMoveSpeed * violentRate;
 			}
 			else
 			{
 				if (buffInfo.values != null)
 				{
-					value2 = (float)buffInfo.values[0];
-					value3 = (int)buffInfo.values[1];
-					value4 = (float)buffInfo.values[2];
+					violentAttackSpeed = (float)buffInfo.values[0];
+					violentAttack = (int)buffInfo.values[1];
+					violentMoveSpeed = (float)buffInfo.values[2];
 				}
-				_Actor._PropertyComponent._AttackSpeed -= value2 * value1;
-				_Actor._PropertyComponent._Attack -= (int)(value3 * value1);
-				_Actor._PropertyComponent._MoveSpeed -= value4 * value1;
+				_Actor._PropertyComponent._AttackSpeed -= violentAttackSpeed * violentRate;
+				_Actor._PropertyComponent._Attack -= (int)(violentAttack * violentRate);
+				_Actor._PropertyComponent._MoveSpeed -= violentMoveSpeed * violentRate;
 			}
 
 			break;
@@ -237,24 +237,24 @@ public sealed class BuffComponent : ActorComponent
 		case BUFF_TYPE.MOVE_SPEED:
 			action = BUFF_ACTION.INCREASE;
 
-			float value5 = data.argument.ToFloat() * 0.01f;
-			float value6 = _Actor._PropertyComponent._MoveSpeed;
+			float moveSpeedRate = data.argument.ToFloat() * 0.01f;
+			float baseMoveSpeed = _Actor._PropertyComponent._MoveSpeed;
 			BuffInfo info = buffs[data.buffType];
 			if (active)
 			{
 				if (info.values == null)
 				{
-					info.values = new object[] { value6 };
+					info.values = new object[] { baseMoveSpeed };
 				}
-				_Actor._PropertyComponent._MoveSpeed += value6 * value5;
+				_Actor._PropertyComponent._MoveSpeed += baseMoveSpeed * moveSpeedRate;
 			}
 			else
 			{
 				if (info.values != null)
 				{
-					value6 = (float)info.values[0];
+					baseMoveSpeed = (float)info.values[0];
 				}
-				_Actor._PropertyComponent._MoveSpeed -= value6 * value5;
+				_Actor._PropertyComponent._MoveSpeed -= baseMoveSpeed * moveSpeedRate;
 			}
 			break;
 		case BUFF_TYPE.DOUBLE_GOLD:
@@ -277,47 +277,47 @@ public sealed class BuffComponent : ActorComponent
 		case BUFF_TYPE.ACTOR_ATTACK:
 			action = BUFF_ACTION.INCREASE;
 
-			float value7 = data.argument.ToFloat() * 0.01f;
-			int value8 = _Actor._PropertyComponent._Attack;
-			BuffInfo info1 = buffs[data.buffType];
+			float attackRate = data.argument.ToFloat() * 0.01f;
+			int baseAttack = _Actor._PropertyComponent._Attack;
+			BuffInfo attackInfo = buffs[data.buffType];
 			if (active)
 			{
-				if (info1.values == null)
+				if (attackInfo.values == null)
 				{
-					info1.values = new object[] { value8 };
+					attackInfo.values = new object[] { baseAttack };
 				}
-				_Actor._PropertyComponent._Attack += (int)(value8 * value7);
+				_Actor._PropertyComponent._Attack += (int)(baseAttack * attackRate);
 			}
 			else
 			{
-				if (info1.values != null)
+				if (attackInfo.values != null)
 				{
-					value8 = (int)info1.values[0];
+					baseAttack = (int)attackInfo.values[0];
 				}
-				_Actor._PropertyComponent._Attack -= (int)(value8 * value7);
+				_Actor._PropertyComponent._Attack -= (int)(baseAttack * attackRate);
 			}
 			break;
 		case BUFF_TYPE.ACTOR_DEFENCE:
 			action = BUFF_ACTION.INCREASE;
 
-			float value9 = data.argument.ToFloat() * 0.01f;
-			int value10 = _Actor._PropertyComponent._Defence;
-			BuffInfo info2 = buffs[data.buffType];
+			float defenceRate = data.argument.ToFloat() * 0.01f;
+			int baseDefence = _Actor._PropertyComponent._Defence;
+			BuffInfo defenceInfo = buffs[data.buffType];
 			if (active)
 			{
-				if (info2.values == null)
+				if (defenceInfo.values == null)
 				{
-					info2.values = new object[] { value10 };
+					defenceInfo.values = new object[] { baseDefence };
 				}
-				_Actor._PropertyComponent._Defence += (int)(value10 * value9);
+				_Actor._PropertyComponent._Defence += (int)(baseDefence * defenceRate);
 			}
 			else
 			{
-				if (info2.values != null)
+				if (defenceInfo.values != null)
 				{
-					value10 = (int)info2.values[0];
+					baseDefence = (int)defenceInfo.values[0];
 				}
-				_Actor._PropertyComponent._Defence -= (int)(value10 * value9);
+				_Actor._PropertyComponent._Defence -= (int)(baseDefence * defenceRate);
 			}		
 			break;
 		case BUFF_TYPE.ACTOR_HP:
@@ -325,24 +325,24 @@ public sealed class BuffComponent : ActorComponent
 		case BUFF_TYPE.ATTACK_SPEED:
 			action = BUFF_ACTION.INCREASE;
 
-			float value11 = _Actor._PropertyComponent._AttackSpeed;
-			BuffInfo info3 = buffs[data.buffType];
+			float baseAttackSpeed = _Actor._PropertyComponent._AttackSpeed;
+			BuffInfo attackSpeedInfo = buffs[data.buffType];
 			if (active)
 			{
-				if (info3.values == null)
+				if (attackSpeedInfo.values == null)
 				{
-					info3.values = new object[] { value11 };
+					attackSpeedInfo.values = new object[] { baseAttackSpeed };
 				}
-				_Actor._PropertyComponent._AttackSpeed += value11 * data.argument.ToFloat() * 0.01f;
+				_Actor._PropertyComponent._AttackSpeed += baseAttackSpeed * data.argument.ToFloat() * 0.01f;
 			}
 			else
 			{
 				// Removal subtracts the amount that was added from the cached base value.
-				if (info3.values != null)
+				if (attackSpeedInfo.values != null)
 				{
-					value11 = (float)info3.values[0];
+					baseAttackSpeed = (float)attackSpeedInfo.values[0];
 				}
-				_Actor._PropertyComponent._AttackSpeed -= value11 * data.argument.ToFloat() * 0.01f;
+				_Actor._PropertyComponent._AttackSpeed -= baseAttackSpeed * data.argument.ToFloat() * 0.01f;
 			}
 			break;
 		case BUFF_TYPE.GOD:
