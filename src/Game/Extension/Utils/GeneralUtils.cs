@@ -435,8 +435,7 @@ namespace Game.Extension.Utils {
 
             try {
                 int result;
-                bool flag = int.TryParse(s, out result);
-                return flag ? result : default(int);
+                return int.TryParse(s, out result) ? result : default(int);
             } catch (Exception ex) {
                 Debug.LogException(ex);
             }
@@ -468,8 +467,7 @@ namespace Game.Extension.Utils {
             }
             try {
                 double result;
-                bool flag = double.TryParse(s, out result);
-                return flag ? result : default(double);
+                return double.TryParse(s, out result) ? result : default(double);
             } catch (Exception ex) {
                 Debug.LogException(ex);
             }
@@ -485,8 +483,7 @@ namespace Game.Extension.Utils {
             }
             try {
                 float result;
-                bool flag = float.TryParse(s, out result);
-                return flag ? result : default(float);
+                return float.TryParse(s, out result) ? result : default(float);
             } catch (Exception ex) {
                 Debug.LogException(ex);
             }
@@ -502,8 +499,7 @@ namespace Game.Extension.Utils {
             }
             try {
                 ushort result;
-                bool flag = ushort.TryParse(s, out result);
-                return flag ? result : default(ushort);
+                return ushort.TryParse(s, out result) ? result : default(ushort);
             } catch (Exception ex) {
                 Debug.LogException(ex);
             }
@@ -519,8 +515,7 @@ namespace Game.Extension.Utils {
             }
             try {
                 uint result;
-                bool flag = uint.TryParse(s, out result);
-                return flag ? result : default(uint);
+                return uint.TryParse(s, out result) ? result : default(uint);
             } catch (Exception ex) {
                 Debug.LogException(ex);
             }
@@ -536,8 +531,7 @@ namespace Game.Extension.Utils {
             }
             try {
                 decimal result;
-                bool flag = decimal.TryParse(s, out result);
-                return flag ? result : default(decimal);
+                return decimal.TryParse(s, out result) ? result : default(decimal);
             } catch (Exception ex) {
                 Debug.LogException(ex);
             }
@@ -1109,8 +1103,7 @@ namespace Game.Extension.Utils {
 
             try {
                 DateTime result;
-                bool flag = DateTime.TryParse(s, out result);
-                return flag ? result : DateTime.MinValue;
+                return DateTime.TryParse(s, out result) ? result : DateTime.MinValue;
             } catch (Exception ex) {
                 Debug.LogException(ex);
             }
