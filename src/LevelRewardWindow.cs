@@ -106,21 +106,21 @@ public class LevelRewardWindow : InterfaceWindow
 	private void OnGetItemSuccessfully(Hashtable message)
 	{
 		Hashtable h = HashParameters.Get<Hashtable>(message, "data", null);
-		int num = 0;
+		int wonIndex = 0;
 		Hashtable hashtable = HashParameters.Get<Hashtable>(h, "EquipMent", null);
 		if (hashtable != null)
 		{
 			GlobalMonoSingleton<FriendManager>._Get.userData._MyEquipments.ReadOneEquipmentInfo(hashtable);
 			// The equipment properties are copied onto the won entry so its item view can show
 			// them.
-			rewardDataList[num].extra1 = HashParameters.Get(hashtable, "Property_1", (ushort)0);
-			rewardDataList[num].extra2 = HashParameters.Get(hashtable, "Property_2", (ushort)0);
+			rewardDataList[wonIndex].extra1 = HashParameters.Get(hashtable, "Property_1", (ushort)0);
+			rewardDataList[wonIndex].extra2 = HashParameters.Get(hashtable, "Property_2", (ushort)0);
 		}
 		GlobalMonoSingleton<FriendManager>._Get.userData.ReadOneHeroInfo(h);
-		OpenBox(num, selectedBoxIndex, true);
-		OpenRemainedBoxes(num);
-		rewardReceived.Add(rewardDataList[num]);
-		// The win always comes from entry 0 (num is fixed at 0). That entry goes into the box the
+		OpenBox(wonIndex, selectedBoxIndex, true);
+		OpenRemainedBoxes(wonIndex);
+		rewardReceived.Add(rewardDataList[wonIndex]);
+		// The win always comes from entry 0 (wonIndex is fixed at 0). That entry goes into the box the
 		// player chose, and every other entry is revealed in the remaining boxes.
 		if (Game.Data.TUTORIAL_ID.ENHANCE_MATERIAL == TSingleton<CoreContext>._Get._TutorialId || !GlobalMonoSingleton<FriendManager>._Get.userData._MyHeros.ContainsCharacterWithConfigId(367u))
 		{
@@ -146,7 +146,7 @@ public class LevelRewardWindow : InterfaceWindow
 		}
 		// The won entry is dropped after it is recorded. A retry then draws only from what is
 		// left, and the retry button needs at least two entries left.
-		rewardDataList.RemoveAt(num);
+		rewardDataList.RemoveAt(wonIndex);
 		NGUITools.SetActiveSelf(promptText, false);
 		NGUITools.SetActiveSelf(retryButton, false);
 	}
@@ -176,21 +176,21 @@ public class LevelRewardWindow : InterfaceWindow
 
 	private void OpenRemainedBoxes(int selectedDataIndex)
 	{
-		int num = 0;
+		int boxIndex = 0;
 		for (int i = 0; i < rewardDataList.Count; i++)
 		{
 			if (i != selectedDataIndex)
 			{
 				// This finds the next box index that is not the chosen one. Example: with box 1
 				// chosen, entries 1 and 2 open in boxes 0 and 2.
-				for (; num < levelRewardBoxes.Length; num++)
+				for (; boxIndex < levelRewardBoxes.Length; boxIndex++)
 				{
-					if (num != selectedBoxIndex)
+					if (boxIndex != selectedBoxIndex)
 					{
 						break;
 					}
 				}
-				OpenBox(i, num++, false);
+				OpenBox(i, boxIndex++, false);
 			}
 		}
 		// The retry and next buttons appear only after the 0.5 s reveal delay.
@@ -266,7 +266,7 @@ public class LevelRewardWindow : InterfaceWindow
 		promptText.SetActive(true);
 		// This centres the row 200 units apart. Example: 3 rewards give a start of -200, so the
 		// boxes land at -200, 0 and 200.
-		float num = -(float)(rewardDataList.Count - 1) * 200f * 0.5f;
+		float boxX = -(float)(rewardDataList.Count - 1) * 200f * 0.5f;
 		Vector3 moveFrom = Vector3.up * boxStartY;
 		for (int i = 0; i < levelRewardBoxes.Length; i++)
 		{
@@ -284,10 +284,10 @@ public class LevelRewardWindow : InterfaceWindow
 				{
 					TweenMoveShowEffect tweenMoveShowEffect = (TweenMoveShowEffect)obj;
 					tweenMoveShowEffect._MoveFrom = moveFrom;
-					tweenMoveShowEffect._MoveTo = new Vector3(num, boxStartY, 0f);
+					tweenMoveShowEffect._MoveTo = new Vector3(boxX, boxStartY, 0f);
 					tweenMoveShowEffect._LastTime = 0.2f;
 				});
-				num += 200f;
+				boxX += 200f;
 			}
 		}
 	}
