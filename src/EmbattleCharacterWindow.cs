@@ -103,8 +103,8 @@ public class EmbattleCharacterWindow : InterfaceWindow, IGuideObject
 		HeroDataBase heroDataBase = (HeroDataBase)InterfaceManager.RequestVariable<EmbattleInterface>("selectedActor");
 		// Only heroes with recharge data can open the material window; others get a message
 		// instead.
-		bool flag = null != TSingleton<DataManager>._Get.GetRechangeData(heroDataBase._ID);
-		if (!flag)
+		bool canRechange = null != TSingleton<DataManager>._Get.GetRechangeData(heroDataBase._ID);
+		if (!canRechange)
 		{
 			InterfaceManager.GetInterface<MessageInterface>().ShowMessageBox(Localization.Localize("UI_EMBATTLE_CANTRECHANGE"), MESSAGE_BOX_TYPE.OK, null);
 		}
@@ -271,10 +271,10 @@ public class EmbattleCharacterWindow : InterfaceWindow, IGuideObject
 		// back to 0 when absent.
 		Hashtable hashtable = HashParameters.Get<Hashtable>(message, "data", null);
 		GeneralUtils.Assert(null != hashtable);
-		int num = HashParameters.Get<byte>(hashtable, "HeroSlotB", 0);
+		int slot = HashParameters.Get<byte>(hashtable, "HeroSlotB", 0);
 		// The slot is cleared locally by writing 0 as its member, then the equipped and property
 		// views are told to redraw.
-		GlobalMonoSingleton<FriendManager>._Get.userData._MyTeams._BattleTeam.SetTeamMember(num, 0u);
+		GlobalMonoSingleton<FriendManager>._Get.userData._MyTeams._BattleTeam.SetTeamMember(slot, 0u);
 		InterfaceManager.DispatchEvent("Refresh.Equipped", null);
 		InterfaceManager.DispatchEvent("Refresh.CharacterProperties", null);
 		Show(false);
