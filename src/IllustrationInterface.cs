@@ -46,29 +46,29 @@ public class IllustrationInterface : InterfacePage {
     }
 
     private void UpdateIllustrationList(Game.Data.ACTOR_CATEGORY category) {
-        int num = 0;
+        int actorCount = 0;
         this.currentActors = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetActorDataFromCategory(category);
         // This must run before the grid is built; OnFillGridItem indexes currentActors by grid
         // position, so both have to use the same filtered array.
         this.currentActors = this.FilterOutInvisible(this.currentActors);
         if (this.currentActors != null) {
-            num = this.currentActors.Length;
+            actorCount = this.currentActors.Length;
         }
-        this.itemGrid.Create(this.scrollView, num);
+        this.itemGrid.Create(this.scrollView, actorCount);
         this.UpdateSelectedInfo((int)category);
     }
 
     private void UpdateSelectedInfo(int category) {
         GameLayerInterface.SetLabelText(this.selectedLabel, Localization.Localize("UI_ILLUSTRATION_TAB" + category.ToString()));
-        int num = 0;
+        int ownedCount = 0;
         // Counts heroes the player owns now or has owned before, so a hero that was used up still
         // counts toward the owned total.
         for (int i = 0; i < this.currentActors.Length; i++) {
             if (GlobalMonoSingleton<Game.Context.Friend.FriendManager>._Get.userData.ContainsOrHadHero(this.currentActors[i].RolePID)) {
-                num++;
+                ownedCount++;
             }
         }
-        GameLayerInterface.SetLabelText(this.ownedNumLabel, string.Format("{0}/{1}", num, this.currentActors.Length.ToString()));
+        GameLayerInterface.SetLabelText(this.ownedNumLabel, string.Format("{0}/{1}", ownedCount, this.currentActors.Length.ToString()));
         string[] array = new string[]
         {
             "shuguo",
