@@ -29,31 +29,31 @@ public class PVPSelectionItem : MonoExtension
 		GeneralUtils.Assert((int)pvpType >= 0 && (int)pvpType < 4);
 
 		MyRankData myRankData = null;
-		uint num = 0;
+		uint score = 0;
 		switch (pvpType)
 		{
 			case PVP_TYPE.SURVIVIOR:
 				myRankData = FriendManager._Get.GetMyRankData(RANK_TYPE.ENDLESS);
-				num = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_SURVIVE);
+				score = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_SURVIVE);
 				break;
 			case PVP_TYPE.BOSS:
 				myRankData = FriendManager._Get.GetMyRankData(RANK_TYPE.BOSS);
-				num = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_WORLDBOSS);
+				score = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_WORLDBOSS);
 				break;
 			case PVP_TYPE.NEWPLAYER:
 				myRankData = FriendManager._Get.GetMyRankData(RANK_TYPE.PVP_NEW);
-				num = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_NEW);
+				score = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_NEW);
 				break;
 			case PVP_TYPE.MASTER:
 				myRankData = FriendManager._Get.GetMyRankData(RANK_TYPE.PVP_MASTER);
-				num = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_MASTERS);
+				score = FriendManager._Get.userData.GetMoney(MONEY_TYPE.MT_MASTERS);
 				break;
 		}
 
 		string key = Localization.Localize("UI_PVPSEL_MYRANK");
 		
 		// The count is formatted with thousands separators, e.g. 12345 shows as "12,345".
-		GameLayerInterface.SetLabelText(scoreLabel, string.Format("{0:#,###0}", num));
+		GameLayerInterface.SetLabelText(scoreLabel, string.Format("{0:#,###0}", score));
 		// rankPercent is in tenths of a percent: 125 gives 12.5 and 0 shows "--". myRankData is
 		// used without a null check.
 		GameLayerInterface.SetLabelText(rateLabel, myRankData.rankPercent == 0 ? 
