@@ -114,15 +114,15 @@ public class Fragments : Game.Extension.Base {
         }
         for (int i = 0; i < ids.Count; i++) {
             ushort packedId = HashParameters.Get<ushort>(ids, i, (ushort)0);
-            ushort num = HashParameters.Get<ushort>(nums, i, (ushort)0);
+            ushort count = HashParameters.Get<ushort>(nums, i, (ushort)0);
             // The top bit of the 16-bit id is the type and the low 15 bits are the id. For
             // example, 0x8005 gives type 1 with id 5.
             Game.Context.Item.FRAGMENT_TYPE fragmentType = (Game.Context.Item.FRAGMENT_TYPE)((packedId & 0x8000) >> 15);
             uint fragmentId = packedId & 0x7FFFu;
             // A count of 0 means the fragment is gone; a missing Num array reads as 0 and removes
             // every listed fragment.
-            if (num > 0) {
-                AddFragment(fragmentType, fragmentId, num);
+            if (count > 0) {
+                AddFragment(fragmentType, fragmentId, count);
             } else {
                 RemoveFragment(fragmentType, fragmentId);
             }
