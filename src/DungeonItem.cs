@@ -79,12 +79,12 @@ public class DungeonItem : MonoExtension {
         this.levelLabel.text = this.levelString;
         Game.Data.ActorData[] monsterDataFromLevel = Game.Extension.TSingleton<Game.Data.DataManager>._Get.GetMonsterDataFromLevel(levelId);
         Game.Extension.Utils.GeneralUtils.Assert(null != monsterDataFromLevel);
-        int num = monsterDataFromLevel.Length;
+        int monsterCount = monsterDataFromLevel.Length;
         NGUITools.SetActiveSelf(this.bountyObject, GlobalMonoSingleton<Game.Context.Friend.FriendManager>._Get.userData._BountyHunters.IsBountyDungeon(levelId));
-        this.monsterGrouper.SetEnabledCount(num);
+        this.monsterGrouper.SetEnabledCount(monsterCount);
         // The grouper may enable more slots than the sprite arrays hold, so the loop also stops at
         // the UI maximum.
-        for (int i = 0; i < num && i < Game.Context.Constant._MAX_UI_DUNGEON_SELECT_ITEM; i++) {
+        for (int i = 0; i < monsterCount && i < Game.Context.Constant._MAX_UI_DUNGEON_SELECT_ITEM; i++) {
             Interface.ChangeSprite(this.monsterSprites[i], monsterDataFromLevel[i].RoleUIAtlas, monsterDataFromLevel[i].RoleUISprite);
             GameLayerInterface.SetHeroQualitySprite(this.qualitySprites[i], monsterDataFromLevel[i].RoleQuality);
         }
