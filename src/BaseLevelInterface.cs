@@ -188,11 +188,11 @@ public class BaseLevelInterface : InterfacePage
             // A missing type falls back to COUNT, which maps to no glyphs and shows nothing.
             var type = parameters.Get<BUFF_TYPE>("type", BUFF_TYPE.COUNT);
             int[] arr;
-            var num = this.MapStatusIndex(type, out arr);
-            GeneralUtils.Assert(num <= arr.Length);
+            var glyphCount = this.MapStatusIndex(type, out arr);
+            GeneralUtils.Assert(glyphCount <= arr.Length);
 
             var action = parameters.Get<BUFF_ACTION>("action", BUFF_ACTION.NONE);
-            for (int i = 0; i < num; ++i)
+            for (int i = 0; i < glyphCount; ++i)
                 combatHUD.BubbleStatusText(arr[i], action, 0.25f * i);
         }
     }
