@@ -125,9 +125,9 @@ public class Actor : Avatar
 
     public uint GetSkillIdFromIndex(int index)
     {
-        int num = _ActorData._ActorData.skills.Count;
+        int skillCount = _ActorData._ActorData.skills.Count;
         // Any index past the end returns 0 as "no skill". A negative index is not guarded.
-        if (index > (num - 1))
+        if (index > (skillCount - 1))
             return 0;
         return _ActorData._ActorData.skills[index];
     }
