@@ -66,8 +66,8 @@ public class EmbattleCharacterWindow : InterfaceWindow, IGuideObject
 		// force it to load.
 		if (InterfaceManager.IsInterfaceLoaded<GuideInterface>())
 		{
-			GuideInterface @interface = InterfaceManager.GetInterface<GuideInterface>();
-			@interface.RemoveGuideListener(this);
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.RemoveGuideListener(this);
 		}
 	}
 
@@ -184,8 +184,8 @@ public class EmbattleCharacterWindow : InterfaceWindow, IGuideObject
 	private void OnRandomUpgrade()
 	{
 		HeroDataBase hero = (HeroDataBase)InterfaceManager.RequestVariable<EmbattleInterface>("selectedActor");
-		CardLevelUpInterface @interface = InterfaceManager.GetInterface<CardLevelUpInterface>();
-		@interface.Show(true, HashParameters.Build(new object[]
+		CardLevelUpInterface cardLevelUpInterface = InterfaceManager.GetInterface<CardLevelUpInterface>();
+		cardLevelUpInterface.Show(true, HashParameters.Build(new object[]
 		{
 			"hero",
 			hero
@@ -304,20 +304,20 @@ public class EmbattleCharacterWindow : InterfaceWindow, IGuideObject
 		}
 		case TUTORIAL_ID.TEAM:
 		{
-			GuideInterface guideInterface2 = InterfaceManager.GetInterface<GuideInterface>();
-			guideInterface2.ShowNextGuide(this);
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.ShowNextGuide(this);
 			break;
 		}
 		case TUTORIAL_ID.ENHANCE:
 		{
-			GuideInterface guideInterface3 = InterfaceManager.GetInterface<GuideInterface>();
-			guideInterface3.ShowNextGuide(this);
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.ShowNextGuide(this);
 			break;
 		}
 		case TUTORIAL_ID.EQUIP:
 		{
-			GuideInterface guideInterface4 = InterfaceManager.GetInterface<GuideInterface>();
-			guideInterface4.ShowNextGuide(this);
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.ShowNextGuide(this);
 			break;
 		}
 		case TUTORIAL_ID.COMPOSITE:
@@ -338,10 +338,10 @@ public class EmbattleCharacterWindow : InterfaceWindow, IGuideObject
 			viewer.LoadCharacter(heroDataBase._ID, true);
 			// The guide is shown and brought to front before starting from step zero so the
 			// pointer draws above this window.
-			GuideInterface guideInterface5 = InterfaceManager.GetInterface<GuideInterface>();
-			guideInterface5.Show(true);
-			guideInterface5.MoveToFront();
-			guideInterface5.ShowGuideFromIndex(this, 0);
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.Show(true);
+			guideInterface.MoveToFront();
+			guideInterface.ShowGuideFromIndex(this, 0);
 			break;
 		}
 		}
@@ -357,33 +357,33 @@ public class EmbattleCharacterWindow : InterfaceWindow, IGuideObject
 			// Pointer targets are found by the name of the method the button calls, so renaming
 			// these handlers breaks the tutorial pointer.
 			Transform buttonTransfom = UnityUtils.GetButtonTransfom(_CachedGameObject, "OnPrepareUseCharacter", true);
-			GuideInterface @interface = InterfaceManager.GetInterface<GuideInterface>();
-			@interface.MoveToFront();
-			@interface.ShowPointer(false, buttonTransfom.position);
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.MoveToFront();
+			guideInterface.ShowPointer(false, buttonTransfom.position);
 			break;
 		}
 		case TUTORIAL_ACTION2.CLICK_GOTO_ENHANCE_BUTTON:
 		{
-			Transform buttonTransfom2 = UnityUtils.GetButtonTransfom(_CachedGameObject, "OnEnhance", true);
-			GuideInterface interface2 = InterfaceManager.GetInterface<GuideInterface>();
-			interface2.MoveToFront();
-			interface2.ShowPointer(false, buttonTransfom2.position);
+			Transform buttonTransfom = UnityUtils.GetButtonTransfom(_CachedGameObject, "OnEnhance", true);
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.MoveToFront();
+			guideInterface.ShowPointer(false, buttonTransfom.position);
 			break;
 		}
 		case TUTORIAL_ACTION2.CLICK_GOTO_EQUIP_BUTTON:
 		{
-			Transform buttonTransfom3 = UnityUtils.GetButtonTransfom(_CachedGameObject, "OnEquipment", true);
-			GuideInterface interface3 = InterfaceManager.GetInterface<GuideInterface>();
-			interface3.MoveToFront();
-			interface3.ShowPointer(false, buttonTransfom3.position);
+			Transform buttonTransfom = UnityUtils.GetButtonTransfom(_CachedGameObject, "OnEquipment", true);
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.MoveToFront();
+			guideInterface.ShowPointer(false, buttonTransfom.position);
 			break;
 		}
 		case TUTORIAL_ACTION2.CLICK_GOTO_COMPOSE_BUTTON:
 		{
-			Transform buttonTransfom4 = UnityUtils.GetButtonTransfom(_CachedGameObject, "OnCompose", true);
-			GuideInterface interface4 = InterfaceManager.GetInterface<GuideInterface>();
-			interface4.MoveToFront();
-			interface4.ShowPointer(false, buttonTransfom4.position);
+			Transform buttonTransfom = UnityUtils.GetButtonTransfom(_CachedGameObject, "OnCompose", true);
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.MoveToFront();
+			guideInterface.ShowPointer(false, buttonTransfom.position);
 			break;
 		}
 		}
@@ -400,8 +400,8 @@ public class EmbattleCharacterWindow : InterfaceWindow, IGuideObject
 			// without a real click.
 			GameObject buttonTarget = UnityUtils.GetButtonTarget(_CachedGameObject, "OnPrepareUseCharacter");
 			UnityUtils.Call(buttonTarget, "OnPrepareUseCharacter");
-			GuideInterface @interface = InterfaceManager.GetInterface<GuideInterface>();
-			@interface.ShowNextGuide();
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.ShowNextGuide();
 			break;
 		}
 		case TUTORIAL_ACTION2.CLICK_GOTO_ENHANCE_BUTTON:
