@@ -218,9 +218,9 @@ public class LevelRewardWindow : InterfaceWindow
 		// shown.
 		if (Constant._TutorialLevelId == LevelManager._CurrentId)
 		{
-			GuideInterface @interface = InterfaceManager.GetInterface<GuideInterface>();
-			@interface.MoveToFront();
-			@interface.ShowNextGuide();
+			GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+			guideInterface.MoveToFront();
+			guideInterface.ShowNextGuide();
 			TSingleton<CoreContext>._Get.SendTutorialCompleted();
 		}
 	}
