@@ -58,48 +58,48 @@ public class DungeonRankWindow : InterfaceWindow {
             "onSuccess",
             new System.Action<System.Collections.Hashtable>(delegate(Hashtable message)
             {
-                Hashtable hashtable = HashParameters.Get<Hashtable>(message, "data", null);
-                if (hashtable != null) {
-                    ArrayList arrayList = HashParameters.Get<ArrayList>(hashtable, "RecordList", null);
-                    if (arrayList != null) {
-                        for (int i = 0; i < arrayList.Count; i++) {
-                            Hashtable hashtable2 = HashParameters.Get<Hashtable>(arrayList, i, null);
-                            Game.Extension.Utils.GeneralUtils.Assert(null != hashtable2);
-                            string text = HashParameters.Get<string>(hashtable2, "Name", string.Empty);
-                            // Entries with no name are skipped, and zero hero ids are dropped from
+                Hashtable data = HashParameters.Get<Hashtable>(message, "data", null);
+                if (data != null) {
+                    ArrayList recordList = HashParameters.Get<ArrayList>(data, "RecordList", null);
+                    if (recordList != null) {
+                        for (int i = 0; i < recordList.Count; i++) {
+                            Hashtable record = HashParameters.Get<Hashtable>(recordList, i, null);
+                            Game.Extension.Utils.GeneralUtils.Assert(null != record);
+                            string account = HashParameters.Get<string>(record, "Name", string.Empty);
+                            // Entries with no account are skipped, and zero hero ids are dropped from
                             // each lineup.
-                            if (!string.IsNullOrEmpty(text)) {
+                            if (!string.IsNullOrEmpty(account)) {
                                 DungeonRankWindow.DungeonRankData dungeonRankData = new DungeonRankWindow.DungeonRankData();
                                 this.dungeonRankList.Add(dungeonRankData);
-                                dungeonRankData._Account = text;
-                                dungeonRankData._Time = HashParameters.Get<ushort>(hashtable2, "Time", (ushort)0);
-                                ArrayList dh = HashParameters.Get<ArrayList>(hashtable2, "HeroList", null);
+                                dungeonRankData._Account = account;
+                                dungeonRankData._Time = HashParameters.Get<ushort>(record, "Time", (ushort)0);
+                                ArrayList dh = HashParameters.Get<ArrayList>(record, "HeroList", null);
                                 if (dh != null) {
                                     for (int j = 0; j < dh.Count; j++) {
-                                        uint val = HashParameters.Get<uint>(dh, j, 0u);
-                                        if (val != 0u) {
-                                            dungeonRankData._HeroList.Add(val);
+                                        uint heroId = HashParameters.Get<uint>(dh, j, 0u);
+                                        if (heroId != 0u) {
+                                            dungeonRankData._HeroList.Add(heroId);
                                         }
                                     }
                                 }
                             }
                         }
                     }
-                    Hashtable hashtable3 = HashParameters.Get<Hashtable>(hashtable, "MyRecord", null);
-                    if (hashtable3 != null) {
-                        ArrayList arrayList2 = HashParameters.Get<ArrayList>(hashtable3, "HeroID", null);
-                        if (arrayList2 != null) {
-                            for (int k = 0; k < arrayList2.Count; k++) {
-                                uint val2 = HashParameters.Get<uint>(arrayList2, k, 0u);
-                                if (val2 != 0u) {
-                                    this.myHeros.Add(val2);
+                    Hashtable myRecord = HashParameters.Get<Hashtable>(data, "MyRecord", null);
+                    if (myRecord != null) {
+                        ArrayList myHeroIds = HashParameters.Get<ArrayList>(myRecord, "HeroID", null);
+                        if (myHeroIds != null) {
+                            for (int k = 0; k < myHeroIds.Count; k++) {
+                                uint heroId = HashParameters.Get<uint>(myHeroIds, k, 0u);
+                                if (heroId != 0u) {
+                                    this.myHeros.Add(heroId);
                                 }
                             }
                         }
                     }
                     // The player's row appears only when a local record exists for this dungeon,
                     // and it shows the local best time rather than a server value.
-                    if ((long)dungeonID < (long)((ulong)GlobalMonoSingleton<Game.Context.Friend.FriendManager>._Get.userData._Records._DungeonRecords.Length)) {
+                    if (dungeonID < GlobalMonoSingleton<Game.Context.Friend.FriendManager>._Get.userData._Records._DungeonRecords.Length) {
                         DungeonRecord dungeonRecord = GlobalMonoSingleton<Game.Context.Friend.FriendManager>._Get.userData._Records._DungeonRecords[dungeonID];
                         NGUITools.SetActiveSelf(this.myDungeonRank._CachedGameObject, true);
                         this.myDungeonRank.SetRankInfo(3, GlobalMonoSingleton<Game.Context.Friend.FriendManager>._Get.userData.roleName, dungeonRecord._UseTime, this.myHeros);
