@@ -65,7 +65,7 @@ public class DungeonItem : MonoExtension {
         this.levelID = levelId;
         // Dungeon records are indexed by level id; a level beyond the array has no record and
         // shows "--".
-        if ((ulong)levelId < (ulong)((long)GlobalMonoSingleton<Game.Context.Friend.FriendManager>._Get.userData._Records._DungeonRecords.Length)) {
+        if (levelId < GlobalMonoSingleton<Game.Context.Friend.FriendManager>._Get.userData._Records._DungeonRecords.Length) {
             DungeonRecord dungeonRecord = GlobalMonoSingleton<Game.Context.Friend.FriendManager>._Get.userData._Records._DungeonRecords[(int)levelId];
             GameLayerInterface.SetDungeonTimeLabel(this.clearTimeLabel, dungeonRecord._UseTime);
         }
