@@ -147,7 +147,7 @@ public class BountyMissionWindow : InterfaceWindow
 	{
 		UserData userData = FriendManager._Get.userData;
 		// The cast to long lets the balance be compared with the constant without uint rules.
-		if((long)userData.GetMoney(MONEY_TYPE.MT_GOLD) < Constant._RefreshBounty_Diamond) {
+		if(userData.GetMoney(MONEY_TYPE.MT_GOLD) < Constant._RefreshBounty_Diamond) {
 			InterfaceManager.GetInterface<MessageInterface>().ShowMessageBox (Localization.Localize("MSG_ERROR_MONEY_GOLD"), MESSAGE_BOX_TYPE.OKCANCEL, (bool result) => {
 				return true;
 			});
