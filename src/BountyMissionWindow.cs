@@ -146,7 +146,6 @@ public class BountyMissionWindow : InterfaceWindow
 	private void OnRefreshBounty()
 	{
 		UserData userData = FriendManager._Get.userData;
-		// The cast to long lets the balance be compared with the constant without uint rules.
 		if(userData.GetMoney(MONEY_TYPE.MT_GOLD) < Constant._RefreshBounty_Diamond) {
 			InterfaceManager.GetInterface<MessageInterface>().ShowMessageBox (Localization.Localize("MSG_ERROR_MONEY_GOLD"), MESSAGE_BOX_TYPE.OKCANCEL, (bool result) => {
 				return true;

@@ -195,8 +195,7 @@ public class EmbattleCharacterWindow : InterfaceWindow, IGuideObject
 	private void OnEnhance()
 	{
 		HeroDataBase heroDataBase = (HeroDataBase)InterfaceManager.RequestVariable<EmbattleInterface>("selectedActor");
-		// At or above the maximum enhance level the enhance window is not opened; the cast to long
-		// matches the constant's type.
+		// At or above the maximum enhance level the enhance window is not opened.
 		if (heroDataBase._StrengthenLevel >= Constant._Max_EnhanceLevel)
 		{
 			InterfaceManager.GetInterface<MessageInterface>().ShowMessageBox(Localization.Localize("UI_ENHANCE_INCONDITION"), MESSAGE_BOX_TYPE.OK, null);
