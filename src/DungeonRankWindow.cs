@@ -66,7 +66,7 @@ public class DungeonRankWindow : InterfaceWindow {
                             Hashtable record = HashParameters.Get<Hashtable>(recordList, i, null);
                             Game.Extension.Utils.GeneralUtils.Assert(null != record);
                             string account = HashParameters.Get<string>(record, "Name", string.Empty);
-                            // Entries with no account are skipped, and zero hero ids are dropped from
+                            // Entries with no name are skipped, and zero hero ids are dropped from
                             // each lineup.
                             if (!string.IsNullOrEmpty(account)) {
                                 DungeonRankWindow.DungeonRankData dungeonRankData = new DungeonRankWindow.DungeonRankData();

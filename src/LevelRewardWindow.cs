@@ -120,8 +120,8 @@ public class LevelRewardWindow : InterfaceWindow
 		OpenBox(wonIndex, selectedBoxIndex, true);
 		OpenRemainedBoxes(wonIndex);
 		rewardReceived.Add(rewardDataList[wonIndex]);
-		// The win always comes from entry 0 (wonIndex is fixed at 0). That entry goes into the box the
-		// player chose, and every other entry is revealed in the remaining boxes.
+		// The win always comes from entry 0 (wonIndex is fixed at 0). That entry goes into the box
+		// the player chose, and every other entry is revealed in the remaining boxes.
 		if (Game.Data.TUTORIAL_ID.ENHANCE_MATERIAL == TSingleton<CoreContext>._Get._TutorialId || !GlobalMonoSingleton<FriendManager>._Get.userData._MyHeros.ContainsCharacterWithConfigId(367u))
 		{
 			for (int i = 0; i < rewardDataList.Count; i++)
