@@ -173,9 +173,9 @@ public class MissionWindow : InterfaceWindow, IGuideObject
       // During the mission tutorial, this reply moves the guide on to its next step.
       if (!TSingleton<CoreContext>._Get.IsTutorialPlaying(TUTORIAL_ID.MISSION))
         return;
-      GuideInterface guide = InterfaceManager.GetInterface<GuideInterface>();
-      guide.MoveToFront();
-      guide.ShowNextGuide();
+      GuideInterface guideInterface = InterfaceManager.GetInterface<GuideInterface>();
+      guideInterface.MoveToFront();
+      guideInterface.ShowNextGuide();
     })));
   }
 
