@@ -118,12 +118,14 @@ public class AudioManager : GlobalMonoSingleton<AudioManager>
 		if (!_EnableSFX)
 			return;
 
-		// Every idle channel gets the clip, not just the first one, so a single call can layer the
-		// same sound several times.
+		// The first idle channel gets the clip; when every channel is busy the sound is dropped.
 		for (int i = 0; i < maxSfxChannel; i++)
 		{
 			if (!sfxChannels[i].isPlaying)
+			{
 				sfxChannels[i].PlayOneShot(clip);
+				return;
+			}
 		}
 	}
 
