@@ -156,9 +156,9 @@ public class BossAreaAttackTrigger : ObjectInstance
         if (attackEfx != null)
         {
             attackEfx.ActiveParticleSystems(true);
-
-            DoHit();
         }
+
+        DoHit();
     }
 
     void DoHit()
