@@ -349,7 +349,7 @@ public sealed class SkillComponent : ActorComponent
 					_Actor._NavMeshAgent.Move(moveDir * data.MoveSpeed * Time.deltaTime);
 					_Actor.SetRotation(Quaternion.LookRotation(data.MoveDirection == SKILL_MOVE_DIRECTION.FORWARD ? moveDir : -moveDir));
 					Vector3 distance = _Actor._Target.GetPosition() - _Actor.GetPosition();
-					if(distance.sqrMagnitude <= _Actor.GetRadius() + _Actor._Target.GetRadius())
+					if(distance.magnitude <= _Actor.GetRadius() + _Actor._Target.GetRadius())
 					{
 						OnSkillHit(_Actor.GetPosition());
 						// An IMPACT_NO_CROSS skill stops on first contact and ends one frame
@@ -456,6 +456,7 @@ public sealed class SkillComponent : ActorComponent
 		if (null == skillAnimationState)
 		{
 			Debug.LogError("Can NOT find skill animation with the clip name:" + data.Skill_Action);
+			currentId = 0;
 			return;
 		}
 
