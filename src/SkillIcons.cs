@@ -16,9 +16,9 @@ public class SkillIcons : MonoExtension
 	
 	public void SetCharacterSkill(int character)
 	{
-		Actor actor = null;
+		ActorData actorData = DataManager._Get.GetActorData((uint)character);
 
-		foreach (object skillEntry in actor._ActorData._ActorData.skills)
+		foreach (object skillEntry in actorData.skills)
 		{
 			if (null == skillEntry)
 			{
@@ -27,7 +27,7 @@ public class SkillIcons : MonoExtension
 			// Entries are boxed uint ids. Normal attacks are skipped so only special skills get
 			// icons.
 			uint skill = (uint)skillEntry;
-			if (actor._SkillComponent.IsNormalSkill(skill))
+			if (skill == actorData.normalSkill)
 			{
 				continue;
 			}
