@@ -74,9 +74,8 @@ public class ImageGrouper : MonoExtension
 			else
 			{
 				enabledSprites[i].cachedTransform.localPosition = position;
-				// RIGHT steps by scale minus offset, so a positive offset pulls sprites closer
-				// together instead of spreading them.
-				size += (ALIGNMENT.LEFT == alignment) ? (start + offset) : (start - offset);
+				// RIGHT starts at zero and steps leftward by scale plus offset.
+				size += (ALIGNMENT.LEFT == alignment) ? (start + offset) : -(start + offset);
 			}
 		}
 	}
