@@ -606,9 +606,9 @@ namespace Game.Extension.Utils {
                     case RuntimePlatform.OSXPlayer:
                     case RuntimePlatform.WindowsPlayer:
                     case RuntimePlatform.WindowsEditor:
-                        return Path.Combine("file://" + Application.persistentDataPath, "/StreamingAssets/");
+                        return "file://" + Application.persistentDataPath + "/StreamingAssets/";
                     case RuntimePlatform.IPhonePlayer:
-                        return Path.Combine("file://", Application.persistentDataPath + "/");
+                        return "file://" + Application.persistentDataPath + "/";
                     case RuntimePlatform.Android:
                         return Application.persistentDataPath + "/";
                     default:
@@ -735,7 +735,7 @@ namespace Game.Extension.Utils {
             }        
             if (Directory.Exists(path)) {
                 foreach (string child in Directory.GetFiles(path)) {     
-                    if (IsStringEqual(file, child)) {
+                    if (IsStringEqual(file, Path.GetFileName(child))) {
                         File.Delete(child);
                         break;
                     }                    
@@ -930,7 +930,7 @@ namespace Game.Extension.Utils {
         }
 
         public static object GetRandom(List<object> list) {
-            if (list == null) {
+            if (list == null || list.Count == 0) {
                 return 0;
             }
             int iRandom = UnityEngine.Random.Range(0, list.Count);
@@ -1029,7 +1029,7 @@ namespace Game.Extension.Utils {
 
 
         public static string Encrypt(string s, string key) {
-            return Convert.ToBase64String(Encrypt(StringToUtf8Bytes(s), StringToUtf8Bytes(key)));
+            return Convert.ToBase64String(Encrypt(StringToUtf8Bytes(s) ?? new byte[0], StringToUtf8Bytes(key)));
         }
 
         public static byte[] Encrypt(byte[] bytes, string key) {
@@ -1078,7 +1078,7 @@ namespace Game.Extension.Utils {
         /// </summary>
         public static string Sec2Hour24Format(uint totalSeconds) {
             TimeSpan time = new TimeSpan(0, 0, (int)totalSeconds);
-            if (time.Hours > 0) {
+            if (time.TotalHours >= 1) {
                 return string.Format("{0:00}:{1:00}:{2:00}", (int)time.TotalHours, time.Minutes, time.Seconds);
             }
             else {
